@@ -1,0 +1,11 @@
+public class PlayerStateMachine : StateMachine
+{
+    public PlayerStateMachine()
+    {
+    }
+
+    void Start()
+    {
+        
+    }
+}

@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+
+[System.Serializable]
+public class ScriptableObjectActions : UnityEngine.ScriptableObject
+{
+    public List<CustomerState.StateAction> m_CustomerStateAction;
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class ScriptableObjectEvent : UnityEngine.ScriptableObject
+{
+    public LevelManager.Event m_Event;
+}

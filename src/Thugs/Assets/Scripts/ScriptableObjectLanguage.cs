@@ -1,0 +1,5 @@
+[System.Serializable]
+public class ScriptableObjectLanguage : UnityEngine.ScriptableObject
+{
+    public LanguageManager.LanguagePack m_Language = new LanguageManager.LanguagePack();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ScriptableObjectLanguageLoad : MonoBehaviour
+{
+    public ScriptableObjectLanguage [] lng;
+}
