@@ -738,7 +738,7 @@ public class CinematicManager : MonoSingleton<CinematicManager>
       if (!auxText.Contains(LanguageManager.BAD_KEY)) {
         text = auxText;
         bool apply = true;
-        if (MonoSingleton<LanguageManager>.Instance.GetCurrentLanguage() != LanguageManager.eLanguage.SP) {
+        if (MonoSingleton<LanguageManager>.Instance.GetCurrentLanguage() != LanguageManager.Language.SPA) {
           if (finalKey == "CINEMATIC_0_0_5_HARRY") {
             m_TargetDialogue = m_Characters[0].Position;
             apply = false;
@@ -1439,11 +1439,11 @@ public class CinematicManager : MonoSingleton<CinematicManager>
 
     if (m_Epilogue != -1) {
       yield return MonoSingleton<BlackFadeManager>.Instance.FadeBlack(fadeIn: false,
-         headerKey: "EPILOGUE_HEADER_" + m_Epilogue + "_B");
+         key: "EPILOGUE_HEADER_" + m_Epilogue + "_B");
     }
     else {
       yield return MonoSingleton<BlackFadeManager>.Instance.FadeBlack(fadeIn: false,
-       headerKey: "CINEMATIC_HEADER_" + m_Day + "_C");
+       key: "CINEMATIC_HEADER_" + m_Day + "_C");
     }
     yield return MonoSingleton<LoadManager>.Instance.Delay05;
 

@@ -551,7 +551,7 @@ public class CanvasManager : MonoSingleton<CanvasManager>
             yield return StartCoroutine(ActiveClipBoardDocuments(MonoSingleton<GameManager>.Instance.SelectedCustomer, new int[] { }));
             yield return StartCoroutine(m_Clipboard.FadeDocumentation(new int[] { 0 }, false));
             yield return StartCoroutine(ActivateDeactivateStateClipBoard());
-            StartCoroutine(MonoSingleton<DialogueManager>.Instance.WaitBetweenDialogues());
+            StartCoroutine(MonoSingleton<DialogueManager>.Instance.WaitBetweenDialogues(0));
         }
     }
     public void DontReturn(Clipboard.Document document)
@@ -675,7 +675,7 @@ public class CanvasManager : MonoSingleton<CanvasManager>
         if(m_Clipboard.menu == Clipboard.Menu.OPTIONS && menu != Clipboard.Menu.OPTIONS)
         {
             MonoSingleton<AudioManager>.Instance.SetFXVolume(MonoSingleton<SaveLoadData>.Instance.SavedGame.Options.m_FXVolume);
-            MonoSingleton<AudioManager>.Instance.SetMusicVolume(MonoSingleton<SaveLoadData>.Instance.SavedGame.Options.m_MusicVolume);
+            MonoSingleton<AudioManager>.Instance.SetMusicVolume(MonoSingleton<SaveLoadData>.Instance.SavedGame.Options.m_MusicVolume, true);
         }
         switch (menu)
         {

@@ -1712,7 +1712,7 @@ public class DialogueManager : MonoSingleton<DialogueManager>
         MonoSingleton<InputManager>.Instance.Unlocked();
     }
 
-    public IEnumerator AssistantTutorial(string key, int it, bool unlockInput = false)
+    public IEnumerator AssistantTutorial(string key, int it = 0, bool unlockInput = false)
     {
         string key0 = key + SEPARATOR + it + SEPARATOR;
         string key2 = string.Empty;
@@ -1852,7 +1852,7 @@ public class DialogueManager : MonoSingleton<DialogueManager>
         set
         {
             m_TutorialNotPause = value;
-            MonoSingleton<CanvasManager>.Instance.m_Clipboard.Selectors[(int)Clipboard.eSelector.POST_IT].interactable = !value;
+            MonoSingleton<CanvasManager>.Instance.m_Clipboard.Selectors[(int)Clipboard.Postit.OPTIONS].interactable = !value;
         }
     }
 

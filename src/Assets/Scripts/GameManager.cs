@@ -18,7 +18,7 @@ public class GameManager : MonoSingleton<GameManager>
     public const float BROKEN_GROUP = 1.5f;
     const int SURROUNDED = 3;
 
-    public Rules m_Rules;
+    public RulesManager m_Rules;
 
     public GameObject m_customerPrefabSprite;
     public GameObject m_PlayerPrefab;

@@ -10,13 +10,13 @@ public class SpecialLeave : Special
 	public override IEnumerator OnSelect()
 	{
 		Debug.LogError("LIZ1111111111" + m_Customer);
-		MonoSingleton<CanvasManager>.Instance.SetActiveButtons(state: false);
+		MonoSingleton<CanvasManager>.Instance.SetActiveButtons(active: false);
 		if (m_Customer == null)
 		{
 			Debug.LogError("LIZ  m_Customer == null");
 		}
 		yield return m_Customer.StartCoroutine(m_Customer.MoveToPlayer());
-		m_Customer.Controller.FlipX(value: false);
+		m_Customer.Controller.FlipX(flip: false);
 		if (MonoSingleton<GameManager>.Instance.SelectedCustomer == null)
 		{
 			Debug.LogError("LIZ  GameManager.Instance.SelectedCustomer == null");

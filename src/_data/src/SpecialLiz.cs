@@ -17,7 +17,7 @@ public class SpecialLiz : Special
 	public override IEnumerator OnSelect()
 	{
 		m_Customer = MonoSingleton<GameManager>.Instance.SelectedCustomer;
-		MonoSingleton<CanvasManager>.Instance.SetActiveButtons(state: false);
+		MonoSingleton<CanvasManager>.Instance.SetActiveButtons(active: false);
 		MonoSingleton<InputManager>.Instance.Locked();
 		if (m_Customer.NotNullGroup)
 		{
@@ -43,14 +43,14 @@ public class SpecialLiz : Special
 			yield return m_Customer.StartCoroutine(MonoSingleton<DialogueManager>.Instance.StartMultipleDialogue(m_Event.DialogueKey, CustomerState.Action.COUNT, null, 0));
 			if (m_Event.Selector)
 			{
-				if (ActivateSelector(MonoSingleton<DialogueManager>.Instance.LastIndex, CustomerState.Action.COUNT, log: false))
+				if (ActivateSelector(MonoSingleton<DialogueManager>.Instance.LastIndex, CustomerState.Action.COUNT, extraCustomer: false))
 				{
 					m_ExtrakeyOption = "_OPT_";
 				}
 			}
 			else
 			{
-				MonoSingleton<CanvasManager>.Instance.SetActiveButtons(state: true);
+				MonoSingleton<CanvasManager>.Instance.SetActiveButtons(active: true);
 			}
 			if (Event.EventID == "EVENT_106")
 			{
@@ -59,13 +59,13 @@ public class SpecialLiz : Special
 		}
 		else
 		{
-			if (Event.NextAction == CustomerState.Action.NONE)
+			if (Event.NextAction == CustomerState.Action.COUNT)
 			{
 				yield break;
 			}
 			if (!MonoSingleton<CanvasManager>.Instance.SelectorWindowActive || MonoSingleton<CanvasManager>.Instance.SelectorWindowActive && m_Customer.Controller.GetStateMachine().CurrentState is CustomerFightVSPlayer)
 			{
-				MonoSingleton<CanvasManager>.Instance.SetActiveButtons(state: true);
+				MonoSingleton<CanvasManager>.Instance.SetActiveButtons(active: true);
 			}
 		}
 		yield break;
@@ -96,10 +96,10 @@ public class SpecialLiz : Special
 					m_Customer.Controller.GetStateMachine().ChangeState(m_Customer.Controller, new CustomerWaitDoor());
 					m_Customer.BreakCoupleFight();
 					partner.BreakCoupleFight();
-					MonoSingleton<GameManager>.Instance.SetSelectedCustomer(partner, log: false);
+					MonoSingleton<GameManager>.Instance.SetSelectedCustomer(partner, unlock: false);
 				}
 			}
-			MonoSingleton<CanvasManager>.Instance.SetActiveButtons(state: true);
+			MonoSingleton<CanvasManager>.Instance.SetActiveButtons(active: true);
 		}
 		yield break;
 	}
@@ -115,7 +115,7 @@ public class SpecialLiz : Special
 		{
 			yield return m_Customer.StartCoroutine(MonoSingleton<DialogueManager>.Instance.StartMultipleDialogue(m_DialogueKey + getCoupleDialogueIndex(), CustomerState.Action.OUT, null, 0));
 			yield return MonoSingleton<GameManager>.Instance.StartCoroutine(ExtraMessageDonnie(CustomerState.Action.OUT));
-			MonoSingleton<CanvasManager>.Instance.SetActiveButtons(state: true);
+			MonoSingleton<CanvasManager>.Instance.SetActiveButtons(active: true);
 		}
 		yield break;
 	}
@@ -130,7 +130,7 @@ public class SpecialLiz : Special
 		{
 			yield return m_Customer.StartCoroutine(MonoSingleton<DialogueManager>.Instance.StartMultipleDialogue(m_DialogueKey + getCoupleDialogueIndex(), CustomerState.Action.DOC, null, 0));
 		}
-		MonoSingleton<CanvasManager>.Instance.SetActiveButtons(state: true);
+		MonoSingleton<CanvasManager>.Instance.SetActiveButtons(active: true);
 		yield break;
 	}
 
@@ -144,7 +144,7 @@ public class SpecialLiz : Special
 		{
 			yield return m_Customer.StartCoroutine(MonoSingleton<DialogueManager>.Instance.StartMultipleDialogue(m_DialogueKey + getCoupleDialogueIndex(), CustomerState.Action.MEDIATE, null, 0));
 		}
-		MonoSingleton<CanvasManager>.Instance.SetActiveButtons(state: true);
+		MonoSingleton<CanvasManager>.Instance.SetActiveButtons(active: true);
 		yield break;
 	}
 
@@ -168,9 +168,9 @@ public class SpecialLiz : Special
 				m_Customer.Controller.GetStateMachine().ChangeState(m_Customer.Controller, new CustomerHitLeaveState());
 				yield return MonoSingleton<CanvasManager>.Instance.StartCoroutine(MonoSingleton<CanvasManager>.Instance.ChangeRightState(CanvasManager.RightCanvasState.NONE));
 				Event.NextAction = CustomerState.Action.IN;
-				MonoSingleton<GameManager>.Instance.SetSelectedCustomer(partner, log: false);
+				MonoSingleton<GameManager>.Instance.SetSelectedCustomer(partner, unlock: false);
 				yield return MonoSingleton<CanvasManager>.Instance.StartCoroutine(MonoSingleton<CanvasManager>.Instance.ChangeRightState(CanvasManager.RightCanvasState.ONE_CUSTOMER));
-				MonoSingleton<CanvasManager>.Instance.SetActiveButtons(state: false);
+				MonoSingleton<CanvasManager>.Instance.SetActiveButtons(active: false);
 				m_Customer = partner;
 				if (ExtraMessage)
 				{
@@ -195,9 +195,9 @@ public class SpecialLiz : Special
 				partner.BreakCoupleFight();
 				m_Customer.Controller.GetStateMachine().ChangeState(m_Customer.Controller, new CustomerHitLeaveState());
 				yield return MonoSingleton<CanvasManager>.Instance.StartCoroutine(MonoSingleton<CanvasManager>.Instance.ChangeRightState(CanvasManager.RightCanvasState.NONE));
-				MonoSingleton<GameManager>.Instance.SetSelectedCustomer(partner, log: false);
+				MonoSingleton<GameManager>.Instance.SetSelectedCustomer(partner, unlock: false);
 				yield return MonoSingleton<CanvasManager>.Instance.StartCoroutine(MonoSingleton<CanvasManager>.Instance.ChangeRightState(CanvasManager.RightCanvasState.ONE_CUSTOMER));
-				MonoSingleton<CanvasManager>.Instance.SetActiveButtons(state: false);
+				MonoSingleton<CanvasManager>.Instance.SetActiveButtons(active: false);
 				MonoSingleton<DialogueManager>.Instance.LastIndex++;
 				yield return partner.StartCoroutine(MonoSingleton<DialogueManager>.Instance.StartDialogue(Event, CustomerState.Action.HIT, LevelManager.eChoice.NULL, MonoSingleton<DialogueManager>.Instance.LastIndex));
 				partner.Controller.GetStateMachine().ChangeState(partner.Controller, new CustomerLeaveState());
@@ -213,7 +213,7 @@ public class SpecialLiz : Special
 			partner.BreakCoupleFight();
 			m_Customer.Controller.GetStateMachine().ChangeState(m_Customer.Controller, new CustomerHitLeaveState());
 			yield return MonoSingleton<CanvasManager>.Instance.StartCoroutine(MonoSingleton<CanvasManager>.Instance.ChangeRightState(CanvasManager.RightCanvasState.NONE));
-			MonoSingleton<GameManager>.Instance.SetSelectedCustomer(partner, log: false);
+			MonoSingleton<GameManager>.Instance.SetSelectedCustomer(partner, unlock: false);
 			yield return MonoSingleton<CanvasManager>.Instance.StartCoroutine(MonoSingleton<CanvasManager>.Instance.ChangeRightState(CanvasManager.RightCanvasState.ONE_CUSTOMER));
 			yield return MonoSingleton<GameManager>.Instance.StartCoroutine(ExtraMessageDonnie(CustomerState.Action.HIT));
 			partner.Controller.GetStateMachine().ChangeState(partner.Controller, new CustomerLeaveState());
@@ -227,7 +227,7 @@ public class SpecialLiz : Special
 			m_Customer.Controller.GetStateMachine().ChangeState(m_Customer.Controller, new CustomerHitLeaveState());
 			yield return MonoSingleton<GameManager>.Instance.StartCoroutine(ExtraMessageDonnie(CustomerState.Action.HIT));
 			MonoSingleton<LoadManager>.Instance.GameOver = CinematicManager.eGameOver.HIT_LIZ;
-			MonoSingleton<LevelManager>.Instance.StartCoroutine(MonoSingleton<LevelManager>.Instance.EndDay(twenty_four: true, inmediate: true));
+			MonoSingleton<LevelManager>.Instance.StartCoroutine(MonoSingleton<LevelManager>.Instance.EndDay(gameOver: true, fadeBlack: true));
 			MonoSingleton<InputManager>.Instance.hitflag = false;
 		}
 		else
@@ -238,11 +238,11 @@ public class SpecialLiz : Special
 			yield return MonoSingleton<CanvasManager>.Instance.StartCoroutine(MonoSingleton<CanvasManager>.Instance.ChangeRightState(CanvasManager.RightCanvasState.NONE));
 			m_Customer.BreakCoupleFight();
 			partner.BreakCoupleFight();
-			MonoSingleton<GameManager>.Instance.SetSelectedCustomer(partner, log: false);
+			MonoSingleton<GameManager>.Instance.SetSelectedCustomer(partner, unlock: false);
 			yield return MonoSingleton<CanvasManager>.Instance.StartCoroutine(MonoSingleton<CanvasManager>.Instance.ChangeRightState(CanvasManager.RightCanvasState.ONE_CUSTOMER));
 			yield return partner.StartCoroutine(MonoSingleton<DialogueManager>.Instance.StartMultipleDialogue(m_DialogueKey + 5, CustomerState.Action.HIT));
 			partner.Controller.GetStateMachine().ChangeState(partner.Controller, new CustomerFightVSPlayer());
-			MonoSingleton<CanvasManager>.Instance.ChangeCanvasColor(state: true);
+			MonoSingleton<CanvasManager>.Instance.ChangeCanvasColor(red: true);
 		}
 		MonoSingleton<GameManager>.Instance.CoupleFinish = true;
 		yield break;
@@ -338,11 +338,11 @@ public class SpecialLiz : Special
 			partner.BreakCoupleFight();
 			m_Customer.BreakCoupleFight();
 			MonoSingleton<GameManager>.Instance.SelectedCustomer = null;
-			MonoSingleton<GameManager>.Instance.SetSelectedCustomer(m_Customer, log: false);
+			MonoSingleton<GameManager>.Instance.SetSelectedCustomer(m_Customer, unlock: false);
 			m_Customer.Controller.GetStateMachine().ChangeState(m_Customer.Controller, new CustomerFightVSPlayer());
-			MonoSingleton<CanvasManager>.Instance.ChangeCanvasColor(state: true);
+			MonoSingleton<CanvasManager>.Instance.ChangeCanvasColor(red: true);
 		}
-		MonoSingleton<CanvasManager>.Instance.SetActiveButtons(state: true);
+		MonoSingleton<CanvasManager>.Instance.SetActiveButtons(active: true);
 		yield break;
 	}
 
@@ -352,7 +352,7 @@ public class SpecialLiz : Special
 		{
 			if (m_Customer.Controller.ScriptableCustomer.name == "EVENT_LIZ")
 			{
-				if (m_Customer.CustomerType == Warren.eCustomerType.DRAG)
+				if (m_Customer.CustomerType == Customer.eCustomerType.FIGHT)
 				{
 					return index + 2;
 				}
@@ -362,7 +362,7 @@ public class SpecialLiz : Special
 			{
 				return index + 1;
 			}
-			if (m_Customer.CustomerType == Warren.eCustomerType.DRAG)
+			if (m_Customer.CustomerType == Customer.eCustomerType.FIGHT)
 			{
 				return index + 3;
 			}

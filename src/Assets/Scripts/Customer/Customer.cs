@@ -1481,7 +1481,7 @@ public class Customer : MonoBehaviour
 
     public IEnumerator MoveToEntrance()
     {
-        while ((MonoSingleton<GameManager>.Instance.SelectedCustomer == this || PartnerToLeave == this) && MonoSingleton<CanvasManager>.Instance.RightCanvas != CanvasManager.eRightScreen.DAY)
+        while ((MonoSingleton<GameManager>.Instance.SelectedCustomer == this || PartnerToLeave == this) && MonoSingleton<CanvasManager>.Instance.RightCanvas != CanvasManager.RightCanvasState.NONE)
         {
             yield return null;
         }
@@ -1529,7 +1529,7 @@ public class Customer : MonoBehaviour
 
         UpdateCustomerSelected();
 
-        while ((MonoSingleton<GameManager>.Instance.SelectedCustomer == this || PartnerToLeave == this) && MonoSingleton<CanvasManager>.Instance.RightCanvas != CanvasManager.eRightScreen.DAY)
+        while ((MonoSingleton<GameManager>.Instance.SelectedCustomer == this || PartnerToLeave == this) && MonoSingleton<CanvasManager>.Instance.RightCanvas != CanvasManager.RightCanvasState.NONE)
         {
             yield return null;
         }

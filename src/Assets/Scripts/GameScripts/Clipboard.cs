@@ -36,6 +36,14 @@ public class Clipboard : MonoBehaviour
         VOID
     }
 
+    public enum Postit
+    {
+        PRINCIPAL_MENU,
+        LIST_VIPS,
+        BASIC_RULES,
+        OPTIONS
+    }   //Indices de Selectors
+
     private const float POS_CLIPBOARD_OUT_CANVAS        = -609.0f;
     private const float MIN_DISTANCE_MOVE               = 1.0f;
     private const float TIME_FADE_CANVAS                = 0.2f;

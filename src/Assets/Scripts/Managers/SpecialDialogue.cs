@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Util;
 public class SpecialDialogue : Special
 {
     /***************************************************/

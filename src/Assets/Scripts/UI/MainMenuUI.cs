@@ -612,7 +612,7 @@ public class MainMenuUI : MonoBehaviour
 
             if (auto)
             {
-                MonoSingleton<SaveLoadData>.Instance.SavedGame.Options.m_TextModeIndex = (int)DialogueManager.eTextModes.AUTO;
+                MonoSingleton<SaveLoadData>.Instance.SavedGame.Options.m_TextModeIndex = (int)DialogueManager.eTextModes.AUTOMATIC;
             }
             else
             {

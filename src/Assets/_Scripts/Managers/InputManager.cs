@@ -226,25 +226,25 @@ public class InputManager : MonoSingleton < InputManager >
     void LateUpdate () 
 	{//SI HAS PULSADO TECLA DE ENTER(ROJO-BOTON ENTER)(tienes que esperar primero a que el pase se apague)
 		#region ATAJO PARA ENTER    
-        if (MonoSingleton<InputHandlerManager>.Instance.GetInputAction(InputHandlerManager.eAction.ENTER) && MonoSingleton<CanvasManager>.Instance.Buttons[(int) CanvasManager.eButtons.ENTER].interactable)
+        if (MonoSingleton<InputHandlerManager>.Instance.GetInputAction(InputHandlerManager.eAction.ENTER) && MonoSingleton<CanvasManager>.Instance.Buttons[(int) CanvasManager.ButtonName.ENTER].interactable)
 		{
              CanvasEnter();
 		}
         #endregion
         #region ATAJO BOTON DOC
-        else if (MonoSingleton<InputHandlerManager>.Instance.GetInputAction(InputHandlerManager.eAction.DOC) && MonoSingleton<CanvasManager>.Instance.Buttons[(int) CanvasManager.eButtons.DOC].interactable)
+        else if (MonoSingleton<InputHandlerManager>.Instance.GetInputAction(InputHandlerManager.eAction.DOC) && MonoSingleton<CanvasManager>.Instance.Buttons[(int) CanvasManager.ButtonName.DOC].interactable)
 		{ //SI HAS PULSADO TECLA DE DOCS (AZUL-BOTON HABLAR) o (GRIS-BOTON CARTELITO)
 				CanvasAskDoc();
 		}
         #endregion
         #region ATAJO BOTON MEDIAR
-        else if (MonoSingleton<InputHandlerManager>.Instance.GetInputAction(InputHandlerManager.eAction.MED) && MonoSingleton<CanvasManager>.Instance.Buttons[(int) CanvasManager.eButtons.MEDIATE].interactable)
+        else if (MonoSingleton<InputHandlerManager>.Instance.GetInputAction(InputHandlerManager.eAction.MED) && MonoSingleton<CanvasManager>.Instance.Buttons[(int) CanvasManager.ButtonName.MEDIATE].interactable)
 		{ //SI HAS PULSADO TECLA DE MEDIAR(AMARILLO-BOTON VIP DIALOGO AZUL)
 				CanvasMediate();
 		}
         #endregion
         #region ATAJO BOTON DE SACUDIR/CONTACTO FÍSICO
-        else if(MonoSingleton<InputHandlerManager>.Instance.GetInputAction(InputHandlerManager.eAction.HIT) && MonoSingleton<CanvasManager>.Instance.Buttons[(int) CanvasManager.eButtons.HIT].interactable)
+        else if(MonoSingleton<InputHandlerManager>.Instance.GetInputAction(InputHandlerManager.eAction.HIT) && MonoSingleton<CanvasManager>.Instance.Buttons[(int) CanvasManager.ButtonName.HIT].interactable)
 		{  //SI HAS PULSADO TECLA DE HIT(CYAN-BOTON VIP DIALOGO ROJO)
             //ya tiene un hitflag
 			
@@ -252,7 +252,7 @@ public class InputManager : MonoSingleton < InputManager >
 		}
         #endregion
         #region ATAJO BOTON PARPADEAR
-        else if (MonoSingleton<InputHandlerManager>.Instance.GetInputAction(InputHandlerManager.eAction.BEAT) && MonoSingleton<CanvasManager>.Instance.Buttons[(int) CanvasManager.eButtons.BEAT_IT].interactable)
+        else if (MonoSingleton<InputHandlerManager>.Instance.GetInputAction(InputHandlerManager.eAction.BEAT) && MonoSingleton<CanvasManager>.Instance.Buttons[(int) CanvasManager.ButtonName.BEATIT].interactable)
 		{ //PARPADEAR
 				CanvasBeatIt();
 		}
@@ -327,11 +327,11 @@ public class InputManager : MonoSingleton < InputManager >
 				if (MonoSingleton<GameManager>.Instance.SelectedCustomer != null){
 					if (!MonoSingleton<DialogueManager>.Instance.IsActiveDialogueUINotDonnie || MonoSingleton<DialogueManager>.Instance.PauseTutorial){
 						//SI LOS DOCUMENTOS DE LA INDICACION,DNI RESPUESTA DOCUMENTACION Y PRECIO MARCADOS POR EL VIP
-						if (MonoSingleton<CanvasManager>.Instance.m_Clipboard.m_Documents[(int) Clipboard.eDocument.ID].MouseOverData ||
-							MonoSingleton<CanvasManager>.Instance.m_Clipboard.m_Documents[(int) Clipboard.eDocument.PASSPORT].MouseOverData ||
-							MonoSingleton<CanvasManager>.Instance.m_Clipboard.m_Documents[(int) Clipboard.eDocument.ID].MouseOverPhoto ||
-							MonoSingleton<CanvasManager>.Instance.m_Clipboard.m_Documents[(int) Clipboard.eDocument.PASSPORT].MouseOverPhoto ||
-							MonoSingleton<CanvasManager>.Instance.m_Clipboard.m_Documents[(int) Clipboard.eDocument.BRIBERY].MouseOverBribery)
+						if (MonoSingleton<CanvasManager>.Instance.m_Clipboard.m_Documents[(int) Clipboard.Document.ID].MouseOverData ||
+							MonoSingleton<CanvasManager>.Instance.m_Clipboard.m_Documents[(int) Clipboard.Document.ID2].MouseOverData ||
+							MonoSingleton<CanvasManager>.Instance.m_Clipboard.m_Documents[(int) Clipboard.Document.ID].MouseOverPhoto ||
+							MonoSingleton<CanvasManager>.Instance.m_Clipboard.m_Documents[(int) Clipboard.Document.ID2].MouseOverPhoto ||
+							MonoSingleton<CanvasManager>.Instance.m_Clipboard.m_Documents[(int) Clipboard.Document.BRIBERY].MouseOverBribery)
 						{	//CAMBIAMOS CURSOR SE CAMBIA A LA LUPA OSCURA ROJA
 							_cursor = "redLoupe";
 						}
@@ -1291,7 +1291,7 @@ public class InputManager : MonoSingleton < InputManager >
 		{
 			if (!MonoSingleton<DialogueManager>.Instance.IsActiveDialogueUINotDonnie || MonoSingleton<DialogueManager>.Instance.PauseTutorial)
 			{
-				uint amount = ((Bribery)MonoSingleton<CanvasManager>.Instance.m_Clipboard.m_Documents[(int)Clipboard.eDocument.BRIBERY]).Amount;
+				uint amount = ((Bribery)MonoSingleton<CanvasManager>.Instance.m_Clipboard.m_Documents[(int)Clipboard.Document.BRIBERY]).Amount;
 				MonoSingleton<GameManager>.Instance.SelectedCustomer.Controller.GetStateMachine().CurrentState.CheckMoney(amount);
 
 				if( MonoSingleton<GameManager>.Instance.SelectedCustomer.SpecialAction is SpecialTutorial )
@@ -1341,7 +1341,7 @@ public class InputManager : MonoSingleton < InputManager >
 	{
 		if (!MonoSingleton<DialogueManager>.Instance.IsActiveDialogueUINotDonnie || MonoSingleton<DialogueManager>.Instance.PauseTutorial)
 		{
-			bool? _correct = MonoSingleton<CanvasManager>.Instance.m_Clipboard.m_Documents[(int)Clipboard.eDocument.FLYER].m_IsCorrect;
+			bool? _correct = MonoSingleton<CanvasManager>.Instance.m_Clipboard.m_Documents[(int)Clipboard.Document.FLYER].m_IsCorrect;
 			MonoSingleton<GameManager>.Instance.SelectedCustomer.Controller.GetStateMachine().CurrentState.CheckDocumentation(DocumentCheck.FLYER, _correct);
 		}
 	}

@@ -186,7 +186,7 @@ public class SpecialMexican : Special
 			MonoSingleton<GameManager>.Instance.SetSelectedCustomer(this.partner, false);
 			m_Customer = partner;
 			Event.DialogueKey = this.m_DialogueKey + getCoupleDialogueIndex();
-			yield return this.partner.StartCoroutine(DialogueManager.Instance.StartDialogue(Event,CustomerState.Action.HIT, LevelManager.eChoice.NO,++DialogueManager.Instance.LastIndex));
+			yield return this.partner.StartCoroutine(DialogueManager.Instance.StartDialogue(Event,CustomerState.Action.HIT, LevelManager.eChoice.NULL,++DialogueManager.Instance.LastIndex));
 
 			m_Customer.Controller.GetStateMachine().ChangeState(this.partner.Controller, new CustomerLeaveState());
 

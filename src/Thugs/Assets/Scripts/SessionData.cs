@@ -1,6 +1,14 @@
 using System.Collections.Generic;
 
 #region Days and timeline structs
+public enum ePaymentsType
+{
+    NONE,
+    DEBT,
+    ALL,
+    COUNT
+}
+
 [System.Serializable]
 public struct Day
 {

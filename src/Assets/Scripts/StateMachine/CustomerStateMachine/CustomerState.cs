@@ -86,10 +86,10 @@ public abstract class CustomerState : IState
 			switch (kindCheck)
 			{
 			case InputManager.DocumentCheck.ID_DATA:
-				MonoSingleton<DialogueManager>.Instance.RequestDialogueUI(DialogueManager.DialogueActive.THOUGHT, MonoSingleton<LanguageManager>.Instance.GetDialogueKey((isCorrect == flag) ? LanguageManager.DialoguesKeys.CHECK_CORRECT_ID_DATA : LanguageManager.DialoguesKeys.CHECK_BAD_ID_DATA));
+				MonoSingleton<DialogueManager>.Instance.RequestDialogueUI(DialogueManager.DialogueActive.THOUGHT, MonoSingleton<LanguageManager>.Instance.GetDialogueKey((isCorrect == flag) ? LanguageManager.DialoguesKeys.CHECK_GOOD_AGE : LanguageManager.DialoguesKeys.CHECK_BAD_AGE));
 				break;
 			case InputManager.DocumentCheck.ID_PICTURE:
-				MonoSingleton<DialogueManager>.Instance.RequestDialogueUI(DialogueManager.DialogueActive.THOUGHT, MonoSingleton<LanguageManager>.Instance.GetDialogueKey((isCorrect == flag) ? LanguageManager.DialoguesKeys.CHECK_CORRECT_ID_PICTURE : LanguageManager.DialoguesKeys.CHECK_BAD_ID_PICTURE));
+				MonoSingleton<DialogueManager>.Instance.RequestDialogueUI(DialogueManager.DialogueActive.THOUGHT, MonoSingleton<LanguageManager>.Instance.GetDialogueKey((isCorrect == flag) ? LanguageManager.DialoguesKeys.CHECK_GOOD_PHOTO : LanguageManager.DialoguesKeys.CHECK_BAD_PHOTO));
 				break;
 			case InputManager.DocumentCheck.ID_FAKE:
 				MonoSingleton<DialogueManager>.Instance.RequestDialogueUI(DialogueManager.DialogueActive.THOUGHT, MonoSingleton<LanguageManager>.Instance.GetDialogueKey(LanguageManager.DialoguesKeys.CHECK_BAD_ID));

@@ -147,14 +147,14 @@ public class CustomerIdleState : CustomerState
                                     }
                                     m_Customer.Controller.GetStateMachine().ChangeState(m_Customer.Controller, new CustomerTauntState());
                                     break;
-                                case CustomerStateMachine.eAction.CONTINUE_IDLE:
+                                case CustomerStateMachine.eAction.COUNT:
                                     break;
                             }
                         }
                     }
 
                 }
-                else if (m_Customer.CustomerType == Customer.eCustomerType.NORMAL)
+                else if (m_Customer.CustomerType == Customer.eCustomerType.SINGLE)
                 {
                     if ((m_Customer.TotalPatience * 0.25f) > m_Customer.CurrentPatience && GameManager.Instance.SelectedCustomer != m_Customer && m_Customer.CanFight && m_Customer.SpecialAction == null && m_Customer.TimeSpeed == 1f && LevelManager.Instance.CurrentLevel.m_CanFight)
                     {
@@ -279,14 +279,14 @@ public class CustomerIdleState : CustomerState
 
     public override void BeatIt()
     {
-        if (m_Customer.Angry && m_Customer.CustomerType == Customer.eCustomerType.NORMAL && (m_Customer.Mediate == true || !LevelManager.Instance.CurrentLevel.m_CanFight || (m_Customer.SpecialAction != null && m_Customer.SpecialAction is SpecialAtrezzo)))
+        if (m_Customer.Angry && m_Customer.CustomerType == Customer.eCustomerType.SINGLE && (m_Customer.Mediate == true || !LevelManager.Instance.CurrentLevel.m_CanFight || (m_Customer.SpecialAction != null && m_Customer.SpecialAction is SpecialAtrezzo)))
         {
             CanvasManager.Instance.SetActiveButtons(false);
             m_Customer.Controller.GetStateMachine().ChangeState(m_Customer.Controller, new CustomerLeaveState());
         }
         else
         {
-            if (m_Customer.Angry && m_Customer.CustomerType == Customer.eCustomerType.NORMAL && m_Customer.Mediate != true && (LevelManager.Instance.CurrentLevel.m_CanFight) && (m_Customer.SpecialAction == null || !(m_Customer.SpecialAction is SpecialAtrezzo)))
+            if (m_Customer.Angry && m_Customer.CustomerType == Customer.eCustomerType.SINGLE && m_Customer.Mediate != true && (LevelManager.Instance.CurrentLevel.m_CanFight) && (m_Customer.SpecialAction == null || !(m_Customer.SpecialAction is SpecialAtrezzo)))
             {
                 DialogueManager.Instance.RequestDialogueUI(DialogueActive.CUSTOMER_ALONE_LEFT, LanguageManager.Instance.GetDialogueKey(LanguageManager.DialoguesKeys.FIGHTVSPLAYER_OUT_F));
                 m_Customer.Controller.GetStateMachine().ChangeState(m_Customer.Controller, new CustomerFightVSPlayer());

@@ -1,4 +1,3 @@
-using CinematicManager;
 using System.Collections;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using CinematicManager;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 
-using CinematicManager;
+using static CinematicManager;
 public class CustomerHitLeaveState : CustomerState
 {
     public CustomerHitLeaveState()

@@ -1,0 +1,124 @@
+// The Unity player's part: registers the scene builders, builds SPLASH, runs frames,
+// takes typed input and prints the screen as text.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public class Game
+    {
+        public const float FRAME = 1f / 30f;
+
+        public string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+        // A fresh start: every object of an earlier run is dropped, SPLASH is built and the main menu loads.
+        public static Game Boot()
+        {
+            PlayerLoop.Reset();
+            Scenes.Register();
+            var game = new Game();
+            Scenes.Splash();
+            game.RunUntil(() => game.Scene == "MAIN_MENU" && !MonoSingleton<BlackFadeManager>.Instance.Pause && !MonoSingleton<BlackFadeManager>.Instance.BlackFadeActive, 60f);
+            return game;
+        }
+
+        public void Frame() { PlayerLoop.Frame(FRAME); }
+
+        public void Run(float seconds)
+        {
+            for (float t = 0; t < seconds && !Application.isQuitting; t += FRAME) Frame();
+        }
+
+        // Runs frames until the condition holds, or the time is up; says which.
+        public bool RunUntil(Func<bool> done, float seconds)
+        {
+            for (float t = 0; t < seconds && !Application.isQuitting; t += FRAME)
+            {
+                if (done()) return true;
+                Frame();
+            }
+            return done();
+        }
+
+        // A click on the active UI button of that name.
+        public bool Click(string name)
+        {
+            Button button = UnityEngine.Object.FindObjectsOfType<Button>().LastOrDefault(b => b.name == name);
+            bool clicked = button != null && button.Click();
+            Frame();
+            return clicked;
+        }
+
+        // A click at a world object: the mouse goes to it and the left button goes down.
+        public bool Point(string name)
+        {
+            GameObject target = PlayerLoop.AllObjects.LastOrDefault(g => g.activeInHierarchy && g.name == name && g.GetComponent<Collider2D>() != null);
+            Camera camera = Camera.main;
+            if (target == null || camera == null) return false;
+            Input.mousePosition = camera.WorldToScreenPoint(target.transform.position);
+            Frame();
+            Input.Press("Mouse0");
+            Frame();
+            return true;
+        }
+
+        public void Press(string key)
+        {
+            Input.Press(Enum.TryParse(key, out KeyCode code) ? code.ToString() : key);
+            Frame();
+        }
+
+        // The scene's name and each visible text, with the buttons that can be clicked.
+        public string Screen()
+        {
+            var sb = new StringBuilder("== " + Scene + " ==\n");
+            foreach (GameObject go in PlayerLoop.AllObjects.Where(g => g.activeInHierarchy))
+            {
+                foreach (Text text in go.GetComponents<Text>())
+                    if (text.enabled && text.color.a > 0.01f && !string.IsNullOrWhiteSpace(text.text)) sb.Append(go.name).Append(": ").Append(text.text.Replace("\n", " / ")).Append('\n');
+                Button button = go.GetComponent<Button>();
+                if (button != null && button.enabled && button.interactable) sb.Append("[").Append(go.name).Append("]\n");
+            }
+            return sb.ToString();
+        }
+
+        // One command; false when it is not known.
+        public bool Execute(string line, TextWriter output)
+        {
+            string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return true;
+            string arg = words.Length > 1 ? words[1].Trim() : "";
+            switch (words[0])
+            {
+                case "wait": Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+                case "press": Press(arg); break;
+                case "axis":
+                    string[] a = arg.Split(' ');
+                    Input.SetAxis(a[0], float.Parse(a[1], CultureInfo.InvariantCulture));
+                    Frame();
+                    break;
+                case "click": if (!Click(arg)) output.WriteLine("no button " + arg); break;
+                case "point": if (!Point(arg)) output.WriteLine("no object " + arg); break;
+                case "screen": output.Write(Screen()); break;
+                case "quit": Application.Quit(); break;
+                default: return false;
+            }
+            return true;
+        }
+
+        public void Play(TextReader input, TextWriter output)
+        {
+            PlayerLoop.ExceptionThrown += e => output.WriteLine("! " + e.GetType().Name + ": " + e.Message);
+            Social.ProgressReported += (id, progress) => output.WriteLine("achievement " + id + " " + progress);
+            string line;
+            while (!Application.isQuitting && (line = input.ReadLine()) != null)
+                if (!Execute(line, output)) output.WriteLine("commands: wait S | press KEY | axis NAME V | click NAME | point NAME | screen | quit");
+        }
+    }
+}

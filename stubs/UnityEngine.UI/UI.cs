@@ -1,0 +1,285 @@
+// Stand-in for Unity's UI (UnityEngine.UI, UnityEngine.EventSystems, UnityEngine.Events):
+// the components the game's screens use, holding their state. Nothing is drawn: the start prints
+// the visible texts, and clicks reach a Button through its onClick.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Events
+{
+    public abstract class UnityEventBase
+    {
+        internal abstract UnityEventBase CopyFor(Dictionary<object, object> map);
+
+        // A listener bound to an object of a copied tree is bound to its copy, as Unity's persistent calls are.
+        internal static D Rebind<D>(D d, Dictionary<object, object> map) where D : Delegate
+        {
+            return d.Target is Object o && map.TryGetValue(o, out object copy) ? (D)Delegate.CreateDelegate(typeof(D), copy, d.Method) : d;
+        }
+    }
+
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> m_Calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) { m_Calls.Add(call); }
+        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
+        public void RemoveAllListeners() { m_Calls.Clear(); }
+        public int GetPersistentEventCount() { return m_Calls.Count; }
+        public void Invoke() { foreach (UnityAction call in m_Calls.ToList()) call(); }
+        internal override UnityEventBase CopyFor(Dictionary<object, object> map)
+        {
+            var copy = (UnityEvent)Activator.CreateInstance(GetType());
+            copy.m_Calls.AddRange(m_Calls.Select(c => Rebind(c, map)));
+            return copy;
+        }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
+        public void RemoveAllListeners() { m_Calls.Clear(); }
+        public void Invoke(T0 arg) { foreach (UnityAction<T0> call in m_Calls.ToList()) call(arg); }
+        internal override UnityEventBase CopyFor(Dictionary<object, object> map)
+        {
+            var copy = (UnityEvent<T0>)Activator.CreateInstance(GetType());
+            copy.m_Calls.AddRange(m_Calls.Select(c => Rebind(c, map)));
+            return copy;
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode;
+        public int sortingOrder;
+        public string sortingLayerName = "Default";
+        public Camera worldCamera;
+        public static void ForceUpdateCanvases() { }
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1f;
+        public bool interactable = true, blocksRaycasts = true;
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class UIBehaviour : MonoBehaviour { }
+
+    public class BaseEventData { }
+    public class PointerEventData : BaseEventData { public Vector2 position; public GameObject pointerEnter; }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+
+    public class EventSystem : UIBehaviour
+    {
+        static readonly List<EventSystem> s_Systems = new List<EventSystem>();
+        public static EventSystem current { get { return s_Systems.LastOrDefault(); } }
+
+        public GameObject currentSelectedGameObject { get; private set; }
+        public GameObject firstSelectedGameObject;
+
+        // Screens are not laid out here: the pointer is over a UI object only while the start clicks one.
+        public static GameObject PointerOver;
+        public bool IsPointerOverGameObject() { return PointerOver != null; }
+        public bool IsPointerOverGameObject(int pointerId) { return PointerOver != null; }
+        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+
+        void OnEnable() { s_Systems.Add(this); }
+        void OnDisable() { s_Systems.Remove(this); }
+    }
+
+    public class StandaloneInputModule : UIBehaviour { }
+}
+
+namespace UnityEngine.UI
+{
+    using UnityEngine.Events;
+    using UnityEngine.EventSystems;
+
+    public abstract class Graphic : UIBehaviour
+    {
+        public Color color = Color.white;
+        public bool raycastTarget = true;
+        public Material material;
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color.a = alpha; }
+    }
+
+    public abstract class MaskableGraphic : Graphic { }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+        public Sprite sprite;
+        public Sprite overrideSprite;
+        public Type type;
+        public FillMethod fillMethod;
+        public float fillAmount = 1f;
+        public bool preserveAspect;
+        public void SetNativeSize() { }
+    }
+
+    public class RawImage : MaskableGraphic { public Texture texture; }
+
+    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public class Font : Object { }
+
+    public class Text : MaskableGraphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+        public FontStyle fontStyle;
+        public Font font;
+        public TextAnchor alignment;
+        public bool supportRichText = true;
+        public bool resizeTextForBestFit;
+        // A plain measure: ten units a character, one line a row of fontSize.
+        public float preferredWidth { get { return (text ?? "").Split('\n').Max(l => l.Length) * fontSize * 0.5f; } }
+        public float preferredHeight { get { return (text ?? "").Split('\n').Length * fontSize; } }
+    }
+
+    public class Outline : UIBehaviour { public Color effectColor; }
+    public class Shadow : UIBehaviour { public Color effectColor; }
+    public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
+
+    [Serializable]
+    public struct ColorBlock
+    {
+        public Color normalColor, highlightedColor, pressedColor, selectedColor, disabledColor;
+        public float colorMultiplier, fadeDuration;
+        public static ColorBlock defaultColorBlock
+        {
+            get { return new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.white, selectedColor = Color.white, disabledColor = Color.grey, colorMultiplier = 1, fadeDuration = 0.1f }; }
+        }
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable = true;
+        public ColorBlock colors = ColorBlock.defaultColorBlock;
+        public Graphic targetGraphic;
+        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
+        public void Select() { EventSystem.current?.SetSelectedGameObject(gameObject); }
+        public bool IsInteractable() { return interactable; }
+    }
+
+    public class Button : Selectable
+    {
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        // A click, as the pointer's: only on an active, interactable button.
+        public bool Click()
+        {
+            if (!isActiveAndEnabled || !interactable) return false;
+            EventSystem.PointerOver = gameObject;
+            try { onClick.Invoke(); } finally { EventSystem.PointerOver = null; }
+            return true;
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable] public class SliderEvent : UnityEvent<float> { }
+        public float minValue = 0f, maxValue = 1f;
+        public bool wholeNumbers;
+        public SliderEvent onValueChanged = new SliderEvent();
+        float m_Value;
+        public float value
+        {
+            get { return m_Value; }
+            set
+            {
+                float v = Mathf.Clamp(wholeNumbers ? Mathf.Round(value) : value, minValue, maxValue);
+                if (v == m_Value) return;
+                m_Value = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+    }
+
+    public class Toggle : Selectable
+    {
+        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        bool m_IsOn;
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
+        }
+    }
+
+    public class Dropdown : Selectable
+    {
+        [Serializable] public class OptionData { public string text; public OptionData() { } public OptionData(string text) { this.text = text; } }
+        [Serializable] public class DropdownEvent : UnityEvent<int> { }
+        public List<OptionData> options = new List<OptionData>();
+        public DropdownEvent onValueChanged = new DropdownEvent();
+        int m_Value;
+        public int value
+        {
+            get { return m_Value; }
+            set { if (m_Value == value) return; m_Value = value; onValueChanged.Invoke(value); }
+        }
+        public void AddOptions(List<string> labels) { options.AddRange(labels.Select(l => new OptionData(l))); }
+        public void ClearOptions() { options.Clear(); }
+        public void RefreshShownValue() { }
+    }
+
+    public class InputField : Selectable
+    {
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        public SubmitEvent onEndEdit = new SubmitEvent();
+        public SubmitEvent onValueChanged = new SubmitEvent();
+        public Text textComponent;
+        string m_Text = "";
+        public string text
+        {
+            get { return m_Text; }
+            set { m_Text = value ?? ""; if (textComponent != null) textComponent.text = m_Text; onValueChanged.Invoke(m_Text); }
+        }
+    }
+
+    public class ScrollRect : UIBehaviour { public RectTransform content; public float verticalNormalizedPosition; }
+
+    public class ContentSizeFitter : UIBehaviour
+    {
+        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        public FitMode horizontalFit, verticalFit;
+    }
+
+    public class CanvasScaler : UIBehaviour { public Vector2 referenceResolution; }
+    public class GraphicRaycaster : UIBehaviour { }
+    public class LayoutElement : UIBehaviour { public float preferredWidth, preferredHeight; }
+    public class HorizontalLayoutGroup : UIBehaviour { public float spacing; }
+    public class VerticalLayoutGroup : UIBehaviour { public float spacing; }
+
+    public static class LayoutRebuilder
+    {
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
+    }
+}
+
+namespace UnityEngine
+{
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+}
