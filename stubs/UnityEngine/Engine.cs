@@ -222,7 +222,7 @@ namespace UnityEngine
         // The enabled colliders under a point, the nearest to the camera (the smallest z) first.
         internal static IEnumerable<Collider2D> Under(Vector2 point, int layerMask)
         {
-            return PlayerLoop.Objects.Where(g => g.activeInHierarchy && (layerMask & 1 << g.layer) != 0 && g.layer != 2)
+            return PlayerLoop.Objects.Where(g => (layerMask & 1 << g.layer) != 0 && g.layer != 2 && g.m_Components.Any(c => c is Collider2D) && g.activeInHierarchy)
                              .SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled && c.Contains(point))
                              .OrderBy(c => c.transform.position.z).ToList();
         }

@@ -58,7 +58,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return PlayerLoop.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components).OfType<T>().ToArray();
+            return PlayerLoop.Objects.SelectMany(g => g.m_Components).OfType<T>().Where(c => ((Component)(Object)c).gameObject.activeInHierarchy).ToArray();
         }
 
         // Instantiate: a deep copy of a game object's tree, with references inside the tree pointing at the copies.
