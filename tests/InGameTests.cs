@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -7,14 +8,16 @@ namespace Tests
 {
     public class InGameTests
     {
-        // A new game, as the main menu's new game and its mode selector do, up to the door opening.
-        static Game Day()
+        // A new game, as the main menu's new game and its mode selector do, on that day; the door opens.
+        static Game Day(int level = 0, int seconds = 0)
         {
             LanguageManager.m_LanguagesLoaded = false;
             Game game = Start.Boot();
             MonoSingleton<SaveLoadData>.Instance.ContinueGame();
             MonoSingleton<SaveLoadData>.Instance.SavedGame.Options.m_TextModeIndex = (int)DialogueManager.eTextModes.AUTOMATIC;
+            MonoSingleton<LevelManager>.Instance.LevelToLoad = level;
             MonoSingleton<LevelManager>.Instance.LoadValues();
+            if (seconds > 0) MonoSingleton<LevelManager>.Instance.CurrentLevel.m_DayTime = seconds;
             MonoSingleton<LoadManager>.Instance.StartDay();
             return game;
         }
@@ -24,11 +27,15 @@ namespace Tests
             return game.RunUntil(() => MonoSingleton<LevelManager>.Instance.enabled && !MonoSingleton<CanvasManager>.Instance.DoingFade, 60);
         }
 
-        // A customer alone in the queue, waiting.
+        static SessionStatData Stats { get { return MonoSingleton<StatManager>.Instance.SessionStats; } }
+
+        static IState State(Customer customer) { return customer.Controller.GetStateMachine().CurrentState; }
+
+        // A customer alone in the queue, waiting, the first that the player sees.
         static Customer Waiting(System.Func<Customer, bool> which = null)
         {
             return MonoSingleton<GameManager>.Instance.PositionQueue.SelectMany(p => p.Customers)
-                .FirstOrDefault(c => c.CustomerType == Customer.eCustomerType.SINGLE && c.Controller.GetStateMachine().CurrentState is CustomerIdleState && (which == null || which(c)));
+                .FirstOrDefault(c => c.CustomerType == Customer.eCustomerType.SINGLE && State(c) is CustomerIdleState && (which == null || which(c)));
         }
 
         static bool Shows(Game game, string text, float seconds = 10)
@@ -36,10 +43,25 @@ namespace Tests
             return game.RunUntil(() => game.Screen().Contains(text), seconds);
         }
 
-        // A click on a button as soon as it shows, once the last click's cooldown is over.
+        // A click on a button once it shows and the screen has settled: the last click's cooldown over,
+        // nothing sliding in or out, no document on its way.
         static bool Click(Game game, string button)
         {
-            return Shows(game, "[" + button + "]") && game.RunUntil(() => false, InputManager.COOLDOWN_TIME + 0.1f) | game.Click(button);
+            return Shows(game, "[" + button + "]") && game.RunUntil(() => false, InputManager.COOLDOWN_TIME + 0.1f) | true
+                && game.RunUntil(() => !MonoSingleton<CanvasManager>.Instance.DoingFade && !MonoSingleton<CanvasManager>.Instance.FadeBribery && !MonoSingleton<InputManager>.Instance.SendingDocs, 10)
+                && game.Click(button);
+        }
+
+        // A look at a document, once the last thought is over.
+        static bool Check(Game game, string button)
+        {
+            return game.RunUntil(() => !MonoSingleton<DialogueManager>.Instance.IsActiveDialogueUI, 10) && Click(game, button);
+        }
+
+        static bool Select(Game game, Customer customer)
+        {
+            return game.RunUntil(() => MonoSingleton<GameManager>.Instance.SelectedCustomer == null && !MonoSingleton<CanvasManager>.Instance.DoingFade, 10)
+                && game.Point(customer.name) && game.RunUntil(() => MonoSingleton<GameManager>.Instance.SelectedCustomer == customer, 5);
         }
 
         [Fact]
@@ -57,9 +79,191 @@ namespace Tests
             Assert.True(Click(game, "Enter"));
             Assert.True(Shows(game, "Warren: Go ahead, come in."));
 
-            Assert.True(game.RunUntil(() => customer.transform.position == MonoSingleton<GameManager>.Instance.EnterFinishPos.position, 20));
-            Assert.Equal(1u, MonoSingleton<StatManager>.Instance.SessionStats.SessionAllowedPeople);
-            Assert.Equal(money, MonoSingleton<StatManager>.Instance.SessionStats.SessionPeopleMoney);
+            Assert.True(game.RunUntil(() => customer.transform.position == MonoSingleton<GameManager>.Instance.EnterFinishPos.position, 60));
+            Assert.Equal(1u, Stats.SessionAllowedPeople);
+            Assert.Equal(money, Stats.SessionPeopleMoney);
+        }
+
+        [Fact]
+        public void TheQueueLivesOnItsOwn()
+        {
+            Random.InitState(1);
+            Game game = Day(1);
+            Assert.True(Opened(game));
+            var seen = new HashSet<string>();
+            Animator car = MonoSingleton<CarManager>.Instance.GetComponent<Animator>();
+
+            game.RunUntil(() =>
+            {
+                foreach (Customer c in MonoSingleton<GameManager>.Instance.m_ActiveCustomers) seen.Add(State(c)?.GetType().Name + " " + c.CustomerType);
+                if (car.GetCurrentAnimatorStateInfo(0).IsName("MoveWS")) seen.Add("car");
+                return false;
+            }, 200);
+
+            Assert.Contains("CustomerEnterQueueState SINGLE", seen);
+            Assert.Contains("CustomerIdleState COUPLE", seen);
+            Assert.Contains("CustomerIdleState GROUP", seen);
+            Assert.Contains("CustomerTauntState SINGLE", seen);
+            Assert.Contains("CustomerLeaveState SINGLE", seen);
+            Assert.Contains("CustomerFightVSEnemy FIGHT", seen);
+            Assert.Contains("car", seen);
+            Assert.True(Stats.SessionLeftPeople > 0);
+            Assert.True(Stats.SessionQueueFights > 0);
+        }
+
+        [Fact]
+        public void TheDocumentsComeToTheClipboard()
+        {
+            Random.InitState(2);
+            Game game = Day(22);
+            Assert.True(Opened(game));
+            Customer customer = Waiting(c => !c.HasBribery && !c.BadTicket && !c.BadStudentCard);
+            ScriptableObjectCustomer data = customer.Controller.ScriptableCustomer;
+
+            Assert.True(Select(game, customer));
+            Assert.True(Click(game, "Documents"));
+            Assert.True(Shows(game, "IdName: " + data.m_NameId));
+            Assert.Contains("TicketLabel: Night 4", game.Screen());
+            Assert.Contains("StudentSurname: " + data.m_SecondNameId, game.Screen());
+            Assert.True(Check(game, "IdPhoto"));
+            Assert.True(Shows(game, customer.FakePhoto ? "Thought: That picture isn't this person." : "Thought: The picture matches."));
+            Assert.True(Check(game, "IdData"));
+            Assert.True(Shows(game, customer.FakeID ? "Thought: This ID is a fake." : customer.BadAge && !customer.FakePhoto ? "Thought: By that date, they're not twenty-one." : "Thought: The date checks out: old enough."));
+            Assert.True(Click(game, "BeatIt"));
+
+            Assert.True(game.RunUntil(() => Waiting(c => c.HasBribery) != null, 200));
+            Customer briber = Waiting(c => c.HasBribery);
+            Assert.True(Select(game, briber));
+            Assert.True(Click(game, "Documents"));
+            Assert.True(Check(game, "Money"));
+            Assert.True(Shows(game, "Thought: They're offering me " + briber.Bribery + " dollars to get in."));
+        }
+
+        [Fact]
+        public void WarrenLetsInTurnsAwayMediatesAndHits()
+        {
+            Random.InitState(3);
+            Game game = Day(1);
+            Assert.True(Opened(game));
+
+            Assert.True(game.RunUntil(() => Waiting(c => !c.CorrectConditions()) != null, 100));
+            Customer unwanted = Waiting(c => !c.CorrectConditions());
+            Assert.True(Select(game, unwanted));
+            Assert.True(Click(game, "Enter"));
+            Assert.True(game.RunUntil(() => State(unwanted) is CustomerEnterDiscoState, 5));
+
+            Customer calm = Waiting(c => !c.Angry);
+            Assert.True(Select(game, calm));
+            Assert.True(Click(game, "Mediate"));
+            Assert.True(Shows(game, "Warren: You wait calmly here."));
+            Assert.True(Click(game, "BeatIt"));
+            Assert.True(Shows(game, "Warren: You're not getting in tonight."));
+            Assert.True(game.RunUntil(() => State(calm) is CustomerLeaveState, 5));
+
+            Customer hit = Waiting();
+            Assert.True(Select(game, hit));
+            Assert.True(Click(game, "Hit"));
+            Assert.True(game.RunUntil(() => State(hit) is CustomerDeactivateState || State(hit) is CustomerEnterQueueState, 10));
+
+            Assert.Equal(1u, Stats.SessionAllowedPeople);
+            Assert.Equal(1u, Stats.SessionStoppedPeople);
+            Assert.Equal(1u, Stats.SessionHitPeople);
+            Assert.True(Stats.SessionPenaltyMoney >= 20);
+            Assert.Equal(20u, Stats.SessionFineMoney);
+        }
+
+        // A customer who has made up their mind to fight: when their patience runs out, they come at Warren and hit him.
+        [Fact]
+        public void ACustomerOutOfPatienceFightsWarren()
+        {
+            Game game = Day(1);
+            Assert.True(Opened(game));
+            Customer customer = Waiting(c => c.Constitution != Customer.eConstitution.FAT && !c.Armed);
+            customer.NextAction = CustomerStateMachine.eAction.FIGTH_AGAINST_PLAYER;
+            customer.CurrentPatience = -1;
+
+            Assert.True(game.RunUntil(() => State(customer) is CustomerFightVSPlayer && MonoSingleton<GameManager>.Instance.SelectedCustomer == customer, 5));
+            Assert.True(Shows(game, "Customer: I'm gonna smash your face!"));
+            Assert.True(game.RunUntil(() => Stats.SessionFightVSPlayer == 1, 20));
+            Assert.Equal(1u, Stats.SessionHitByPeople);
+            Assert.Equal(30u, Stats.SessionHospitalMoney);
+        }
+
+        [Fact]
+        public void TheClipboardShowsTheRulesAndTheVips()
+        {
+            Game game = Day(4);
+            Assert.True(Opened(game));
+
+            Assert.True(Click(game, "Clipboard"));
+            Assert.True(Click(game, "RulesTab"));
+            Assert.True(Shows(game, "RuleOfTheDay1: No punks tonight."));
+            Assert.True(Click(game, "RulesNext"));
+            Assert.True(Shows(game, "Rule1: Nobody under 21."));
+            Assert.True(Click(game, "VipTab"));
+            Assert.True(Shows(game, "Vip1: " + MonoSingleton<LevelManager>.Instance.CurrentLevel.m_VIPList[0]));
+        }
+
+        [Fact]
+        public void TheDayPausesAndQuitsToTheMainMenu()
+        {
+            Game game = Day();
+            Assert.True(Opened(game));
+
+            game.Press("P");
+            float time = MonoSingleton<LevelManager>.Instance.CurrentTime;
+            game.Run(2);
+            Assert.Equal(time, MonoSingleton<LevelManager>.Instance.CurrentTime);
+            game.Press("P");
+            game.Run(1);
+            Assert.True(MonoSingleton<LevelManager>.Instance.CurrentTime > time);
+
+            game.Press("Escape");
+            Assert.True(game.RunUntil(() => Time.timeScale == 0, 5));
+            time = MonoSingleton<LevelManager>.Instance.CurrentTime;
+            Assert.True(Click(game, "Options"));
+            Assert.True(Shows(game, "TextMode: Automatic"));
+            game.Run(2);
+            Assert.Equal(time, MonoSingleton<LevelManager>.Instance.CurrentTime);
+            Assert.True(Click(game, "OptionsBack"));
+            Assert.True(Click(game, "Quit"));
+            Assert.True(Shows(game, "QuitQuestion: Quit to the main menu? Tonight will be lost."));
+            Assert.True(Click(game, "QuitYes"));
+            Assert.True(game.RunUntil(() => MonoSingleton<LoadManager>.Instance.CurrentScene == LoadManager.eScene.MAIN_MENU, 5));
+        }
+
+        [Theory]
+        [InlineData(false, LoadManager.eScene.SUMMARY)]
+        [InlineData(true, LoadManager.eScene.CINEMATIC)]
+        public void TheClockEndsTheDay(bool endCinematic, LoadManager.eScene next)
+        {
+            Game game = Day(0, 40);
+            MonoSingleton<LevelManager>.Instance.CurrentLevel.m_EndCinematic = endCinematic;
+            Assert.True(Opened(game));
+            Customer customer = Waiting(c => c.CorrectConditions());
+            Assert.True(Select(game, customer));
+            Assert.True(Click(game, "Enter"));
+
+            Assert.True(Shows(game, "Donnie: Rough night, Warren. Do better tomorrow.", 60));
+            Assert.True(game.RunUntil(() => MonoSingleton<LoadManager>.Instance.CurrentScene == next, 20));
+            Assert.Equal(CinematicManager.eGameOver.NONE, MonoSingleton<LoadManager>.Instance.GameOver);
+            Assert.Equal(1u, Stats.SessionAllowedPeople);
+            Assert.Equal(100 / MonoSingleton<LevelManager>.Instance.CurrentLevel.m_Capacity, Stats.Day.Capacity);
+        }
+
+        // RulesManager: a night of hits and nobody in loses money; Donnie says why, and the game over follows.
+        [Fact]
+        public void ANightOfFinesIsGameOver()
+        {
+            Game game = Day(1, 40);
+            Assert.True(Opened(game));
+            Customer customer = Waiting();
+            Assert.True(Select(game, customer));
+            Assert.True(Click(game, "Hit"));
+
+            Assert.True(Shows(game, "Donnie: Almost nobody got in tonight, Warren. You're out.", 60));
+            Assert.Equal(CinematicManager.eGameOver.AGRESSIVE, MonoSingleton<LoadManager>.Instance.GameOver);
+            Assert.True(game.RunUntil(() => MonoSingleton<LoadManager>.Instance.CurrentScene == LoadManager.eScene.CINEMATIC, 20));
         }
     }
 }

@@ -148,6 +148,7 @@ namespace UnityEngine
             s_ToDestroy.Clear();
             Coroutine.Clear();
             SceneManagement.SceneManager.Clear();
+            Time.timeScale = 1f;
             LastException = null;
         }
 

@@ -147,6 +147,9 @@ public class CustomerIdleState : CustomerState
                                     }
                                     m_Customer.Controller.GetStateMachine().ChangeState(m_Customer.Controller, new CustomerTauntState());
                                     break;
+                                case CustomerStateMachine.eAction.FIGTH_AGAINST_PLAYER:
+                                    m_Customer.Controller.GetStateMachine().ChangeState(m_Customer.Controller, new CustomerFightVSPlayer());
+                                    break;
                                 case CustomerStateMachine.eAction.COUNT:
                                     break;
                             }
