@@ -137,6 +137,8 @@ namespace Tests
             Assert.True(Click(game, "Documents"));
             Assert.True(Check(game, "Money"));
             Assert.True(Shows(game, "Thought: They're offering me " + briber.Bribery + " dollars to get in."));
+            game.Press("Mouse1");
+            Assert.True(game.RunUntil(() => MonoSingleton<GameManager>.Instance.SelectedCustomer == null && !game.Screen().Contains("[Enter]"), 10));
         }
 
         [Fact]
