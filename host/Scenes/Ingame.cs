@@ -21,7 +21,7 @@ namespace Host
 
             Root("EventSystem").AddComponent<EventSystem>().gameObject.AddComponent<StandaloneInputModule>();
 
-            // ---- Prefabs: the six bodies, a customer, Warren in the street, the street's backgrounds
+            // ---- Prefabs: the six bodies, a customer, Warren in the street
             GameObject[] bodies = Many(6, i => Street.Body(Street.Bodies[i]));
             GameObject customerPrefab = Prefab("Customer");
             customerPrefab.layer = LayerMask.NameToLayer("Customer");
@@ -106,9 +106,8 @@ namespace Host
             canvas.m_ButtonsContainerPositionOutCanvas = Street.Place(Go("ActionButtonsOut", c, true), -600, -300);
             canvas.m_ButtonsImageAtRight = Street.Place(Go("CustomerFrame", c, true), 600, 0);
             canvas.m_ButtonsImageAtRightPositionOutCanvas = Street.Place(Go("CustomerFrameOut", c, true), 1400, 0);
-            canvas.m_DialogueGroupOfButtons = canvas.m_ButtonsContainer;
 
-            // Clipboard and the documents
+            // The clipboard (its pages and documents are built with the managers) and its button
             GameObject clipboardGo = Go("ClipboardPanel", c, true);
             Clipboard clipboard = clipboardGo.AddComponent<Clipboard>();
             canvas.m_Clipboard = clipboard;
@@ -215,7 +214,6 @@ namespace Host
 
             foreach (GameObject root in roots) root.SetActive(true);
         }
-
     }
 
     // The INGAME builder's parts.
