@@ -1,15 +1,12 @@
 using System.Collections;
-using UnityEngine;
 
-public class SpecialGhost : Special
+// A ghost only Warren sees: the VIP's flow, with the ghost shown until the GHOST token of the dialogue
+public class SpecialGhost : SpecialVIP
 {
     public override IEnumerator OnSelect()
     {
-        InputManager.Instance.Locked();
-        CanvasManager.Instance.SetActiveButtons(false);
         if (!Selected)
         {
-            Selected = true;
             // Solo Warren ve al fantasma: el token GHOST del dialogo lo deshace (DialogueManager.Ghost)
             CustomerUI customerUI = CameraManager.Instance.customerAloneLeftUI;
             customerUI.CurrentCustomer.gameObject.SetActive(false);
@@ -33,61 +30,7 @@ public class SpecialGhost : Special
             AudioManager.Instance.StartCoroutine(AudioManager.Instance.PlayHeadacheSound());
             CameraManager.Instance.m_PlayerAnimator.SetBool("headache", true);
             CameraManager.Instance.m_PlayerLipsAnimator.SetBool("headache", true);
-            yield return m_Customer.StartCoroutine(DialogueManager.Instance.StartDialogue(m_Event, CustomerState.Action.COUNT));
         }
-        CanvasManager.Instance.SetActiveButtons(true);
-    }
-
-    public override IEnumerator OnEnterClick()
-    {
-        CanvasManager.Instance.SetActiveButtons(false);
-        AddToTimeLine(CustomerState.Action.IN, m_Event.OnEnter);
-        yield return m_Customer.StartCoroutine(DialogueManager.Instance.StartDialogue(m_Event, CustomerState.Action.IN));
-        m_Customer.Controller.GetStateMachine().ChangeState(m_Customer.Controller, new CustomerEnterDiscoState());
-        GameManager.Instance.SetSelectedCustomer(null, true);
-    }
-
-    public override IEnumerator OnExitClick()
-    {
-        CanvasManager.Instance.SetActiveButtons(false);
-        AddToTimeLine(CustomerState.Action.OUT, m_Event.OnExit);
-        yield return m_Customer.StartCoroutine(DialogueManager.Instance.StartDialogue(m_Event, CustomerState.Action.OUT));
-        m_Customer.Controller.GetStateMachine().ChangeState(m_Customer.Controller, new CustomerLeaveState());
-        GameManager.Instance.SetSelectedCustomer(null, true);
-    }
-
-    public override IEnumerator OnMediate()
-    {
-        CanvasManager.Instance.SetActiveButtons(false);
-        yield return m_Customer.StartCoroutine(DialogueManager.Instance.StartDialogue(m_Event, CustomerState.Action.MEDIATE));
-        CanvasManager.Instance.SetActiveButtons(true);
-    }
-
-    public override IEnumerator OnDoc()
-    {
-        CanvasManager.Instance.SetActiveButtons(false);
-        yield return m_Customer.StartCoroutine(DialogueManager.Instance.StartDialogue(m_Event, CustomerState.Action.DOC));
-        if (m_Event.Doc)
-        {
-            m_Customer.StartCoroutine(m_Customer.SendDocument());
-        }
-        CanvasManager.Instance.SetActiveButtons(true);
-    }
-
-    public override IEnumerator OnHit()
-    {
-        CanvasManager.Instance.SetActiveButtons(false);
-        yield return m_Customer.StartCoroutine(DialogueManager.Instance.StartDialogue(m_Event, CustomerState.Action.HIT));
-        yield return GameManager.Instance.StartCoroutine(((CustomerState)m_Customer.Controller.GetStateMachine().CurrentState).AnimationGetHit());
-        m_Customer.Controller.GetStateMachine().ChangeState(m_Customer.Controller, new CustomerHitLeaveState());
-        GameManager.Instance.SetSelectedCustomer(null, true);
-        AddToTimeLine(CustomerState.Action.HIT, m_Event.OnHit);
-        InputManager.Instance.hitflag = false;
-    }
-
-    public override IEnumerator OptionSelected(int option)
-    {
-        Debug.Log("NO ESTA IMPLEMENTADO TODAVIA");
-        yield return null;
+        yield return m_Customer.StartCoroutine(base.OnSelect());
     }
 }
