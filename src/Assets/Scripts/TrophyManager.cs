@@ -87,7 +87,7 @@ public class TrophyManager : MonoSingleton<TrophyManager>
                 break;
 
             case eTrophy.TOUGH_GUY:
-                if (amount >= MASSIVE_PARTY_PEOPLE)
+                if (amount >= OUT)
                 {
                     GainTrophy(trophyID);
                 }
