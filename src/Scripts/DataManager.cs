@@ -52,7 +52,7 @@ public class SaveLoadData : MonoSingleton<SaveLoadData>
   public IEnumerator LoadGame(bool first = false)
   {
     LoadBinaryData();
-    yield return null;
+    yield return new WaitUntil(() => m_SavedGame != null);
     if (first)
       LanguageManager.Instance.SelectLanguage(m_SavedGame.Options.m_Language);
   }
@@ -180,10 +180,7 @@ public class SaveLoadData : MonoSingleton<SaveLoadData>
   private IEnumerator ResetBinaryData()
   {
     yield return StartCoroutine(DeleteGameData());
-		m_SavedGame = new SavedGame();
-    m_SavedGame.SetDefaultResolution();
-    m_SavedGame.SetDefaultQuality();
-		StartCoroutine(BlackFadeManager.Instance.SavingLogo(false));
+    LoadBinaryData();
 	}
 
   //Delete Binary Data

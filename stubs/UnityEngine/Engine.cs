@@ -156,7 +156,7 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static bool isMobilePlatform { get { return false; } }
         public static int targetFrameRate = 60;
-        public static bool isQuitting { get; private set; }
+        public static bool isQuitting { get; internal set; }
         public static event Action quitting;
         public static void Quit() { isQuitting = true; quitting?.Invoke(); }
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }

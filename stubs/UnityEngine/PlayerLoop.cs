@@ -149,6 +149,7 @@ namespace UnityEngine
             Coroutine.Clear();
             SceneManagement.SceneManager.Clear();
             LastException = null;
+            Application.isQuitting = false;
         }
 
         // All live objects, for the start's screen print.
