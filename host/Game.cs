@@ -68,6 +68,19 @@ namespace Host
             return true;
         }
 
+        // Typing into an input field, or setting a slider, toggle or dropdown, of that name.
+        public bool Type(string name, string value)
+        {
+            GameObject go = PlayerLoop.AllObjects.LastOrDefault(g => g.activeInHierarchy && g.name == name);
+            if (go?.GetComponent<InputField>() is InputField field) field.text = value;
+            else if (go?.GetComponent<Slider>() is Slider slider) slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+            else if (go?.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = value == "1" || value == "true";
+            else if (go?.GetComponent<Dropdown>() is Dropdown dropdown) dropdown.value = int.Parse(value);
+            else return false;
+            Frame();
+            return true;
+        }
+
         public void Press(string key)
         {
             Input.Press(Enum.TryParse(key, out KeyCode code) ? code.ToString() : key);
@@ -104,6 +117,10 @@ namespace Host
                     Frame();
                     break;
                 case "click": if (!Click(arg)) output.WriteLine("no button " + arg); break;
+                case "type":
+                    string[] t = arg.Split(' ', 2);
+                    if (!Type(t[0], t.Length > 1 ? t[1] : "")) output.WriteLine("no field " + t[0]);
+                    break;
                 case "point": if (!Point(arg)) output.WriteLine("no object " + arg); break;
                 case "screen": output.Write(Screen()); break;
                 case "quit": Application.Quit(); break;
@@ -118,7 +135,7 @@ namespace Host
             Social.ProgressReported += (id, progress) => output.WriteLine("achievement " + id + " " + progress);
             string line;
             while (!Application.isQuitting && (line = input.ReadLine()) != null)
-                if (!Execute(line, output)) output.WriteLine("commands: wait S | press KEY | axis NAME V | click NAME | point NAME | screen | quit");
+                if (!Execute(line, output)) output.WriteLine("commands: wait S | press KEY | axis NAME V | click NAME | type NAME VALUE | point NAME | screen | quit");
         }
     }
 }

@@ -50,6 +50,7 @@ namespace Host
             fade.m_FadeBlack = Image("FadeBlack", c);
             fade.m_FadeBlack.color = Color.black;
             fade.m_LoadingText = Text("LoadingText", c);
+            fade.m_LoadingText.gameObject.AddComponent<GetLocalizeText>().m_Key = "LOADING";
             fade.m_ImageAux = Image("ImageAux", c);
             fade.m_BrainAnimation = Image("BrainAnimation", c);
             fade.m_Header = Add<Header>("Header", c);
@@ -57,6 +58,7 @@ namespace Host
             fade.m_Header.DateText = Text("DateText", fade.m_Header.transform);
             fade.m_Header.PlaceText = Text("PlaceText", fade.m_Header.transform);
             fade.m_PauseButton = Button("PauseButton", c).gameObject;
+            fade.m_PauseButton.SetActive(false);
             fade.SavingImage = Animator(Go("SavingImage", c, true), "None");
 
             Frame();
