@@ -598,7 +598,7 @@ public class SummaryManager : MonoSingleton<SummaryManager>
 
     void PayAllCancelButton()
     {
-        if (!m_Payed[(int)Payment.RENT] && !m_Payed[(int)Payment.SUPPORT] && !m_Payed[(int)Payment.GYM] && !m_Payed[(int)Payment.MEDICINE])
+        if (!m_Payed[(int)Payment.RENT] && !m_Payed[(int)Payment.SUPPORT] && !m_Payed[(int)Payment.GYM] && (!m_Payed[(int)Payment.MEDICINE] || MonoSingleton<StatManager>.Instance.MEDICINE_PRICE == 0))
         {
             int totalAmount = MonoSingleton<StatManager>.Instance.RENT_PRICE;
             totalAmount += m_RentDeb;
