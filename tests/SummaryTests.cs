@@ -27,8 +27,7 @@ namespace Tests
                 Assert.Contains("\n" + line + "\n", screen);
 
             game.Click("Next");
-            Assert.True(game.RunUntil(() => MonoSingleton<LoadManager>.Instance.CurrentScene == LoadManager.eScene.INGAME, 5));
-            Assert.Equal(1, MonoSingleton<LevelManager>.Instance.LevelToLoad);
+            NextDayStarts(game, 1);
 
             Start.Boot(Start.DataPath);
             SessionStatData saved = MonoSingleton<SaveLoadData>.Instance.SavedGame.m_SavedDays[0][0];
@@ -72,8 +71,7 @@ namespace Tests
             Assert.Equal((350, ePaymentsType.ALL, ePaymentsType.ALL, false), (saved.Day.Money, saved.Day.Rent, saved.Day.Support, saved.Day.GymPayment));
 
             game.Click("Next");
-            Assert.True(game.RunUntil(() => MonoSingleton<LoadManager>.Instance.CurrentScene == LoadManager.eScene.INGAME, 5));
-            Assert.Equal(4, MonoSingleton<LevelManager>.Instance.LevelToLoad);
+            NextDayStarts(game, 4);
         }
 
         // Day 12 owes the rent of day 8: unpaid medicine or a rent debt still owed ends the game, and the day is not kept.
@@ -119,6 +117,14 @@ namespace Tests
             MonoSingleton<LoadManager>.Instance.GoToScene(LoadManager.eScene.SUMMARY);
             game.RunUntil(() => game.Scene == "SUMMARY", 5);
             game.Frame();
+        }
+
+        // The next level loaded and its day begun: in the club, or first its cinematic.
+        static void NextDayStarts(Game game, int level)
+        {
+            Assert.Equal(level, MonoSingleton<LevelManager>.Instance.LevelToLoad);
+            var scene = MonoSingleton<LevelManager>.Instance.CurrentLevel.m_StartCinematic ? LoadManager.eScene.CINEMATIC : LoadManager.eScene.INGAME;
+            Assert.True(game.RunUntil(() => MonoSingleton<LoadManager>.Instance.CurrentScene == scene, 5));
         }
 
         // Days already played and saved, 300 earned each, the bills of every fourth day paid; the game goes on from the last.
