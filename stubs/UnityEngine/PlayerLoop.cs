@@ -212,7 +212,7 @@ namespace UnityEngine
         internal IEnumerator m_Routine;
         internal string m_Method;
         internal bool m_Done;
-        object m_Wait;
+        internal object m_Wait;
         float m_WaitUntil;
         bool m_EndOfFrame;
         int m_Frame = -1;
@@ -277,6 +277,12 @@ namespace UnityEngine
         }
 
         internal static void Clear() { foreach (Coroutine c in s_All.ToList()) c.Stop(); s_All.Clear(); }
+
+        // What waited on an operation goes on as soon as it is done: after a scene loads, before the scene's Start.
+        internal static void Resume(AsyncOperation op)
+        {
+            foreach (Coroutine c in s_All.ToList()) if (!c.m_Done && c.m_Wait == op) c.Advance();
+        }
 
         internal static void Step(bool endOfFrame)
         {

@@ -48,6 +48,7 @@ namespace UnityEngine.SceneManagement
                 Builders[name]();
                 op.isDone = true;
                 sceneLoaded?.Invoke(s_Active, LoadSceneMode.Single);
+                Coroutine.Resume(op);
             }
         }
     }
