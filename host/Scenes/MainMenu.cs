@@ -100,6 +100,7 @@ namespace Host
 
             // The mode selector (shared by the menu's new game and the load canvas' new branch), and the questions
             ui.ModeSelector = Go("ModeSelector", r, true, false);
+            ui.ModeSelector.AddComponent<MoveSelector>().distance = -40f;
             Label("ChooseMode", ui.ModeSelector.transform, "CHOOSE_MODE");
             ui.KeyAutomatic = Localize(Button("Automatic", ui.ModeSelector.transform, () => ui.ChangeMode(true)), "CHOOSE_MODE_AUTOMATIC").GetComponentInChildren<GetLocalizeText>(true);
             ui.KeyManual = Localize(Button("Manual", ui.ModeSelector.transform, () => ui.ChangeMode(false)), "CHOOSE_MODE_MANUAL").GetComponentInChildren<GetLocalizeText>(true);
@@ -110,12 +111,12 @@ namespace Host
 
             ui.CorruptData = Go("CorruptData", r, true, false);
             Label("CorruptDataText", ui.CorruptData.transform, "CORRUPT_DATA");
-            Localize(Button("CorruptDataOk", ui.CorruptData.transform, () => ui.CorruptDataPopUp(false)), "OK");
+            PopUp(Localize(Button("CorruptDataOk", ui.CorruptData.transform, () => ui.CorruptDataPopUp(false)), "OK"));
 
             ui.ExitQuestion = Go("ExitQuestion", r, true, false);
             Label("ExitQuestionText", ui.ExitQuestion.transform, "EXIT_QUESTION");
-            Localize(Button("ExitYes", ui.ExitQuestion.transform, ui.ExitPopUpYes), "YES");
-            Localize(Button("ExitNo", ui.ExitQuestion.transform, ui.ExitPopUpNo), "NO");
+            PopUp(Localize(Button("ExitYes", ui.ExitQuestion.transform, ui.ExitPopUpYes), "YES"));
+            PopUp(Localize(Button("ExitNo", ui.ExitQuestion.transform, ui.ExitPopUpNo), "NO"));
 
             root.SetActive(true);
         }
@@ -140,20 +141,21 @@ namespace Host
             saved.NewGame = Localize(Button("NewGame", l, saved.CreateNewGame), "NEW_GAME");
             saved.Delete = Localize(Button("Delete", l, saved.DeleteMode), "DELETE");
             saved.Arrow = Go("Arrow", l, true);
+            saved.Arrow.AddComponent<ArrowChoseDay>();
             Animator(Go("ArrowImage", saved.Arrow.transform, true), "Idle");
 
             saved.LoadQuestion = Go("LoadQuestion", l, true);
             Label("LoadQuestionText", saved.LoadQuestion.transform, "LOAD_QUESTION");
             saved.LoadText = Text("LoadQuestionDay", saved.LoadQuestion.transform);
-            saved.YesLoad = Localize(Button("YesLoad", saved.LoadQuestion.transform), "YES");
-            Localize(Button("NoLoad", saved.LoadQuestion.transform, saved.NOLoad), "NO");
+            saved.YesLoad = PopUp(Localize(Button("YesLoad", saved.LoadQuestion.transform), "YES"));
+            PopUp(Localize(Button("NoLoad", saved.LoadQuestion.transform, saved.NOLoad), "NO"));
             saved.DeleteQuestion = Go("DeleteQuestion", l, true);
             Label("DeleteQuestionText", saved.DeleteQuestion.transform, "DELETE_QUESTION");
-            saved.YesDelete = Localize(Button("YesDelete", saved.DeleteQuestion.transform), "YES");
-            Localize(Button("NoDelete", saved.DeleteQuestion.transform, saved.NODelete), "NO");
+            saved.YesDelete = PopUp(Localize(Button("YesDelete", saved.DeleteQuestion.transform), "YES"));
+            PopUp(Localize(Button("NoDelete", saved.DeleteQuestion.transform, saved.NODelete), "NO"));
             saved.ConfirmDialogue = Go("BranchLimit", l, true);
             Label("BranchLimitText", saved.ConfirmDialogue.transform, "BRANCH_LIMIT");
-            Localize(Button("BranchLimitOk", saved.ConfirmDialogue.transform, saved.ConfirmClick), "OK");
+            PopUp(Localize(Button("BranchLimitOk", saved.ConfirmDialogue.transform, saved.ConfirmClick), "OK"));
             return canvas;
         }
 
@@ -205,6 +207,13 @@ namespace Host
         {
             Button b = Localize(Button(name, parent, onClick), key);
             Place(b.gameObject, 0, y);
+            return b;
+        }
+
+        // A question's button, scaled up for the touch screen.
+        static Button PopUp(Button b)
+        {
+            b.gameObject.AddComponent<ButtonPopUp>();
             return b;
         }
 
