@@ -36,10 +36,11 @@ namespace UnityEngine
         Mouse0, Mouse1, Mouse2
     }
 
-    // Input as the start sets it for the coming frame: a press is down for one frame, an axis keeps its value.
+    // Input as the start sets it for the coming frame: a press is down for one frame, a hold is down from the
+    // coming frame and held until released, an axis keeps its value.
     public static class Input
     {
-        static readonly HashSet<string> s_Queued = new HashSet<string>(), s_Down = new HashSet<string>(), s_Held = new HashSet<string>();
+        static readonly HashSet<string> s_Queued = new HashSet<string>(), s_Down = new HashSet<string>(), s_Held = new HashSet<string>(), s_Kept = new HashSet<string>();
         static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition;
@@ -48,6 +49,11 @@ namespace UnityEngine
         public static void Press(string button) { s_Queued.Add(button); }
         public static void Press(KeyCode key) { s_Queued.Add(key.ToString()); }
         public static void SetAxis(string axis, float value) { s_Axes[axis] = value; }
+        public static void Hold(string button, bool held)
+        {
+            if (!held) { s_Kept.Remove(button); s_Held.Remove(button); }
+            else if (s_Kept.Add(button)) s_Queued.Add(button);
+        }
 
         internal static void BeginFrame()
         {
@@ -56,7 +62,7 @@ namespace UnityEngine
             s_Held.UnionWith(s_Queued);
             s_Queued.Clear();
         }
-        internal static void EndFrame() { s_Held.ExceptWith(s_Down); }
+        internal static void EndFrame() { s_Held.ExceptWith(s_Down); s_Held.UnionWith(s_Kept); }
 
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key.ToString()); }
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key.ToString()); }

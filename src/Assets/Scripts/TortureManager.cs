@@ -380,7 +380,7 @@ public class TortureManager: MonoSingleton<TortureManager>
 											//dolor muy muy bajo, de forma que se resume el abanico de intensidades
 											//en tres.
 
-											switch (m_Intensity)
+											switch (m_CountDamage)
 											{
 												case 2:  //Dolor bajo.
 												case 3:  //Dolor muy bajo.

@@ -24,7 +24,7 @@ public class PoliceLineupManager : MonoSingleton<PoliceLineupManager>
         "Customers/SPECIAL/EVENT_18",
         "Customers/MALE/SKINNY/ROCKER/OLD/Customer_0",
         "Customers/SPECIAL/EVENT_MEX1",
-        "Customers/NORMAL/PREPPY/YOUNG/Customer_2",
+        "Customers/MALE/NORMAL/PREPPY/YOUNG/Customer_2",
     };
 
     public Material m_Default;
