@@ -81,6 +81,20 @@ namespace Host
             return true;
         }
 
+        // The left button held over a world object for that time, then released.
+        public bool Hold(string name, float seconds)
+        {
+            GameObject target = PlayerLoop.AllObjects.LastOrDefault(g => g.activeInHierarchy && g.name == name && g.GetComponent<Collider2D>() != null);
+            Camera camera = Camera.main;
+            if (target == null || camera == null) return false;
+            Input.mousePosition = camera.WorldToScreenPoint(target.transform.position);
+            Input.Hold("Mouse0", true);
+            Run(seconds);
+            Input.Hold("Mouse0", false);
+            Frame();
+            return true;
+        }
+
         public void Press(string key)
         {
             Input.Press(Enum.TryParse(key, out KeyCode code) ? code.ToString() : key);
@@ -122,6 +136,10 @@ namespace Host
                     if (!Type(t[0], t.Length > 1 ? t[1] : "")) output.WriteLine("no field " + t[0]);
                     break;
                 case "point": if (!Point(arg)) output.WriteLine("no object " + arg); break;
+                case "hold":
+                    string[] h = arg.Split(' ');
+                    if (!Hold(h[0], float.Parse(h[1], CultureInfo.InvariantCulture))) output.WriteLine("no object " + h[0]);
+                    break;
                 case "screen": output.Write(Screen()); break;
                 case "quit": Application.Quit(); break;
                 default: return false;
@@ -135,7 +153,7 @@ namespace Host
             Social.ProgressReported += (id, progress) => output.WriteLine("achievement " + id + " " + progress);
             string line;
             while (!Application.isQuitting && (line = input.ReadLine()) != null)
-                if (!Execute(line, output)) output.WriteLine("commands: wait S | press KEY | axis NAME V | click NAME | type NAME VALUE | point NAME | screen | quit");
+                if (!Execute(line, output)) output.WriteLine("commands: wait S | press KEY | axis NAME V | click NAME | type NAME VALUE | point NAME | hold NAME S | screen | quit");
         }
     }
 }

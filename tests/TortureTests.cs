@@ -12,7 +12,6 @@ namespace Tests
         static Game Enter(int level, LoadManager.eScene scene)
         {
             Game game = Start.Boot();
-            Social.Reported.Clear();
             MonoSingleton<LevelManager>.Instance.LevelToLoad = level;
             MonoSingleton<LevelManager>.Instance.LoadValues();
             MonoSingleton<LoadManager>.Instance.GoToScene(scene);
@@ -26,14 +25,10 @@ namespace Tests
             Assert.True(game.RunUntil(() => !game.Screen().Contains("[SkipButton]"), 30));
         }
 
-        // The left button held over the pad for that time, then released.
         static void Shock(Game game, float seconds)
         {
             Talked(game);
-            Input.mousePosition = Camera.main.WorldToScreenPoint(GameObject.Find("Pad").transform.position);
-            Input.Hold("Mouse0", true);
-            try { game.Run(seconds); } finally { Input.Hold("Mouse0", false); }
-            game.Frame();
+            Assert.True(game.Hold("Pad", seconds));
         }
 
         static bool Says(Game game, string text) { return game.RunUntil(() => game.Screen().Contains(text), 10); }

@@ -63,6 +63,7 @@ namespace UnityEngine
             s_Queued.Clear();
         }
         internal static void EndFrame() { s_Held.ExceptWith(s_Down); s_Held.UnionWith(s_Kept); }
+        internal static void Clear() { s_Queued.Clear(); s_Down.Clear(); s_Held.Clear(); s_Kept.Clear(); s_Axes.Clear(); }
 
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key.ToString()); }
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key.ToString()); }

@@ -148,6 +148,8 @@ namespace UnityEngine
             s_ToDestroy.Clear();
             Coroutine.Clear();
             SceneManagement.SceneManager.Clear();
+            Input.Clear();
+            Social.Reported.Clear();
             LastException = null;
             Application.isQuitting = false;
         }
