@@ -440,7 +440,7 @@ public class CinematicManager : MonoSingleton<CinematicManager>
 
   GameObject LoadScene() {
     m_Interactions.Clear();
-    m_Interactions = m_ScriptableCinematic.m_Cinematic.Interactive;
+    m_Interactions = new List<Interactions>(m_ScriptableCinematic.m_Cinematic.Interactive);
     for (int i = 0; i < m_ScriptableCinematic.m_Cinematic.Characters.Count; i++) {
       CharactersPositions character = new CharactersPositions {
         Character = m_ScriptableCinematic.m_Cinematic.Characters[i]
