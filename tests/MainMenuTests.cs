@@ -35,7 +35,7 @@ namespace Tests
             Assert.Contains("ManualText: Manual: tap to go to the next text.", game.Screen());
 
             game.Click("Manual");
-            Assert.True(game.RunUntil(() => MonoSingleton<LoadManager>.Instance.CurrentScene == LoadManager.eScene.INGAME, 5));
+            Assert.True(game.RunUntil(() => MonoSingleton<LoadManager>.Instance.CurrentScene == LoadManager.eScene.CINEMATIC, 5));
             Assert.Equal(0, Level.LevelToLoad);
             Assert.Equal(0, Level.CurrentLevel.m_DayID);
             Assert.Equal((int)DialogueManager.eTextModes.MANUAL, Save.SavedGame.Options.m_TextModeIndex);

@@ -42,7 +42,7 @@ namespace Tests
         [Fact]
         public void ShocksThatAddUpToSixMakeTheMoleConfess()
         {
-            Game game = Enter(19, LoadManager.eScene.TORTURE);
+            Game game = Enter(18, LoadManager.eScene.TORTURE);
 
             Shock(game, 1f);
             Shock(game, 3f);
@@ -60,7 +60,7 @@ namespace Tests
         [InlineData(5f, 1, LevelManager.eChoice.BAD)]
         public void TooLittleDamageFailsAndTooMuchKills(float seconds, int shocks, LevelManager.eChoice choice)
         {
-            Game game = Enter(19, LoadManager.eScene.TORTURE);
+            Game game = Enter(18, LoadManager.eScene.TORTURE);
 
             for (int i = 0; i < shocks; i++) Shock(game, seconds);
 
