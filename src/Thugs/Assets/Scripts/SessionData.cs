@@ -187,6 +187,8 @@ public class SessionStatData
         SessionPenaltyMoney = 0;
         SessionFineMoney = 0;
         SessionHospitalMoney = 0;
+        SessionDrunkPeople = 0;
+        SessionAskDocCount = 0;
 
         TimeLineEvents.Clear();
     }
