@@ -201,6 +201,20 @@ namespace Tests
         }
 
         // A save folder holding these saved days (branch, day), each after the day before it, the last one current.
+        // The mobile layout components size, scale or move their object when it first shows
+        [Fact]
+        public void TheLayoutComponentsFitTheirObjectsWhenTheyShow()
+        {
+            Game game = Start.Boot();
+            game.Click("Exit");
+            Assert.Equal(new Vector3(1.2f, 1.2f, 1f), GameObject.Find("ExitYes").transform.localScale);
+
+            game.Click("ExitNo");
+            game.Run(1f);
+            game.Click("Play");
+            Assert.Equal(-40f, ((RectTransform)GameObject.Find("ModeSelector").transform).anchoredPosition.y);
+        }
+
         static string Saved(LanguageManager.Language language, params (int branch, int day)[] days)
         {
             var saved = new SavedGame();
