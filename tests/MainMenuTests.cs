@@ -209,8 +209,7 @@ namespace Tests
             game.Click("Exit");
             Assert.Equal(new Vector3(1.2f, 1.2f, 1f), GameObject.Find("ExitYes").transform.localScale);
 
-            game.Click("ExitNo");
-            game.Run(1f);
+            game = Start.Boot();
             game.Click("Play");
             Assert.Equal(-40f, ((RectTransform)GameObject.Find("ModeSelector").transform).anchoredPosition.y);
         }
