@@ -75,6 +75,11 @@ public class SpecialDrunk : Special
                         m_Customer.Group[0].Controller.GetStateMachine().ChangeState(m_Customer.Group[0].Controller, new CustomerLeaveState());
                         m_Customer.Controller.GetStateMachine().ChangeState(m_Customer.Controller, new CustomerLeaveState());                        
                     }
+                    else
+                    {
+                        MonoSingleton<CanvasManager>.Instance.SetActiveButtons(true);
+                        MonoSingleton<CanvasManager>.Instance.SetActiveButton(CanvasManager.ButtonName.DOC, false);
+                    }
                     MonoSingleton<InputManager>.Instance.Unlocked();
                 }
                 break;

@@ -1,0 +1,342 @@
+// The special customers of the days (Events/ and Customers/SPECIAL/), through the INGAME scene: each comes in
+// its day, talks, and the buttons and options give the outcome its class codes, on the day's timeline.
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class EventTests
+    {
+        // A new game at the door of that day, as the debug day panel starts it; a start cinematic is played through.
+        internal static Game Day(int level)
+        {
+            LanguageManager.m_LanguagesLoaded = false;
+            Game game = Start.Boot();
+            MonoSingleton<SaveLoadData>.Instance.ContinueGame();
+            MonoSingleton<SaveLoadData>.Instance.SavedGame.Options.m_TextModeIndex = (int)DialogueManager.eTextModes.AUTOMATIC;
+            MonoSingleton<LevelManager>.Instance.LevelToLoad = level;
+            MonoSingleton<LevelManager>.Instance.LoadValues();
+            MonoSingleton<LoadManager>.Instance.StartDay();
+            for (int i = 0; i < 30 && MonoSingleton<LoadManager>.Instance.CurrentScene != LoadManager.eScene.INGAME; i++)
+            {
+                game.Run(1);
+                if (!game.Click("Option1")) game.Click("SkipButton");
+            }
+            return game;
+        }
+
+        internal static bool Opened(Game game)
+        {
+            return game.RunUntil(() => MonoSingleton<LevelManager>.Instance.enabled && !MonoSingleton<CanvasManager>.Instance.DoingFade, 60);
+        }
+
+        internal static bool Shows(Game game, string text, float seconds = 10)
+        {
+            return game.RunUntil(() => game.Screen().Contains(text), seconds);
+        }
+
+        // A click on a button as soon as it shows, once the last click's cooldown is over.
+        internal static bool Click(Game game, string button)
+        {
+            return Shows(game, "[" + button + "]") && game.RunUntil(() => false, InputManager.COOLDOWN_TIME + 0.1f) | game.Click(button);
+        }
+
+        static Customer Special(string eventId, string customer = null)
+        {
+            return MonoSingleton<GameManager>.Instance.m_ActiveCustomers.FirstOrDefault(c => c.SpecialAction != null && c.SpecialAction.Event.EventID == eventId
+                && c.gameObject.activeSelf && (customer == null || c.Controller.ScriptableCustomer.name == customer));
+        }
+
+        // The special customer of that event (and that name), clicked in the street.
+        static Customer Select(Game game, string eventId, string customer = null)
+        {
+            Customer c = null;
+            Assert.True(game.RunUntil(() => (c = Special(eventId, customer)) != null && c.Controller.GetStateMachine().IsInStableState, 30));
+            Assert.True(game.Point(c.name));
+            Assert.True(game.RunUntil(() => MonoSingleton<GameManager>.Instance.SelectedCustomer != null, 5));
+            return c;
+        }
+
+        static string Choice(string eventId)
+        {
+            TimeLine t = MonoSingleton<StatManager>.Instance.SessionStats.TimeLineEvents.FirstOrDefault(e => e.EventName == eventId);
+            return t == null ? "none" : t.Action + " " + t.Choice;
+        }
+
+        static bool Is<T>(Game game, Customer c, float seconds = 10)
+        {
+            return game.RunUntil(() => c.Controller.GetStateMachine().CurrentState is T, seconds);
+        }
+
+        [Fact]
+        public void AskTheCustomerTalksAndGoesIn()
+        {
+            Game game = Day(2);
+            Assert.True(Opened(game));
+            Customer asker = Select(game, "EVENT_1");
+            Assert.True(Shows(game, "Customer: Is this the club with cheap drinks?"));
+            Assert.True(Shows(game, "Warren: The drinks are inside. So are the prices."));
+            Assert.True(Click(game, "Enter"));
+            Assert.True(Shows(game, "Warren: Go on in."));
+            Assert.True(Shows(game, "Customer: Cheers, man!"));
+            Assert.True(Is<CustomerEnterDiscoState>(game, asker));
+        }
+
+        [Fact]
+        public void GhostIsSeenUntilHisLastLineThenTurnedAway()
+        {
+            Game game = Day(2);
+            Assert.True(Opened(game));
+            Customer ghost = Select(game, "EVENT_2");
+            CustomerUI closeUp = MonoSingleton<CameraManager>.Instance.customerAloneLeftUI;
+            Assert.True(Shows(game, "Customer: Warren... Don't you remember me?"));
+            Assert.True(closeUp.GhostMaleNormal.activeSelf);
+            Assert.False(closeUp.CurrentCustomer.gameObject.activeSelf);
+            Assert.True(Shows(game, "Warren: Frank? You died last winter."));
+            Assert.True(Shows(game, "[BeatIt]"));
+            Assert.False(closeUp.GhostMaleNormal.activeSelf); // the GHOST line undoes him
+            Assert.True(closeUp.CurrentCustomer.gameObject.activeSelf);
+            Assert.True(Click(game, "Documents"));
+            Assert.True(Shows(game, "Customer: I lost it when I died."));
+            Assert.True(Click(game, "BeatIt"));
+            Assert.True(Shows(game, "Warren: Go away. You're not real."));
+            Assert.True(Is<CustomerLeaveState>(game, ghost));
+            Assert.Equal("OUT BAD", Choice("EVENT_2"));
+        }
+
+        [Fact]
+        public void NerdLeavesTheQueueForHisPlaceAndGoesIn()
+        {
+            Game game = Day(2);
+            Assert.True(Opened(game));
+            Customer nerd = Select(game, "EVENT_8");
+            Assert.True(Shows(game, "Customer: Excuse me. Is there a chess club in there?"));
+            Assert.Equal(MonoSingleton<GameManager>.Instance.NerdsPos.position, nerd.transform.position);
+            Assert.True(Click(game, "Enter"));
+            Assert.True(Shows(game, "Customer: Fun? I'll try."));
+            Assert.True(Is<CustomerEnterDiscoState>(game, nerd));
+            Assert.Equal("IN GOOD", Choice("EVENT_8"));
+        }
+
+        [Fact]
+        public void TheFavorIsAskedTurnedDownAndLizSeesItAtTheEnd()
+        {
+            Game game = Day(7);
+            Assert.True(Opened(game));
+            Customer rick = Select(game, "EVENT_6");
+            Assert.True(Shows(game, "Customer: Hey, big man. Can you do me a favor?"));
+            Assert.True(Click(game, "Mediate"));
+            Assert.True(Shows(game, "Customer: My girl is inside. I need to see her."));
+            Assert.True(Click(game, "Option2"));
+            Assert.True(Shows(game, "Customer: Then I'm leaving."));
+            Assert.True(Is<CustomerLeaveState>(game, rick));
+            Assert.Equal("OUT BAD", Choice("EVENT_6"));
+
+            MonoSingleton<GameManager>.Instance.FinshDayDebug();
+            Assert.True(Shows(game, "Customer: You sent Rick away. He was waiting for me.", 20)); // the LEAVE event reads EVENT_6's choice
+            Assert.True(Shows(game, "Warren: Rules are rules, Liz."));
+            Assert.True(game.RunUntil(() => game.Scene == "SUMMARY", 30));
+        }
+
+        [Fact]
+        public void TheDialogueOptionLetsHimIn()
+        {
+            Game game = Day(8);
+            Assert.True(Opened(game));
+            Customer joey = Select(game, "EVENT_5");
+            Assert.True(Shows(game, "Customer: Donnie knows me. I never pay here."));
+            Assert.True(Shows(game, "Option2Text: Then you pay or you go."));
+            Assert.True(Click(game, "Option1"));
+            Assert.True(Shows(game, "Customer: Smart man."));
+            Assert.True(Is<CustomerEnterDiscoState>(game, joey));
+            Assert.Equal("IN BAD", Choice("EVENT_5"));
+        }
+
+        [Fact]
+        public void TheFightingPairIsHitAndBothGo()
+        {
+            Game game = Day(9);
+            Assert.True(Opened(game));
+            Select(game, "EVENT_7");
+            Customer one = MonoSingleton<GameManager>.Instance.SelectedCustomer, other = one.Group[0];
+            Assert.True(Shows(game, "You spilled my beer!"));
+            Assert.True(Shows(game, "Warren: Hey! Break it up!"));
+            Assert.True(Click(game, "Hit"));
+            Assert.True(Shows(game, "Warren: That's enough!"));
+            Assert.True(game.RunUntil(() => !one.IsActive && other.Controller.GetStateMachine().CurrentState is CustomerLeaveState, 10));
+            Assert.Equal("HIT BAD", Choice("EVENT_7"));
+        }
+
+        [Fact]
+        public void HittingTheDealerIsTheGoodChoiceOfTheDay11Fight()
+        {
+            Game game = Day(10);
+            Assert.True(Opened(game));
+            Customer dealer = Select(game, "EVENT_36");
+            if (MonoSingleton<GameManager>.Instance.SelectedCustomer.Controller.ScriptableCustomer.name != "EVENT_DEALER")
+                Assert.True(game.Point(dealer.Group[0].name));
+            Assert.True(Shows(game, "Where's my money, Eddie?"));
+            Assert.True(Click(game, "Hit"));
+            Assert.True(Shows(game, "Warren: No dealers at my door."));
+            Assert.True(Shows(game, "Customer: He had it coming. I'll find my money."));
+            Assert.Equal("COUNT GOOD", Choice("EVENT_36"));
+        }
+
+        [Fact]
+        public void TheGroomGoesInWithTheBachelorParty()
+        {
+            Game game = Day(12);
+            Assert.True(Opened(game));
+            Customer groom = Select(game, "EVENT_11", "EVENT_BACH4");
+            Assert.True(Shows(game, "Customer: I'm the groom. Please, just one night."));
+            Assert.True(Click(game, "Enter"));
+            Assert.True(Shows(game, "Warren: Go in. Have fun."));
+            Assert.True(Is<CustomerEnterDiscoState>(game, groom));
+            Assert.Equal("IN GOOD", Choice("EVENT_11"));
+        }
+
+        [Fact]
+        public void TheTrollKeepsTheQueueWaitingUntilHeIsSentAway()
+        {
+            Game game = Day(13);
+            Assert.True(Opened(game));
+            Customer troll = Select(game, "EVENT_10");
+            Customer ahead = MonoSingleton<GameManager>.Instance.PositionQueue[0].Customers[0];
+            Assert.Equal(SpecialTrolls.PATIENCIE_SPEED, ahead.TimeSpeed); // the one he trolls loses patience four times faster
+            Assert.True(Shows(game, "Customer: Nice shirt, bouncer. Did your mom buy it?"));
+            Assert.True(Click(game, "BeatIt"));
+            Assert.True(Shows(game, "Customer: Whatever, loser."));
+            Assert.True(Is<CustomerLeaveState>(game, troll));
+            Assert.Equal(1f, ahead.TimeSpeed);
+        }
+
+        [Fact]
+        public void TheDrunkWontGoUntilHisWifeComesForHim()
+        {
+            Game game = Day(13);
+            Assert.True(Opened(game));
+            Customer gary = Select(game, "EVENT_12");
+            Assert.True(Shows(game, "Customer: Hey buddy... let me in... hic!"));
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.True(Click(game, "BeatIt"));
+                Assert.True(Shows(game, "Customer: I'm not leaving!"));
+            }
+            Assert.True(Shows(game, "Partner: Sorry, he's my husband. I'll take him home.", 40));
+            Customer wife = gary.Group[0];
+            Assert.Equal("EVENT_SAVIOR", wife.Controller.ScriptableCustomer.name);
+            Assert.True(Is<CustomerLeaveState>(game, gary));
+            Assert.True(Is<CustomerLeaveState>(game, wife));
+        }
+
+        [Fact]
+        public void TheMexicanBrothersGoInTogether()
+        {
+            Game game = Day(15);
+            Assert.True(Opened(game));
+            Select(game, "EVENT_23");
+            Customer one = MonoSingleton<GameManager>.Instance.SelectedCustomer, other = one.Group[0];
+            Assert.True(Shows(game, "Good evening, amigo. We are the Vega brothers."));
+            Assert.True(Click(game, "Enter"));
+            Assert.True(Shows(game, "Gracias, amigo."));
+            Assert.True(Is<CustomerEnterDiscoState>(game, one));
+            Assert.True(Is<CustomerEnterDiscoState>(game, other));
+        }
+
+        [Fact]
+        public void ThePasserBySaysHisLineAndIsAnOrdinaryCustomerThen()
+        {
+            Game game = Day(16);
+            Assert.True(Opened(game));
+            Customer pete = Select(game, "EVENT_25");
+            Assert.True(Shows(game, "Customer: Cold night, son. Cold night."));
+            Assert.True(Shows(game, "Warren: It is, Pete."));
+            Assert.True(game.RunUntil(() => pete.SpecialAction == null, 5));
+            Assert.True(Click(game, "Enter"));
+            Assert.True(Shows(game, "Warren: Go ahead, come in."));
+        }
+
+        [Fact]
+        public void LizsBoyfriendSquaresUpIsHitAndLizTurnsOnWarren()
+        {
+            Game game = Day(19);
+            Assert.True(Opened(game));
+            Select(game, "EVENT_26");
+            Customer kurt = Special("EVENT_26", "EVENT_LIZMAN"), liz = Special("EVENT_26", "EVENT_LIZ");
+            Assert.True(Shows(game, "Customer: Warren, my boyfriend won't stop following me."));
+            Assert.True(Click(game, "Option1"));
+            Assert.True(Shows(game, "Make me, bouncer."));
+            Assert.True(Is<CustomerFightVSPlayer>(game, kurt));
+            Assert.True(Click(game, "Hit"));
+            Assert.True(Shows(game, "Warren: I said leave her alone."));
+            Assert.True(Shows(game, "Customer: Kurt! You brute, he's my boyfriend!"));
+            Assert.False(kurt.IsActive);
+            Assert.True(Is<CustomerFightVSPlayer>(game, liz));
+        }
+
+        [Fact]
+        public void RandallGoesInAndLeavesHisBrotherAtTheDoor()
+        {
+            Game game = Day(20);
+            Assert.True(Opened(game));
+            Customer randall = Select(game, "EVENT_73", "EVENT_RANDAL");
+            Customer matt = Special("EVENT_73", "EVENT_MAT");
+            Assert.False(randall.Drunk); // EVENT_73: Randall is the sober one
+            Assert.True(matt.Drunk);
+            Assert.True(Shows(game, "Option2Text: Keep an eye on him."));
+            Assert.True(Click(game, "Option2"));
+            Assert.True(Shows(game, "Customer: I will. Thanks."));
+            if (MonoSingleton<GameManager>.Instance.SelectedCustomer != randall) Assert.True(game.Point(randall.name));
+            Assert.True(Click(game, "Enter"));
+            Assert.True(Is<CustomerEnterDiscoState>(game, randall));
+            Assert.True(matt.Controller.GetStateMachine().CurrentState is CustomerIdleState);
+        }
+
+        [Fact]
+        public void TheMuggerMayComeBackOnlyIfHeWasLetIn()
+        {
+            Game game = Day(24);
+            Assert.True(Opened(game));
+            GameManager manager = MonoSingleton<GameManager>.Instance;
+            LevelManager.Event comeback = manager.Events.Single(e => e.EventID == "EVENT_125");
+            Select(game, "EVENT_124");
+            Assert.True(Shows(game, "Customer: Nice watch, big man. Is it real?"));
+            Assert.False(manager.CanAppear(comeback)); // GameManager.MugAppear: no choice on EVENT_124 yet
+            Assert.True(Click(game, "Enter"));
+            Assert.True(Shows(game, "Warren: Go in and keep your hands to yourself."));
+            Assert.Equal("IN GOOD", Choice("EVENT_124"));
+            Assert.True(manager.CanAppear(comeback));
+        }
+
+        [Fact]
+        public void NicoleIsTurnedAway()
+        {
+            Game game = Day(27);
+            Assert.True(Opened(game));
+            Customer nicole = Select(game, "EVENT_16");
+            Assert.True(Shows(game, "Warren: Nicole. It's been a long time."));
+            Assert.True(Click(game, "BeatIt"));
+            Assert.True(Shows(game, "Warren: I can't let you in, Nicole."));
+            Assert.True(Shows(game, "Customer: You haven't changed, Warren."));
+            Assert.True(Is<CustomerLeaveState>(game, nicole));
+            Assert.Equal("OUT BAD", Choice("EVENT_16"));
+        }
+
+        [Fact]
+        public void TheYoutuberAsksToFilmAndIsLetIn()
+        {
+            Game game = Day(28);
+            Assert.True(Opened(game));
+            Customer jake = Select(game, "EVENT_19");
+            Assert.True(Shows(game, "Customer: Hi guys! I'm live at the hottest club in town!"));
+            Assert.True(Click(game, "Mediate"));
+            Assert.True(Shows(game, "Customer: Say hi to my fans! Can I film inside?"));
+            Assert.True(Click(game, "Option1"));
+            Assert.True(Shows(game, "Customer: Like and subscribe!"));
+            Assert.True(Is<CustomerEnterDiscoState>(game, jake));
+            Assert.Equal("IN BAD", Choice("EVENT_19"));
+        }
+    }
+}
