@@ -115,7 +115,7 @@ namespace Tests
         public void TheDocumentsComeToTheClipboard()
         {
             Random.InitState(2);
-            Game game = Day(22);
+            Game game = Day(29);
             Assert.True(Opened(game));
             Customer customer = Waiting(c => !c.HasBribery && !c.BadTicket && !c.BadStudentCard);
             ScriptableObjectCustomer data = customer.Controller.ScriptableCustomer;
@@ -123,7 +123,7 @@ namespace Tests
             Assert.True(Select(game, customer));
             Assert.True(Click(game, "Documents"));
             Assert.True(Shows(game, "IdName: " + data.m_NameId));
-            Assert.Contains("TicketLabel: Night 4", game.Screen());
+            Assert.Contains("TicketLabel: Night 9", game.Screen());
             Assert.Contains("StudentSurname: " + data.m_SecondNameId, game.Screen());
             Assert.True(Check(game, "IdPhoto"));
             Assert.True(Shows(game, customer.FakePhoto ? "Thought: That picture isn't this person." : "Thought: The picture matches."));
@@ -263,7 +263,7 @@ namespace Tests
             Assert.True(Select(game, customer));
             Assert.True(Click(game, "Hit"));
 
-            Assert.True(Shows(game, "Donnie: Almost nobody got in tonight, Warren. You're out.", 60));
+            Assert.True(Shows(game, "Donnie: " + MonoSingleton<LanguageManager>.Instance.GetText("DONNIE_GAME_OVER_6_0_0_DONNIE"), 60));
             Assert.Equal(CinematicManager.eGameOver.AGRESSIVE, MonoSingleton<LoadManager>.Instance.GameOver);
             Assert.True(game.RunUntil(() => MonoSingleton<LoadManager>.Instance.CurrentScene == LoadManager.eScene.CINEMATIC, 20));
         }
