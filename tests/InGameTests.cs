@@ -8,7 +8,7 @@ namespace Tests
 {
     public class InGameTests
     {
-        // A new game, as the main menu's new game and its mode selector do, on that day; the door opens.
+        // A new game, as the main menu's new game and its mode selector do, on that day (of that length).
         static Game Day(int level = 0, int seconds = 0)
         {
             LanguageManager.m_LanguagesLoaded = false;
@@ -31,7 +31,7 @@ namespace Tests
 
         static IState State(Customer customer) { return customer.Controller.GetStateMachine().CurrentState; }
 
-        // A customer alone in the queue, waiting, the first that the player sees.
+        // A customer alone in the queue, waiting: the nearest to the door.
         static Customer Waiting(System.Func<Customer, bool> which = null)
         {
             return MonoSingleton<GameManager>.Instance.PositionQueue.SelectMany(p => p.Customers)
@@ -47,8 +47,9 @@ namespace Tests
         // nothing sliding in or out, no document on its way.
         static bool Click(Game game, string button)
         {
-            return Shows(game, "[" + button + "]") && game.RunUntil(() => false, InputManager.COOLDOWN_TIME + 0.1f) | true
-                && game.RunUntil(() => !MonoSingleton<CanvasManager>.Instance.DoingFade && !MonoSingleton<CanvasManager>.Instance.FadeBribery && !MonoSingleton<InputManager>.Instance.SendingDocs, 10)
+            if (!Shows(game, "[" + button + "]")) return false;
+            game.Run(InputManager.COOLDOWN_TIME + 0.1f);
+            return game.RunUntil(() => !MonoSingleton<CanvasManager>.Instance.DoingFade && !MonoSingleton<CanvasManager>.Instance.FadeBribery && !MonoSingleton<InputManager>.Instance.SendingDocs, 10)
                 && game.Click(button);
         }
 
