@@ -186,12 +186,13 @@ namespace UnityEngine.UI
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
-        // A click, as the pointer's: only on an active, interactable button.
+        // A click, as the pointer's: only on an active, interactable button; what a handler throws is
+        // reported, as the event system does, and the game goes on.
         public bool Click()
         {
             if (!isActiveAndEnabled || !interactable) return false;
             EventSystem.PointerOver = gameObject;
-            try { onClick.Invoke(); } finally { EventSystem.PointerOver = null; }
+            try { onClick.Invoke(); } catch (Exception e) { PlayerLoop.Report(e); } finally { EventSystem.PointerOver = null; }
             return true;
         }
     }
