@@ -14,6 +14,7 @@ namespace Tests
         {
             LanguageManager.m_LanguagesLoaded = false;
             Game game = Start.Boot();
+            Random.InitState(level); // the same customers each run
             MonoSingleton<SaveLoadData>.Instance.ContinueGame();
             MonoSingleton<SaveLoadData>.Instance.SavedGame.Options.m_TextModeIndex = (int)DialogueManager.eTextModes.AUTOMATIC;
             MonoSingleton<LevelManager>.Instance.LevelToLoad = level;
@@ -37,10 +38,13 @@ namespace Tests
             return game.RunUntil(() => game.Screen().Contains(text), seconds);
         }
 
-        // A click on a button as soon as it shows, once the last click's cooldown is over.
+        // A click on a button as soon as it shows, the close-ups stand still and no document is on its way, once the
+        // last click's cooldown is over.
         internal static bool Click(Game game, string button)
         {
-            return Shows(game, "[" + button + "]") && game.RunUntil(() => false, InputManager.COOLDOWN_TIME + 0.1f) | game.Click(button);
+            return Shows(game, "[" + button + "]") && game.RunUntil(() => !MonoSingleton<CanvasManager>.Instance.DoingFade
+                && !MonoSingleton<InputManager>.Instance.SendingDocs && !MonoSingleton<CanvasManager>.Instance.FadeBribery, 10)
+                && game.RunUntil(() => false, InputManager.COOLDOWN_TIME + 0.1f) | game.Click(button);
         }
 
         static Customer Special(string eventId, string customer = null)
@@ -73,7 +77,7 @@ namespace Tests
         [Fact]
         public void AskTheCustomerTalksAndGoesIn()
         {
-            Game game = Day(2);
+            Game game = Day(30);
             Assert.True(Opened(game));
             Customer asker = Select(game, "EVENT_1");
             Assert.True(Shows(game, "Customer: Is this the club with cheap drinks?"));
@@ -87,7 +91,7 @@ namespace Tests
         [Fact]
         public void GhostIsSeenUntilHisLastLineThenTurnedAway()
         {
-            Game game = Day(2);
+            Game game = Day(30);
             Assert.True(Opened(game));
             Customer ghost = Select(game, "EVENT_2");
             CustomerUI closeUp = MonoSingleton<CameraManager>.Instance.customerAloneLeftUI;
@@ -109,7 +113,7 @@ namespace Tests
         [Fact]
         public void NerdLeavesTheQueueForHisPlaceAndGoesIn()
         {
-            Game game = Day(2);
+            Game game = Day(30);
             Assert.True(Opened(game));
             Customer nerd = Select(game, "EVENT_8");
             Assert.True(Shows(game, "Customer: Excuse me. Is there a chess club in there?"));
@@ -337,6 +341,97 @@ namespace Tests
             Assert.True(Shows(game, "Customer: Like and subscribe!"));
             Assert.True(Is<CustomerEnterDiscoState>(game, jake));
             Assert.Equal("IN BAD", Choice("EVENT_19"));
+        }
+
+        [Fact]
+        public void DonnieTalksAtTheStartWithOptionsAndAtTheEnd()
+        {
+            Game game = Day(2);
+            Assert.True(Shows(game, "Donnie: Warren, Harry wants the club full tonight.", 30));
+            Assert.True(Shows(game, "Warren: Full of what kind of people?"));
+            Assert.True(Shows(game, "Option2Text: I'll keep it clean."));
+            Assert.False(MonoSingleton<LevelManager>.Instance.enabled);
+            Assert.True(Click(game, "Option2"));
+            Assert.True(Shows(game, "Donnie: Clean and full, Warren. Both."));
+            Assert.True(Opened(game));
+
+            MonoSingleton<GameManager>.Instance.FinshDayDebug(); // nobody in: no stars, a bad night
+            Assert.True(Shows(game, "Donnie: Bad night, Warren. Harry is not happy.", 20));
+            Assert.True(Shows(game, "Warren: Tomorrow will be better."));
+            Assert.True(game.RunUntil(() => game.Scene == "SUMMARY", 30));
+        }
+
+        [Fact]
+        public void DonnieTalksAtAGameOver()
+        {
+            Game game = Day(2);
+            Assert.True(Shows(game, "[Option1]", 30));
+            Assert.True(Click(game, "Option1"));
+            Assert.True(Opened(game));
+            Customer customer = MonoSingleton<GameManager>.Instance.PositionQueue.SelectMany(p => p.Customers).First(c => c.CustomerType == Customer.eCustomerType.SINGLE && !c.HasBribery);
+            Assert.True(game.Point(customer.name));
+            Assert.True(Click(game, "Hit")); // a fine and nobody in: the night loses money
+            Assert.True(game.RunUntil(() => !customer.IsActive, 10));
+
+            MonoSingleton<GameManager>.Instance.FinshDayDebug();
+            Assert.True(Shows(game, "Donnie: The club is empty tonight.", 20));
+            Assert.True(Shows(game, "Warren: Harry won't be happy."));
+            Assert.Equal(CinematicManager.eGameOver.AGRESSIVE, MonoSingleton<LoadManager>.Instance.GameOver);
+            Assert.True(game.RunUntil(() => game.Scene == "CINEMATIC", 30));
+        }
+
+        [Fact]
+        public void DonnieTeachesTheDoorOnTheSecondNight()
+        {
+            Game game = Day(1);
+            Assert.True(Shows(game, "Donnie: Click the first customer in the queue.", 30));
+            Customer first = MonoSingleton<GameManager>.Instance.m_ActiveCustomers[0], minor = MonoSingleton<GameManager>.Instance.m_ActiveCustomers[1];
+            Assert.Equal("EVENT_MINOR", minor.Controller.ScriptableCustomer.name);
+            Assert.True(game.Point(first.name));
+            Assert.True(Shows(game, "Donnie: Press Enter to let him in."));
+            Assert.True(Click(game, "Enter"));
+            Assert.True(Is<CustomerEnterDiscoState>(game, first));
+            Assert.True(Shows(game, "Donnie: Now click the next one."));
+            Assert.True(game.Point(minor.name));
+            Assert.True(Shows(game, "Donnie: Press Beat it to send him away."));
+            Assert.True(Click(game, "BeatIt"));
+            Assert.True(Is<CustomerLeaveState>(game, minor));
+            Assert.True(Shows(game, "Donnie: Open the clipboard."));
+            Assert.True(Click(game, "Clipboard"));
+            Assert.True(Shows(game, "Donnie: Click the rules tag."));
+            Assert.True(Click(game, "RulesTab"));
+            Assert.True(Shows(game, "Donnie: That's all. The door is yours."));
+            Assert.False(MonoSingleton<LevelManager>.Instance.enabled);
+            Assert.True(game.Point(MonoSingleton<GameManager>.Instance.PositionQueue[0].Customers[0].name));
+            Assert.True(Opened(game));
+        }
+
+        [Fact]
+        public void DonnieShowsTheVipListThenTheVipComesByCarAndShowsHisId()
+        {
+            Game game = Day(4);
+            Assert.True(Shows(game, "Donnie: Open the clipboard.", 30));
+            Assert.True(Click(game, "Clipboard"));
+            Assert.True(Shows(game, "Donnie: Click the VIP tag."));
+            Assert.True(Click(game, "VipTab"));
+            Assert.True(Shows(game, "Vip1: Hank Ford"));
+            Assert.True(Shows(game, "Donnie: They come by car. Don't make them wait."));
+            Assert.True(Opened(game));
+
+            Customer first = MonoSingleton<GameManager>.Instance.PositionQueue[0].Customers[0];
+            Assert.True(game.Point(first.name));
+            Assert.True(Click(game, "Enter")); // a place in the queue: the VIP is due
+            Customer vip = null;
+            Assert.True(game.RunUntil(() => (vip = Special("EVENT_4")) != null, 60));
+            Assert.True(Shows(game, "Customer: Hank Ford. I'm on the list.", 30)); // he does not wait: he comes to Warren
+            Assert.Equal(-80f, vip.InitialPos.z); // out of the car
+            Assert.True(Click(game, "Documents"));
+            Assert.True(Shows(game, "Customer: Here. Be quick."));
+            Assert.True(Shows(game, "IdName: Hank"));
+            Assert.True(Click(game, "Enter"));
+            Assert.True(Shows(game, "Warren: Welcome, Mr. Ford."));
+            Assert.True(Is<CustomerEnterDiscoState>(game, vip));
+            Assert.Equal("IN GOOD", Choice("EVENT_4"));
         }
     }
 }
