@@ -72,7 +72,7 @@ namespace Host
         public bool Type(string name, string value)
         {
             GameObject go = PlayerLoop.AllObjects.LastOrDefault(g => g.activeInHierarchy && g.name == name);
-            if (go?.GetComponent<InputField>() is InputField field) field.text = value;
+            if (go?.GetComponent<InputField>() is InputField field) { field.text = value; field.onEndEdit.Invoke(value); }
             else if (go?.GetComponent<Slider>() is Slider slider) slider.value = float.Parse(value, CultureInfo.InvariantCulture);
             else if (go?.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = value == "1" || value == "true";
             else if (go?.GetComponent<Dropdown>() is Dropdown dropdown) dropdown.value = int.Parse(value);

@@ -18,8 +18,16 @@ namespace Tests
             MonoSingleton<LevelManager>.Instance.LevelToLoad = level;
             MonoSingleton<LevelManager>.Instance.LoadValues();
             if (seconds > 0) MonoSingleton<LevelManager>.Instance.CurrentLevel.m_DayTime = seconds;
+            Plain(MonoSingleton<LevelManager>.Instance.CurrentLevel);
             MonoSingleton<LoadManager>.Instance.StartDay();
             return game;
+        }
+
+        // A day of plain customers: no story customers or tutorials
+        internal static void Plain(LevelManager.Level level)
+        {
+            level.m_Events.Clear();
+            level.m_Tutorials.Clear();
         }
 
         static bool Opened(Game game)

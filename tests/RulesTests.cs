@@ -19,6 +19,7 @@ namespace Tests
             MonoSingleton<SaveLoadData>.Instance.ContinueGame();
             MonoSingleton<LevelManager>.Instance.LevelToLoad = 1;
             MonoSingleton<LevelManager>.Instance.LoadValues();
+            InGameTests.Plain(Level);
             MonoSingleton<LoadManager>.Instance.StartDay();
             Assert.True(game.RunUntil(() => MonoSingleton<LevelManager>.Instance.enabled && MonoSingleton<GameManager>.Instance.PositionQueue.Any(p => p.Customers.Count > 0), 90));
             Customer customer = MonoSingleton<GameManager>.Instance.PositionQueue.SelectMany(p => p.Customers).First();
