@@ -267,7 +267,10 @@ public class LevelManager : MonoSingleton<LevelManager>
 
     void Start()
     {
-        ResetTutorial();
+        if (m_CurrentLevel == null)
+        {
+            ResetTutorial();
+        }
         if (ForceLoad)
         {
             LoadValues();

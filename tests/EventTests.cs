@@ -58,9 +58,15 @@ namespace Tests
         {
             Customer c = null;
             Assert.True(game.RunUntil(() => (c = Special(eventId, customer)) != null && c.Controller.GetStateMachine().IsInStableState, 30));
-            Assert.True(game.Point(c.name));
-            Assert.True(game.RunUntil(() => MonoSingleton<GameManager>.Instance.SelectedCustomer != null, 5));
+            for (int i = 0; i < 10 && !Picked(game, c); i++) game.Point(c.name); // a click while the last one is let go is lost
+            Assert.True(Picked(game, c));
             return c;
+        }
+
+        static bool Picked(Game game, Customer c)
+        {
+            GameManager manager = MonoSingleton<GameManager>.Instance;
+            return game.RunUntil(() => manager.SelectedCustomer == c || c.NotNullGroup && manager.SelectedCustomer == c.Group[0], 3);
         }
 
         static string Choice(string eventId)
@@ -432,6 +438,153 @@ namespace Tests
             Assert.True(Shows(game, "Warren: Welcome, Mr. Ford."));
             Assert.True(Is<CustomerEnterDiscoState>(game, vip));
             Assert.Equal("IN GOOD", Choice("EVENT_4"));
+        }
+
+        // Customers let in one by one, the first single one of the queue each time, until the condition holds.
+        static bool LetInUntil(Game game, System.Func<bool> done)
+        {
+            for (int i = 0; i < 20 && !done(); i++)
+            {
+                Customer next = MonoSingleton<GameManager>.Instance.PositionQueue.SelectMany(p => p.Customers)
+                    .FirstOrDefault(c => c.SpecialAction == null && c.CustomerType == Customer.eCustomerType.SINGLE && c.Controller.GetStateMachine().CurrentState is CustomerIdleState);
+                if (next != null && game.Point(next.name) && Click(game, "Enter")) game.RunUntil(() => !next.IsActive || done(), 15);
+                else game.Run(2);
+            }
+            return done();
+        }
+
+        [Fact]
+        public void DonnieTeachesTheAgeOnTheIdCard()
+        {
+            Game game = Day(3);
+            Assert.True(Opened(game));
+            Customer teen = Select(game, "TUTORIAL_BAD_AGE");
+            Assert.True(Shows(game, "Donnie: Ask for his documents."));
+            Assert.True(Click(game, "Documents"));
+            Assert.True(Shows(game, "IdName: Danny"));
+            Assert.True(Shows(game, "Donnie: Click the birth date on his ID."));
+            Assert.True(Click(game, "IdData"));
+            Assert.True(Shows(game, "Donnie: Seventeen. He's a minor."));
+            Assert.True(Click(game, "BeatIt"));
+            Assert.True(Is<CustomerLeaveState>(game, teen));
+        }
+
+        [Fact]
+        public void DonnieTeachesTheBagAndTheGun()
+        {
+            Game game = Day(3);
+            Assert.True(Opened(game));
+            Customer bag = Select(game, "TUTORIAL_BAG");
+            Assert.True(bag.Bag);
+            Assert.True(Shows(game, "Donnie: He has a bag. Bags stay outside."));
+            Assert.True(Click(game, "Mediate"));
+            Assert.True(Shows(game, "Customer: Just my stuff, man."));
+            Assert.True(Click(game, "BeatIt"));
+            Assert.True(Shows(game, "Customer: Seriously?"));
+            Assert.True(Is<CustomerLeaveState>(game, bag));
+
+            Customer gun = Select(game, "TUTORIAL_INSPECT");
+            Assert.True(gun.Armed);
+            Assert.True(Shows(game, "Donnie: No weapons inside. Send him away."));
+            Assert.True(Click(game, "BeatIt"));
+            Assert.True(Is<CustomerLeaveState>(game, gun));
+        }
+
+        [Fact]
+        public void DonnieTeachesTheBribe()
+        {
+            Game game = Day(5);
+            Assert.True(Opened(game));
+            Customer greg = Select(game, "TUTORIAL_BRIBERY");
+            Assert.True(Shows(game, "Customer: Let me in and this is yours."));
+            Assert.True(Shows(game, "Donnie: Click the money to count it."));
+            Assert.True(Click(game, "Money"));
+            Assert.True(Shows(game, "Thought: They're offering me 40 dollars to get in."));
+            Assert.True(Shows(game, "Donnie: A bribe. Take it and let him in, or send him away."));
+            Assert.True(Click(game, "Enter"));
+            Assert.True(Shows(game, "Warren: Thanks. Go in."));
+            Assert.True(Is<CustomerEnterDiscoState>(game, greg));
+            Assert.Equal(40u, MonoSingleton<StatManager>.Instance.SessionStats.SessionExtraMoney);
+        }
+
+        [Fact]
+        public void DonnieTeachesCouplesThenTheyAreOrdinaryCustomers()
+        {
+            Game game = Day(6);
+            Assert.True(Opened(game));
+            Customer one = Select(game, "TUTORIAL_COUPLE");
+            Customer other = one.Group[0];
+            Assert.True(Shows(game, "Donnie: Couples come together and go together."));
+            Assert.True(Shows(game, "[Enter]"));
+            Assert.Null(one.SpecialAction);
+            Assert.Null(other.SpecialAction);
+            Assert.Equal(Customer.eCustomerType.COUPLE, one.CustomerType);
+        }
+
+        [Fact]
+        public void DonnieTeachesGroupsAndTheGroupGoesIn()
+        {
+            Game game = Day(6);
+            Assert.True(Opened(game));
+            Customer first = Select(game, "TUTORIAL_GROUP");
+            Assert.Equal(3, MonoSingleton<GameManager>.Instance.m_ActiveCustomers.Count(c => c.CustomerType == Customer.eCustomerType.GROUP && c.SpecialAction is SpecialTutorial));
+            Assert.True(Shows(game, "Donnie: A group. Let them all in and Harry pays you extra."));
+            Assert.True(Shows(game, "Customer: We're together, the three of us."));
+            Assert.True(Click(game, "Enter"));
+            Assert.True(Shows(game, "Warren: Go in."));
+            Assert.True(Is<CustomerEnterDiscoState>(game, first));
+        }
+
+        [Fact]
+        public void DonnieTeachesToMediateAQueueFight()
+        {
+            Game game = Day(29);
+            Assert.True(Opened(game));
+            Assert.True(LetInUntil(game, () => Special("TUTORIAL_UNI_FIGHT") != null)); // the pair comes when there is room
+            Assert.True(Shows(game, "Donnie: Trouble in the queue. Steve is picking on someone.", 40));
+            Assert.True(Shows(game, "Donnie: Click on them."));
+            Customer steve = Special("TUTORIAL_UNI_FIGHT", "EVENT_STEVE");
+            Assert.True(steve.Controller.GetStateMachine().CurrentState is CustomerFightVSEnemy);
+            Assert.True(game.Point(steve.name));
+            Assert.True(Shows(game, "Nice haircut, emo boy."));
+            Assert.True(Shows(game, "Donnie: Mediate before it gets worse."));
+            Assert.True(Click(game, "Mediate"));
+            Assert.True(Shows(game, "Fine, fine. Just joking."));
+            Assert.True(Shows(game, "Donnie: Good. Words first, fists last."));
+            Assert.True(game.RunUntil(() => steve.SpecialAction == null && steve.Controller.GetStateMachine().CurrentState is CustomerIdleState, 10));
+        }
+
+        [Fact]
+        public void DonnieTeachesTheTicketOnTheFirstTicketNight()
+        {
+            Game game = Day(14);
+            Assert.True(Shows(game, "Donnie: Open the clipboard.", 30));
+            Assert.True(Click(game, "Clipboard"));
+            Assert.True(Shows(game, "Donnie: Click the rules tag."));
+            Assert.True(Click(game, "RulesTab"));
+            Assert.True(Shows(game, "Donnie: This is tonight's ticket."));
+            Assert.True(Shows(game, "Donnie: No ticket, no entry."));
+            Assert.True(Opened(game));
+        }
+
+        [Fact]
+        public void DonnieTeachesToHitWhenMediatingFails()
+        {
+            Game game = Day(21);
+            Assert.True(Opened(game));
+            Assert.True(LetInUntil(game, () => Special("TUTORIAL_BI_FIGHT") != null));
+            Assert.True(Shows(game, "Donnie: Click on them.", 40));
+            Customer timothy = Special("TUTORIAL_BI_FIGHT", "EVENT_TIMOTHY");
+            Assert.True(game.Point(timothy.name));
+            Assert.True(Shows(game, "Say that again, rocker!"));
+            Assert.True(Shows(game, "Donnie: Try to calm them down."));
+            Assert.True(Click(game, "Mediate"));
+            Assert.True(Shows(game, "Stay out of this!"));
+            Assert.True(Shows(game, "Donnie: Hit him before he hits you."));
+            Assert.True(Is<CustomerFightVSPlayer>(game, timothy));
+            Assert.True(Click(game, "Hit"));
+            Assert.True(Shows(game, "Donnie: Sometimes a punch is the only answer."));
+            Assert.False(timothy.IsActive);
         }
     }
 }

@@ -1163,9 +1163,9 @@ public class CanvasManager : MonoSingleton<CanvasManager>
             }
             else if(arrow == Arrows.ID)
             {
-                rectAux.position = ((DNI)m_Clipboard.m_Documents[(int)(Clipboard.Document.PERSISTENT_ITEM_2)]).m_ArrowPosition.position;
-                rectAux.localScale = ((DNI)m_Clipboard.m_Documents[(int)(Clipboard.Document.PERSISTENT_ITEM_2)]).m_ArrowPosition.localScale;
-                rectAux.rotation = ((DNI)m_Clipboard.m_Documents[(int)(Clipboard.Document.PERSISTENT_ITEM_2)]).m_ArrowPosition.rotation;
+                rectAux.position = ((DNI)m_Clipboard.m_Documents[(int)(Clipboard.Document.ID)]).m_ArrowPosition.position;
+                rectAux.localScale = ((DNI)m_Clipboard.m_Documents[(int)(Clipboard.Document.ID)]).m_ArrowPosition.localScale;
+                rectAux.rotation = ((DNI)m_Clipboard.m_Documents[(int)(Clipboard.Document.ID)]).m_ArrowPosition.rotation;
             }
             else if(arrow == Arrows.BRIBERY)
             {
