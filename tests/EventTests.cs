@@ -10,7 +10,7 @@ namespace Tests
     public class EventTests
     {
         // A new game at the door of that day, as the debug day panel starts it; a start cinematic is played through.
-        internal static Game Day(int level)
+        static Game Day(int level)
         {
             LanguageManager.m_LanguagesLoaded = false;
             Game game = Start.Boot();
@@ -28,19 +28,19 @@ namespace Tests
             return game;
         }
 
-        internal static bool Opened(Game game)
+        static bool Opened(Game game)
         {
             return game.RunUntil(() => MonoSingleton<LevelManager>.Instance.enabled && !MonoSingleton<CanvasManager>.Instance.DoingFade, 60);
         }
 
-        internal static bool Shows(Game game, string text, float seconds = 10)
+        static bool Shows(Game game, string text, float seconds = 10)
         {
             return game.RunUntil(() => game.Screen().Contains(text), seconds);
         }
 
         // A click on a button as soon as it shows, the close-ups stand still and no document is on its way, once the
         // last click's cooldown is over.
-        internal static bool Click(Game game, string button)
+        static bool Click(Game game, string button)
         {
             return Shows(game, "[" + button + "]") && game.RunUntil(() => !MonoSingleton<CanvasManager>.Instance.DoingFade
                 && !MonoSingleton<InputManager>.Instance.SendingDocs && !MonoSingleton<CanvasManager>.Instance.FadeBribery, 10)
@@ -58,8 +58,9 @@ namespace Tests
         {
             Customer c = null;
             Assert.True(game.RunUntil(() => (c = Special(eventId, customer)) != null && c.Controller.GetStateMachine().IsInStableState, 30));
-            for (int i = 0; i < 10 && !Picked(game, c); i++) game.Point(c.name); // a click while the last one is let go is lost
-            Assert.True(Picked(game, c));
+            bool picked = false;
+            for (int i = 0; i < 10 && !picked; i++) picked = game.Point(c.name) && Picked(game, c); // a click while the last one is let go is lost
+            Assert.True(picked);
             return c;
         }
 
