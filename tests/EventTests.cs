@@ -10,10 +10,11 @@ namespace Tests
     public class EventTests
     {
         // A new game at the door of that day, as the debug day panel starts it; a start cinematic is played through.
-        internal static Game Day(int level)
+        static Game Day(int level)
         {
             LanguageManager.m_LanguagesLoaded = false;
             Game game = Start.Boot();
+            Random.InitState(level); // the same customers each run
             MonoSingleton<SaveLoadData>.Instance.ContinueGame();
             MonoSingleton<SaveLoadData>.Instance.SavedGame.Options.m_TextModeIndex = (int)DialogueManager.eTextModes.AUTOMATIC;
             MonoSingleton<LevelManager>.Instance.LevelToLoad = level;
@@ -27,20 +28,23 @@ namespace Tests
             return game;
         }
 
-        internal static bool Opened(Game game)
+        static bool Opened(Game game)
         {
             return game.RunUntil(() => MonoSingleton<LevelManager>.Instance.enabled && !MonoSingleton<CanvasManager>.Instance.DoingFade, 60);
         }
 
-        internal static bool Shows(Game game, string text, float seconds = 10)
+        static bool Shows(Game game, string text, float seconds = 10)
         {
             return game.RunUntil(() => game.Screen().Contains(text), seconds);
         }
 
-        // A click on a button as soon as it shows, once the last click's cooldown is over.
-        internal static bool Click(Game game, string button)
+        // A click on a button as soon as it shows, the close-ups stand still and no document is on its way, once the
+        // last click's cooldown is over.
+        static bool Click(Game game, string button)
         {
-            return Shows(game, "[" + button + "]") && game.RunUntil(() => false, InputManager.COOLDOWN_TIME + 0.1f) | game.Click(button);
+            return Shows(game, "[" + button + "]") && game.RunUntil(() => !MonoSingleton<CanvasManager>.Instance.DoingFade
+                && !MonoSingleton<InputManager>.Instance.SendingDocs && !MonoSingleton<CanvasManager>.Instance.FadeBribery, 10)
+                && game.RunUntil(() => false, InputManager.COOLDOWN_TIME + 0.1f) | game.Click(button);
         }
 
         static Customer Special(string eventId, string customer = null)
@@ -54,9 +58,16 @@ namespace Tests
         {
             Customer c = null;
             Assert.True(game.RunUntil(() => (c = Special(eventId, customer)) != null && c.Controller.GetStateMachine().IsInStableState, 30));
-            Assert.True(game.Point(c.name));
-            Assert.True(game.RunUntil(() => MonoSingleton<GameManager>.Instance.SelectedCustomer != null, 5));
+            bool picked = false;
+            for (int i = 0; i < 10 && !picked; i++) picked = game.Point(c.name) && Picked(game, c); // a click while the last one is let go is lost
+            Assert.True(picked);
             return c;
+        }
+
+        static bool Picked(Game game, Customer c)
+        {
+            GameManager manager = MonoSingleton<GameManager>.Instance;
+            return game.RunUntil(() => manager.SelectedCustomer == c || c.NotNullGroup && manager.SelectedCustomer == c.Group[0], 3);
         }
 
         static string Choice(string eventId)
@@ -73,7 +84,7 @@ namespace Tests
         [Fact]
         public void AskTheCustomerTalksAndGoesIn()
         {
-            Game game = Day(2);
+            Game game = Day(30);
             Assert.True(Opened(game));
             Customer asker = Select(game, "EVENT_1");
             Assert.True(Shows(game, "Customer: Is this the club with cheap drinks?"));
@@ -87,7 +98,7 @@ namespace Tests
         [Fact]
         public void GhostIsSeenUntilHisLastLineThenTurnedAway()
         {
-            Game game = Day(2);
+            Game game = Day(30);
             Assert.True(Opened(game));
             Customer ghost = Select(game, "EVENT_2");
             CustomerUI closeUp = MonoSingleton<CameraManager>.Instance.customerAloneLeftUI;
@@ -109,7 +120,7 @@ namespace Tests
         [Fact]
         public void NerdLeavesTheQueueForHisPlaceAndGoesIn()
         {
-            Game game = Day(2);
+            Game game = Day(30);
             Assert.True(Opened(game));
             Customer nerd = Select(game, "EVENT_8");
             Assert.True(Shows(game, "Customer: Excuse me. Is there a chess club in there?"));
@@ -337,6 +348,244 @@ namespace Tests
             Assert.True(Shows(game, "Customer: Like and subscribe!"));
             Assert.True(Is<CustomerEnterDiscoState>(game, jake));
             Assert.Equal("IN BAD", Choice("EVENT_19"));
+        }
+
+        [Fact]
+        public void DonnieTalksAtTheStartWithOptionsAndAtTheEnd()
+        {
+            Game game = Day(2);
+            Assert.True(Shows(game, "Donnie: Warren, Harry wants the club full tonight.", 30));
+            Assert.True(Shows(game, "Warren: Full of what kind of people?"));
+            Assert.True(Shows(game, "Option2Text: I'll keep it clean."));
+            Assert.False(MonoSingleton<LevelManager>.Instance.enabled);
+            Assert.True(Click(game, "Option2"));
+            Assert.True(Shows(game, "Donnie: Clean and full, Warren. Both."));
+            Assert.True(Opened(game));
+
+            MonoSingleton<GameManager>.Instance.FinshDayDebug(); // nobody in: no stars, a bad night
+            Assert.True(Shows(game, "Donnie: Bad night, Warren. Harry is not happy.", 20));
+            Assert.True(Shows(game, "Warren: Tomorrow will be better."));
+            Assert.True(game.RunUntil(() => game.Scene == "SUMMARY", 30));
+        }
+
+        [Fact]
+        public void DonnieTalksAtAGameOver()
+        {
+            Game game = Day(2);
+            Assert.True(Shows(game, "[Option1]", 30));
+            Assert.True(Click(game, "Option1"));
+            Assert.True(Opened(game));
+            Customer customer = MonoSingleton<GameManager>.Instance.PositionQueue.SelectMany(p => p.Customers).First(c => c.CustomerType == Customer.eCustomerType.SINGLE && !c.HasBribery);
+            Assert.True(game.Point(customer.name));
+            Assert.True(Click(game, "Hit")); // a fine and nobody in: the night loses money
+            Assert.True(game.RunUntil(() => !customer.IsActive, 10));
+
+            MonoSingleton<GameManager>.Instance.FinshDayDebug();
+            Assert.True(Shows(game, "Donnie: The club is empty tonight.", 20));
+            Assert.True(Shows(game, "Warren: Harry won't be happy."));
+            Assert.Equal(CinematicManager.eGameOver.AGRESSIVE, MonoSingleton<LoadManager>.Instance.GameOver);
+            Assert.True(game.RunUntil(() => game.Scene == "CINEMATIC", 30));
+        }
+
+        [Fact]
+        public void DonnieTeachesTheDoorOnTheSecondNight()
+        {
+            Game game = Day(1);
+            Assert.True(Shows(game, "Donnie: Click the first customer in the queue.", 30));
+            Customer first = MonoSingleton<GameManager>.Instance.m_ActiveCustomers[0], minor = MonoSingleton<GameManager>.Instance.m_ActiveCustomers[1];
+            Assert.Equal("EVENT_MINOR", minor.Controller.ScriptableCustomer.name);
+            Assert.True(game.Point(first.name));
+            Assert.True(Shows(game, "Donnie: Press Enter to let him in."));
+            Assert.True(Click(game, "Enter"));
+            Assert.True(Is<CustomerEnterDiscoState>(game, first));
+            Assert.True(Shows(game, "Donnie: Now click the next one."));
+            Assert.True(game.Point(minor.name));
+            Assert.True(Shows(game, "Donnie: Press Beat it to send him away."));
+            Assert.True(Click(game, "BeatIt"));
+            Assert.True(Is<CustomerLeaveState>(game, minor));
+            Assert.True(Shows(game, "Donnie: Open the clipboard."));
+            Assert.True(Click(game, "Clipboard"));
+            Assert.True(Shows(game, "Donnie: Click the rules tag."));
+            Assert.True(Click(game, "RulesTab"));
+            Assert.True(Shows(game, "Donnie: That's all. The door is yours."));
+            Assert.False(MonoSingleton<LevelManager>.Instance.enabled);
+            Assert.True(game.Point(MonoSingleton<GameManager>.Instance.PositionQueue[0].Customers[0].name));
+            Assert.True(Opened(game));
+        }
+
+        [Fact]
+        public void DonnieShowsTheVipListThenTheVipComesByCarAndShowsHisId()
+        {
+            Game game = Day(4);
+            Assert.True(Shows(game, "Donnie: Open the clipboard.", 30));
+            Assert.True(Click(game, "Clipboard"));
+            Assert.True(Shows(game, "Donnie: Click the VIP tag."));
+            Assert.True(Click(game, "VipTab"));
+            Assert.True(Shows(game, "Vip1: Hank Ford"));
+            Assert.True(Shows(game, "Donnie: They come by car. Don't make them wait."));
+            Assert.True(Opened(game));
+
+            Customer first = MonoSingleton<GameManager>.Instance.PositionQueue[0].Customers[0];
+            Assert.True(game.Point(first.name));
+            Assert.True(Click(game, "Enter")); // a place in the queue: the VIP is due
+            Customer vip = null;
+            Assert.True(game.RunUntil(() => (vip = Special("EVENT_4")) != null, 60));
+            Assert.True(Shows(game, "Customer: Hank Ford. I'm on the list.", 30)); // he does not wait: he comes to Warren
+            Assert.Equal(-80f, vip.InitialPos.z); // out of the car
+            Assert.True(Click(game, "Documents"));
+            Assert.True(Shows(game, "Customer: Here. Be quick."));
+            Assert.True(Shows(game, "IdName: Hank"));
+            Assert.True(Click(game, "Enter"));
+            Assert.True(Shows(game, "Warren: Welcome, Mr. Ford."));
+            Assert.True(Is<CustomerEnterDiscoState>(game, vip));
+            Assert.Equal("IN GOOD", Choice("EVENT_4"));
+        }
+
+        // Customers let in one by one, the first single one of the queue each time, until the condition holds.
+        static bool LetInUntil(Game game, System.Func<bool> done)
+        {
+            for (int i = 0; i < 20 && !done(); i++)
+            {
+                Customer next = MonoSingleton<GameManager>.Instance.PositionQueue.SelectMany(p => p.Customers)
+                    .FirstOrDefault(c => c.SpecialAction == null && c.CustomerType == Customer.eCustomerType.SINGLE && c.Controller.GetStateMachine().CurrentState is CustomerIdleState);
+                if (next != null && game.Point(next.name) && Click(game, "Enter")) game.RunUntil(() => !next.IsActive || done(), 15);
+                else game.Run(2);
+            }
+            return done();
+        }
+
+        [Fact]
+        public void DonnieTeachesTheAgeOnTheIdCard()
+        {
+            Game game = Day(3);
+            Assert.True(Opened(game));
+            Customer teen = Select(game, "TUTORIAL_BAD_AGE");
+            Assert.True(Shows(game, "Donnie: Ask for his documents."));
+            Assert.True(Click(game, "Documents"));
+            Assert.True(Shows(game, "IdName: Danny"));
+            Assert.True(Shows(game, "Donnie: Click the birth date on his ID."));
+            Assert.True(Click(game, "IdData"));
+            Assert.True(Shows(game, "Donnie: Seventeen. He's a minor."));
+            Assert.True(Click(game, "BeatIt"));
+            Assert.True(Is<CustomerLeaveState>(game, teen));
+        }
+
+        [Fact]
+        public void DonnieTeachesTheBagAndTheGun()
+        {
+            Game game = Day(3);
+            Assert.True(Opened(game));
+            Customer bag = Select(game, "TUTORIAL_BAG");
+            Assert.True(bag.Bag);
+            Assert.True(Shows(game, "Donnie: He has a bag. Bags stay outside."));
+            Assert.True(Click(game, "Mediate"));
+            Assert.True(Shows(game, "Customer: Just my stuff, man."));
+            Assert.True(Click(game, "BeatIt"));
+            Assert.True(Shows(game, "Customer: Seriously?"));
+            Assert.True(Is<CustomerLeaveState>(game, bag));
+
+            Customer gun = Select(game, "TUTORIAL_INSPECT");
+            Assert.True(gun.Armed);
+            Assert.True(Shows(game, "Donnie: No weapons inside. Send him away."));
+            Assert.True(Click(game, "BeatIt"));
+            Assert.True(Is<CustomerLeaveState>(game, gun));
+        }
+
+        [Fact]
+        public void DonnieTeachesTheBribe()
+        {
+            Game game = Day(5);
+            Assert.True(Opened(game));
+            Customer greg = Select(game, "TUTORIAL_BRIBERY");
+            Assert.True(Shows(game, "Customer: Let me in and this is yours."));
+            Assert.True(Shows(game, "Donnie: Click the money to count it."));
+            Assert.True(Click(game, "Money"));
+            Assert.True(Shows(game, "Thought: They're offering me 40 dollars to get in."));
+            Assert.True(Shows(game, "Donnie: A bribe. Take it and let him in, or send him away."));
+            Assert.True(Click(game, "Enter"));
+            Assert.True(Shows(game, "Warren: Thanks. Go in."));
+            Assert.True(Is<CustomerEnterDiscoState>(game, greg));
+            Assert.Equal(40u, MonoSingleton<StatManager>.Instance.SessionStats.SessionExtraMoney);
+        }
+
+        [Fact]
+        public void DonnieTeachesCouplesThenTheyAreOrdinaryCustomers()
+        {
+            Game game = Day(6);
+            Assert.True(Opened(game));
+            Customer one = Select(game, "TUTORIAL_COUPLE");
+            Customer other = one.Group[0];
+            Assert.True(Shows(game, "Donnie: Couples come together and go together."));
+            Assert.True(Shows(game, "[Enter]"));
+            Assert.Null(one.SpecialAction);
+            Assert.Null(other.SpecialAction);
+            Assert.Equal(Customer.eCustomerType.COUPLE, one.CustomerType);
+        }
+
+        [Fact]
+        public void DonnieTeachesGroupsAndTheGroupGoesIn()
+        {
+            Game game = Day(6);
+            Assert.True(Opened(game));
+            Customer first = Select(game, "TUTORIAL_GROUP");
+            Assert.Equal(3, MonoSingleton<GameManager>.Instance.m_ActiveCustomers.Count(c => c.CustomerType == Customer.eCustomerType.GROUP && c.SpecialAction is SpecialTutorial));
+            Assert.True(Shows(game, "Donnie: A group. Let them all in and Harry pays you extra."));
+            Assert.True(Shows(game, "Customer: We're together, the three of us."));
+            Assert.True(Click(game, "Enter"));
+            Assert.True(Shows(game, "Warren: Go in."));
+            Assert.True(Is<CustomerEnterDiscoState>(game, first));
+        }
+
+        [Fact]
+        public void DonnieTeachesToMediateAQueueFight()
+        {
+            Game game = Day(29);
+            Assert.True(Opened(game));
+            Assert.True(LetInUntil(game, () => Special("TUTORIAL_UNI_FIGHT") != null)); // the pair comes when there is room
+            Assert.True(Shows(game, "Donnie: Trouble in the queue. Steve is picking on someone.", 40));
+            Assert.True(Shows(game, "Donnie: Click on them."));
+            Customer steve = Special("TUTORIAL_UNI_FIGHT", "EVENT_STEVE");
+            Assert.True(steve.Controller.GetStateMachine().CurrentState is CustomerFightVSEnemy);
+            Assert.True(game.Point(steve.name));
+            Assert.True(Shows(game, "Nice haircut, emo boy."));
+            Assert.True(Shows(game, "Donnie: Mediate before it gets worse."));
+            Assert.True(Click(game, "Mediate"));
+            Assert.True(Shows(game, "Fine, fine. Just joking."));
+            Assert.True(Shows(game, "Donnie: Good. Words first, fists last."));
+            Assert.True(game.RunUntil(() => steve.SpecialAction == null && steve.Controller.GetStateMachine().CurrentState is CustomerIdleState, 10));
+        }
+
+        [Fact]
+        public void DonnieTeachesTheTicketOnTheFirstTicketNight()
+        {
+            Game game = Day(14);
+            Assert.True(Shows(game, "Donnie: Open the clipboard.", 30));
+            Assert.True(Click(game, "Clipboard"));
+            Assert.True(Shows(game, "Donnie: Click the rules tag."));
+            Assert.True(Click(game, "RulesTab"));
+            Assert.True(Shows(game, "Donnie: This is tonight's ticket."));
+            Assert.True(Shows(game, "Donnie: No ticket, no entry."));
+            Assert.True(Opened(game));
+        }
+
+        [Fact]
+        public void DonnieTeachesToHitWhenMediatingFails()
+        {
+            Game game = Day(21);
+            Assert.True(Opened(game));
+            Assert.True(LetInUntil(game, () => Special("TUTORIAL_BI_FIGHT") != null));
+            Assert.True(Shows(game, "Donnie: Click on them.", 40));
+            Customer timothy = Special("TUTORIAL_BI_FIGHT", "EVENT_TIMOTHY");
+            Assert.True(game.Point(timothy.name));
+            Assert.True(Shows(game, "Say that again, rocker!"));
+            Assert.True(Shows(game, "Donnie: Try to calm them down."));
+            Assert.True(Click(game, "Mediate"));
+            Assert.True(Shows(game, "Stay out of this!"));
+            Assert.True(Shows(game, "Donnie: Hit him before he hits you."));
+            Assert.True(Is<CustomerFightVSPlayer>(game, timothy));
+            Assert.True(Click(game, "Hit"));
+            Assert.True(Shows(game, "Donnie: Sometimes a punch is the only answer."));
+            Assert.False(timothy.IsActive);
         }
     }
 }
