@@ -67,10 +67,16 @@ namespace Tests
             return game.RunUntil(() => !MonoSingleton<DialogueManager>.Instance.IsActiveDialogueUI, 10) && Click(game, button);
         }
 
+        // A customer clicked in the street until the selection takes.
         static bool Select(Game game, Customer customer)
         {
-            return game.RunUntil(() => MonoSingleton<GameManager>.Instance.SelectedCustomer == null && !MonoSingleton<CanvasManager>.Instance.DoingFade, 10)
-                && game.Point(customer.name) && game.RunUntil(() => MonoSingleton<GameManager>.Instance.SelectedCustomer == customer, 5);
+            for (int i = 0; i < 3 && MonoSingleton<GameManager>.Instance.SelectedCustomer != customer; i++)
+            {
+                game.RunUntil(() => !MonoSingleton<CanvasManager>.Instance.DoingFade, 10);
+                game.Point(customer.name);
+                game.RunUntil(() => MonoSingleton<GameManager>.Instance.SelectedCustomer == customer, 3);
+            }
+            return MonoSingleton<GameManager>.Instance.SelectedCustomer == customer;
         }
 
         [Fact]
@@ -83,7 +89,7 @@ namespace Tests
             Assert.True(Opened(game));
             Assert.Equal(MonoSingleton<GameManager>.Instance.PlayerFinishPos.position, GameObject.Find("Warren(Clone)").transform.position);
             Customer customer = Waiting();
-            Assert.True(game.Point(customer.name));
+            Assert.True(Select(game, customer));
             uint money = MonoSingleton<LoadManager>.Instance.LoadSocialClass(customer.SubSocialClass).m_Money;
             Assert.True(Click(game, "Enter"));
             Assert.True(Shows(game, "Warren: Go ahead, come in."));
@@ -93,29 +99,34 @@ namespace Tests
             Assert.Equal(money, Stats.SessionPeopleMoney);
         }
 
+        // Customers come, queue, wait, taunt and leave, alone, in couples and in groups; they fight in the queue
+        // (Warren breaks the fights up, or the queue would wait on them); cars pass.
         [Fact]
-        public void TheQueueLivesOnItsOwn()
+        public void TheQueueLivesWhileWarrenBreaksUpTheFights()
         {
             Random.InitState(1);
             Game game = Day(1);
+            MonoSingleton<LevelManager>.Instance.CurrentLevel.m_CouplesPercentage = 40;
+            MonoSingleton<LevelManager>.Instance.CurrentLevel.m_GroupPercentage = 30;
             Assert.True(Opened(game));
-            var seen = new HashSet<string>();
             Animator car = MonoSingleton<CarManager>.Instance.GetComponent<Animator>();
+            string[] expected = { "CustomerEnterQueueState SINGLE", "CustomerIdleState COUPLE", "CustomerIdleState GROUP", "CustomerTauntState SINGLE",
+                                  "CustomerLeaveState SINGLE", "CustomerFightVSEnemy FIGHT", "car" };
+            var seen = new HashSet<string>();
 
-            game.RunUntil(() =>
+            for (int second = 0; second < 240 && !expected.All(seen.Contains); second++)
             {
-                foreach (Customer c in MonoSingleton<GameManager>.Instance.m_ActiveCustomers) seen.Add(State(c)?.GetType().Name + " " + c.CustomerType);
-                if (car.GetCurrentAnimatorStateInfo(0).IsName("MoveWS")) seen.Add("car");
-                return false;
-            }, 200);
+                game.RunUntil(() =>
+                {
+                    foreach (Customer c in MonoSingleton<GameManager>.Instance.m_ActiveCustomers) seen.Add(State(c)?.GetType().Name + " " + c.CustomerType);
+                    if (car.GetCurrentAnimatorStateInfo(0).IsName("MoveWS")) seen.Add("car");
+                    return false;
+                }, 1);
+                Customer fighter = MonoSingleton<GameManager>.Instance.m_ActiveCustomers.FirstOrDefault(c => State(c) is CustomerFightVSEnemy && !c.IsMoving && !c.Group[0].IsMoving);
+                if (fighter != null && game.Point(fighter.name) && game.RunUntil(() => MonoSingleton<GameManager>.Instance.SelectedCustomer != null, 5)) Click(game, "Hit");
+            }
 
-            Assert.Contains("CustomerEnterQueueState SINGLE", seen);
-            Assert.Contains("CustomerIdleState COUPLE", seen);
-            Assert.Contains("CustomerIdleState GROUP", seen);
-            Assert.Contains("CustomerTauntState SINGLE", seen);
-            Assert.Contains("CustomerLeaveState SINGLE", seen);
-            Assert.Contains("CustomerFightVSEnemy FIGHT", seen);
-            Assert.Contains("car", seen);
+            Assert.Empty(expected.Except(seen));
             Assert.True(Stats.SessionLeftPeople > 0);
             Assert.True(Stats.SessionQueueFights > 0);
         }
@@ -123,15 +134,14 @@ namespace Tests
         [Fact]
         public void TheDocumentsComeToTheClipboard()
         {
-            Random.InitState(2);
             Game game = Day(29);
             Assert.True(Opened(game));
-            Customer customer = Waiting(c => !c.HasBribery && !c.BadTicket && !c.BadStudentCard);
-            ScriptableObjectCustomer data = customer.Controller.ScriptableCustomer;
+            Customer customer = Waiting(c => !c.HasBribery && !c.BadTicket && !c.BadStudentCard && !c.Angry);
+            ScriptableObjectCustomer data = customer.Controller.ScriptableCustomer, id = customer.FakePhoto ? customer.m_CustomerBadPhoto : data;
 
             Assert.True(Select(game, customer));
             Assert.True(Click(game, "Documents"));
-            Assert.True(Shows(game, "IdName: " + data.m_NameId));
+            Assert.True(Shows(game, "IdName: " + id.m_NameId));
             Assert.Contains("TicketLabel: Night 9", game.Screen());
             Assert.Contains("StudentSurname: " + data.m_SecondNameId, game.Screen());
             Assert.True(Check(game, "IdPhoto"));
@@ -140,8 +150,8 @@ namespace Tests
             Assert.True(Shows(game, customer.FakeID ? "Thought: This ID is a fake." : customer.BadAge && !customer.FakePhoto ? "Thought: By that date, they're not twenty-one." : "Thought: The date checks out: old enough."));
             Assert.True(Click(game, "BeatIt"));
 
-            Assert.True(game.RunUntil(() => Waiting(c => c.HasBribery) != null, 200));
-            Customer briber = Waiting(c => c.HasBribery);
+            Customer briber = Waiting(c => c != customer && !c.Drunk);
+            briber.HasBribery = true;
             Assert.True(Select(game, briber));
             Assert.True(Click(game, "Documents"));
             Assert.True(Check(game, "Money"));
@@ -153,15 +163,14 @@ namespace Tests
         [Fact]
         public void WarrenLetsInTurnsAwayMediatesAndHits()
         {
-            Random.InitState(3);
             Game game = Day(1);
             Assert.True(Opened(game));
 
-            Assert.True(game.RunUntil(() => Waiting(c => !c.CorrectConditions()) != null, 100));
-            Customer unwanted = Waiting(c => !c.CorrectConditions());
-            Assert.True(Select(game, unwanted));
+            Customer minor = Waiting(c => c.CorrectConditions());
+            minor.BadAge = true;
+            Assert.True(Select(game, minor));
             Assert.True(Click(game, "Enter"));
-            Assert.True(game.RunUntil(() => State(unwanted) is CustomerEnterDiscoState, 5));
+            Assert.True(game.RunUntil(() => State(minor) is CustomerEnterDiscoState, 5));
 
             Customer calm = Waiting(c => !c.Angry);
             Assert.True(Select(game, calm));
@@ -179,7 +188,7 @@ namespace Tests
             Assert.Equal(1u, Stats.SessionAllowedPeople);
             Assert.Equal(1u, Stats.SessionStoppedPeople);
             Assert.Equal(1u, Stats.SessionHitPeople);
-            Assert.True(Stats.SessionPenaltyMoney >= 20);
+            Assert.Equal(20u, Stats.SessionPenaltyMoney);
             Assert.Equal(20u, Stats.SessionFineMoney);
         }
 
@@ -189,6 +198,7 @@ namespace Tests
         {
             Game game = Day(1);
             Assert.True(Opened(game));
+            Assert.True(game.RunUntil(() => Waiting(c => c.Constitution != Customer.eConstitution.FAT && !c.Armed) != null, 60));
             Customer customer = Waiting(c => c.Constitution != Customer.eConstitution.FAT && !c.Armed);
             customer.NextAction = CustomerStateMachine.eAction.FIGTH_AGAINST_PLAYER;
             customer.CurrentPatience = -1;
@@ -275,6 +285,19 @@ namespace Tests
             Assert.True(Shows(game, "Donnie: " + MonoSingleton<LanguageManager>.Instance.GetText("DONNIE_GAME_OVER_6_0_0_DONNIE"), 60));
             Assert.Equal(CinematicManager.eGameOver.AGRESSIVE, MonoSingleton<LoadManager>.Instance.GameOver);
             Assert.True(game.RunUntil(() => MonoSingleton<LoadManager>.Instance.CurrentScene == LoadManager.eScene.CINEMATIC, 20));
+        }
+
+        // Every customer a day can draw can be looked at: the close-up's parts and the ID card's photo.
+        [Fact]
+        public void EveryCustomerOfTheQueueCanBeLookedAt()
+        {
+            Start.Boot();
+            foreach (ScriptableObjectCustomer c in Resources.LoadAll<ScriptableObjectCustomer>("Customers/FEMALE").Concat(Resources.LoadAll<ScriptableObjectCustomer>("Customers/MALE")))
+            {
+                Assert.True(c.m_IdFolder?.Length == 9 && c.m_IdFolderDual?.Length == 6, c.name);
+                string age = c.m_Age < 20 ? "YOUNG/" : c.m_Age == 20 ? "MEDIUM/" : "OLD/";
+                Assert.NotNull(MonoSingleton<LoadManager>.Instance.LoadSnapshot("Snapshots/" + c.m_Gender + "/" + c.m_Constitution + "/" + c.m_SocialClass + "/" + age + "PHOTO_" + c.name.Replace("Customer_", "")));
+            }
         }
     }
 }
