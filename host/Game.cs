@@ -101,7 +101,7 @@ namespace Host
             Frame();
         }
 
-        // The scene's name and each visible text, with the buttons that can be clicked.
+        // The scene's name and each visible text, with the buttons that can be clicked and the objects that can be pointed at.
         public string Screen()
         {
             var sb = new StringBuilder("== " + Scene + " ==\n");
@@ -112,6 +112,8 @@ namespace Host
                 Button button = go.GetComponent<Button>();
                 if (button != null && button.enabled && button.interactable) sb.Append("[").Append(go.name).Append("]\n");
             }
+            var pointable = PlayerLoop.AllObjects.Where(g => g.activeInHierarchy && g.GetComponents<Collider2D>().Any(c => c.enabled)).Select(g => g.name).ToList();
+            if (pointable.Count > 0) sb.Append("point: ").Append(string.Join(", ", pointable)).Append('\n');
             return sb.ToString();
         }
 
