@@ -50,11 +50,13 @@ namespace Tests
             Assert.True(game.Click("ContinueButton"));
             Assert.True(game.RunUntil(() => game.Scene == "CREDITS", 10));
             Assert.Equal(100, MonoSingleton<LevelManager>.Instance.LevelToLoad);
-            // After ten people at the door (CanvasManager.InitCredit).
-            CreditsManager credits = PlayerLoop.AllObjects.Select(g => g.GetComponent<CreditsManager>()).Single(c => c != null);
-            credits.gameObject.SetActive(true);
-            credits.enabled = true;
-            Assert.Contains("CreditsText: Thanks for playing", game.Screen());
+            Assert.True(MonoSingleton<GameManager>.Instance.Credits);
+            // The day's people pass, each with a word for Warren; after ten of them the credits roll (CanvasManager.InitCredit).
+            Assert.True(game.RunUntil(() => game.Screen().Contains("Customer: Good night, Warren."), 60));
+            // Warren lets each in, as they come to him (GameManager.GetFightQueue).
+            Assert.True(game.RunUntil(() => (!MonoSingleton<DialogueManager>.Instance.IsActiveDialogueUI && game.Click("Enter") && false)
+                || game.Screen().Contains("CreditsText: Thanks for playing"), 600));
+            Assert.Equal(10, MonoSingleton<GameManager>.Instance.m_NotActiveCustomers.Count);
             Assert.True(game.RunUntil(() => load.CurrentScene == LoadManager.eScene.MAIN_MENU, 60));
         }
 
