@@ -19,6 +19,13 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; private set; }
 
+        internal static void Reset()
+        {
+            timeScale = 1f;
+            deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
+            frameCount = 0;
+        }
+
         internal static void Advance(float dt)
         {
             frameCount++;

@@ -150,7 +150,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.Clear();
             Input.Clear();
             Social.Reported.Clear();
-            Time.timeScale = 1f;
+            Time.Reset();
             LastException = null;
             Application.isQuitting = false;
         }
