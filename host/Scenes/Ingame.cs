@@ -172,6 +172,7 @@ namespace Host
             game.m_Queue = Go("Queue", gameGo.transform);
             QueuePosition[] queue = Many(11, i => Street.At(Go("QueuePosition" + i, game.m_Queue.transform), new Vector3(12 - 4.5f * i, -10, 0)).gameObject.AddComponent<QueuePosition>());
             for (int i = 0; i < queue.Length; i++) queue[i].AdjacentPositions = new List<QueuePosition>(i > 0 ? new[] { queue[i - 1] } : new QueuePosition[0]);
+            foreach (QueuePosition position in queue) position.gameObject.AddComponent<DrawGizmo>();
             game.Crowd = Go("Crowd", gameGo.transform).AddComponent<Crowd>();
             game.Crowd.m_Crowd = Many(15, i => Street.Renderer("Crowd" + i, game.Crowd.transform).gameObject);
 
