@@ -283,7 +283,7 @@ namespace Tests
             Assert.True(Click(game, "Hit"));
             Assert.True(Shows(game, "Warren: I said leave her alone."));
             Assert.True(Shows(game, "Customer: Kurt! You brute, he's my boyfriend!"));
-            Assert.False(kurt.IsActive);
+            Assert.Null(Special("EVENT_26", "EVENT_LIZMAN"));
             Assert.True(Is<CustomerFightVSPlayer>(game, liz));
         }
 
