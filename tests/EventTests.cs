@@ -12,7 +12,6 @@ namespace Tests
         // A new game at the door of that day, as the debug day panel starts it; a start cinematic is played through.
         static Game Day(int level)
         {
-            LanguageManager.m_LanguagesLoaded = false;
             Game game = Start.Boot();
             Random.InitState(level); // the same customers each run
             MonoSingleton<SaveLoadData>.Instance.ContinueGame();

@@ -11,7 +11,6 @@ namespace Tests
         // A new game, as the main menu's new game and its mode selector do, on that day (of that length).
         static Game Day(int level = 0, int seconds = 0)
         {
-            LanguageManager.m_LanguagesLoaded = false;
             Game game = Start.Boot();
             MonoSingleton<SaveLoadData>.Instance.ContinueGame();
             MonoSingleton<SaveLoadData>.Instance.SavedGame.Options.m_TextModeIndex = (int)DialogueManager.eTextModes.AUTOMATIC;

@@ -17,6 +17,8 @@ namespace Tests
             Directory.CreateDirectory(dir);
             if (saveFrom != null) File.Copy(Path.Combine(saveFrom, "SavedGameFile.dat"), Path.Combine(dir, "SavedGameFile.dat"));
             Environment.SetEnvironmentVariable("WARREN_DATA_PATH", dir);
+            // The texts load once a process; the dialogues' lists are the new LanguageManager's own
+            LanguageManager.m_LanguagesLoaded = false;
             return Game.Boot();
         }
 
