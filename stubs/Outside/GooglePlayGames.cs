@@ -7,8 +7,6 @@ namespace GooglePlayGames.BasicApi
 {
     public class PlayGamesClientConfiguration
     {
-        public static readonly PlayGamesClientConfiguration DefaultConfiguration = new PlayGamesClientConfiguration();
-
         public class Builder
         {
             public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration(); }
@@ -30,8 +28,6 @@ namespace GooglePlayGames
 
         public ILocalUser localUser { get { return this; } }
         public bool authenticated { get { return false; } }
-        public void Authenticate(Action<bool> callback) { callback?.Invoke(false); }
         public void Authenticate(Action<bool> callback, bool silent) { callback?.Invoke(false); }
-        public void ReportProgress(string id, double progress, Action<bool> callback) { callback?.Invoke(false); }
     }
 }

@@ -4,7 +4,5 @@ namespace UnityStandardAssets.ImageEffects
 {
     public class NoiseAndScratches : UnityEngine.MonoBehaviour
     {
-        public bool monochrome = true;
-        public float grainIntensityMin = 0.1f, grainIntensityMax = 0.2f;
     }
 }

@@ -25,9 +25,7 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> m_Calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
         public void RemoveAllListeners() { m_Calls.Clear(); }
-        public int GetPersistentEventCount() { return m_Calls.Count; }
         public void Invoke() { foreach (UnityAction call in m_Calls.ToList()) call(); }
         internal override UnityEventBase CopyFor(Dictionary<object, object> map)
         {
@@ -41,8 +39,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
         public void Invoke(T0 arg) { foreach (UnityAction<T0> call in m_Calls.ToList()) call(arg); }
         internal override UnityEventBase CopyFor(Dictionary<object, object> map)
         {
@@ -55,21 +51,9 @@ namespace UnityEngine.Events
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public Camera worldCamera;
         public static void ForceUpdateCanvases() { }
-    }
-
-    public class CanvasGroup : Behaviour
-    {
-        public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true;
     }
 }
 
@@ -77,29 +61,15 @@ namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour { }
 
-    public class BaseEventData { }
-    public class PointerEventData : BaseEventData { public Vector2 position; public GameObject pointerEnter; }
-
-    public interface IEventSystemHandler { }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-
     public class EventSystem : UIBehaviour
     {
         static readonly List<EventSystem> s_Systems = new List<EventSystem>();
         public static EventSystem current { get { return s_Systems.LastOrDefault(); } }
 
-        public GameObject currentSelectedGameObject { get; private set; }
-        public GameObject firstSelectedGameObject;
-
         // Screens are not laid out here: the pointer is over a UI object only while the start clicks one.
         public static GameObject PointerOver;
         public bool IsPointerOverGameObject() { return PointerOver != null; }
         public bool IsPointerOverGameObject(int pointerId) { return PointerOver != null; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 
         void OnEnable() { s_Systems.Add(this); }
         void OnDisable() { s_Systems.Remove(this); }
@@ -117,57 +87,31 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
-        public Material material;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color.a = alpha; }
     }
 
     public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         public Sprite sprite;
-        public Sprite overrideSprite;
-        public Type type;
-        public FillMethod fillMethod;
         public float fillAmount = 1f;
-        public bool preserveAspect;
         public void SetNativeSize() { }
     }
-
-    public class RawImage : MaskableGraphic { public Texture texture; }
-
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public class Font : Object { }
 
     public class Text : MaskableGraphic
     {
         public string text = "";
         public int fontSize = 14;
-        public FontStyle fontStyle;
-        public Font font;
-        public TextAnchor alignment;
-        public bool supportRichText = true;
-        public bool resizeTextForBestFit;
-        // A plain measure: ten units a character, one line a row of fontSize.
-        public float preferredWidth { get { return (text ?? "").Split('\n').Max(l => l.Length) * fontSize * 0.5f; } }
-        public float preferredHeight { get { return (text ?? "").Split('\n').Length * fontSize; } }
     }
-
-    public class Outline : UIBehaviour { public Color effectColor; }
-    public class Shadow : UIBehaviour { public Color effectColor; }
-    public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
 
     [Serializable]
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, selectedColor, disabledColor;
-        public float colorMultiplier, fadeDuration;
+        public Color normalColor, disabledColor;
         public static ColorBlock defaultColorBlock
         {
-            get { return new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.white, selectedColor = Color.white, disabledColor = Color.grey, colorMultiplier = 1, fadeDuration = 0.1f }; }
+            get { return new ColorBlock { normalColor = Color.white, disabledColor = Color.grey }; }
         }
     }
 
@@ -177,8 +121,6 @@ namespace UnityEngine.UI
         public ColorBlock colors = ColorBlock.defaultColorBlock;
         public Graphic targetGraphic;
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
-        public void Select() { EventSystem.current?.SetSelectedGameObject(gameObject); }
-        public bool IsInteractable() { return interactable; }
     }
 
     public class Button : Selectable
@@ -242,45 +184,24 @@ namespace UnityEngine.UI
             set { if (m_Value == value) return; m_Value = value; onValueChanged.Invoke(value); }
         }
         public void AddOptions(List<string> labels) { options.AddRange(labels.Select(l => new OptionData(l))); }
-        public void ClearOptions() { options.Clear(); }
-        public void RefreshShownValue() { }
     }
 
     public class InputField : Selectable
     {
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         public SubmitEvent onEndEdit = new SubmitEvent();
-        public SubmitEvent onValueChanged = new SubmitEvent();
         public Text textComponent;
         string m_Text = "";
         public string text
         {
             get { return m_Text; }
-            set { m_Text = value ?? ""; if (textComponent != null) textComponent.text = m_Text; onValueChanged.Invoke(m_Text); }
+            set { m_Text = value ?? ""; if (textComponent != null) textComponent.text = m_Text; }
         }
     }
 
-    public class ScrollRect : UIBehaviour { public RectTransform content; public float verticalNormalizedPosition; }
-
     public class ContentSizeFitter : UIBehaviour
     {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        public enum FitMode { Unconstrained, PreferredSize }
         public FitMode horizontalFit, verticalFit;
     }
-
-    public class CanvasScaler : UIBehaviour { public Vector2 referenceResolution; }
-    public class GraphicRaycaster : UIBehaviour { }
-    public class LayoutElement : UIBehaviour { public float preferredWidth, preferredHeight; }
-    public class HorizontalLayoutGroup : UIBehaviour { public float spacing; }
-    public class VerticalLayoutGroup : UIBehaviour { public float spacing; }
-
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-    }
-}
-
-namespace UnityEngine
-{
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 }

@@ -78,18 +78,11 @@ namespace UnityEngine
     public class Texture : Object
     {
         public int width, height;
-        public FilterMode filterMode;
     }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureFormat { RGBA32, RGB24, ARGB32 }
 
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-        public void Apply() { }
-        public bool LoadImage(byte[] data) { return true; }
-        public byte[] EncodeToPNG() { return new byte[0]; }
     }
 
     public class Sprite : Object
@@ -107,29 +100,20 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Color color = Color.white;
         public Shader shader;
-        readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { color = source.color; shader = source.shader; }
-        public void SetFloat(string name, float value) { m_Floats[name] = value; }
-        public float GetFloat(string name) { return m_Floats.TryGetValue(name, out float v) ? v : 0f; }
-        public void SetColor(string name, Color value) { color = value; }
     }
 
     public class Renderer : Behaviour
     {
         public Material material;
         public string sortingLayerName = "Default";
-        public int sortingOrder;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class AudioClip : Object
@@ -138,17 +122,11 @@ namespace UnityEngine
         public float length = 1f;
     }
 
-    public class AudioListener : Behaviour { public static float volume = 1f; }
-
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake = true;
-        public Audio.AudioMixerGroup outputAudioMixerGroup;
         bool m_Playing, m_Paused;
         float m_Start;
 
@@ -160,10 +138,6 @@ namespace UnityEngine
         public bool isPlaying { get { return m_Playing && !m_Paused && clip != null && (loop || Time.time - m_Start < clip.length); } }
 
         public void Play() { m_Playing = clip != null; m_Paused = false; m_Start = Time.time; }
-        public void Play(ulong delay) { Play(); }
-        public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
-        public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) LastOneShot = c; }
-        public AudioClip LastOneShot;
         public void Stop() { m_Playing = false; m_Paused = false; }
         public void Pause() { m_Paused = true; }
         public void UnPause() { m_Paused = false; }
@@ -199,20 +173,15 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string m_Name;
-        public float normalizedTime;
-        public float length;
         public int shortNameHash { get { return Animator.StringToHash(m_Name); } }
         public int fullPathHash { get { return Animator.StringToHash("Base Layer." + m_Name); } }
         public bool IsName(string name) { return name == m_Name || name == "Base Layer." + m_Name; }
     }
 
-    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
-        public AnimatorCullingMode cullingMode;
         readonly Dictionary<int, int> m_Parameters = new Dictionary<int, int>();
         readonly HashSet<int> m_Triggers = new HashSet<int>();
         string m_State;
@@ -236,20 +205,12 @@ namespace UnityEngine
         public bool GetBool(int id) { return m_Parameters.TryGetValue(id, out int v) && v != 0; }
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
         public void SetInteger(int id, int value) { m_Parameters[id] = value; Evaluate(); }
-        public int GetInteger(string name) { return m_Parameters.TryGetValue(StringToHash(name), out int v) ? v : 0; }
-        public void SetFloat(string name, float value) { }
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { m_Triggers.Add(id); Evaluate(); }
-        public void ResetTrigger(string name) { m_Triggers.Remove(StringToHash(name)); }
-        public void ResetTrigger(int id) { m_Triggers.Remove(id); }
-        public void Play(string state, int layer = -1, float normalizedTime = 0f) { Enter(state); }
-        public void Rebind() { m_State = null; m_Parameters.Clear(); m_Triggers.Clear(); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {
-            AnimatorState s = Current;
-            float length = s == null || s.m_Length <= 0 ? 1f : s.m_Length;
-            return new AnimatorStateInfo { m_Name = State, length = length, normalizedTime = m_StateTime / length };
+            return new AnimatorStateInfo { m_Name = State };
         }
 
         string State { get { return m_State ?? (m_State = runtimeAnimatorController?.m_Entry ?? "None"); } }
@@ -290,5 +251,5 @@ namespace UnityEngine
         void OnEnable() { Evaluate(); }
     }
 
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum SendMessageOptions { DontRequireReceiver }
 }

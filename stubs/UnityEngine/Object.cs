@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -36,33 +35,15 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.m_KeepOnLoad = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = (T)Clone(original, null);
-            GameObject go = copy as GameObject ?? (copy as Component)?.gameObject;
-            if (go != null) { go.transform.position = position; go.transform.rotation = rotation; }
-            return copy;
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            T copy = Instantiate(original, position, rotation);
-            GameObject go = copy as GameObject ?? (copy as Component)?.gameObject;
-            go?.transform.SetParent(parent, true);
-            return copy;
-        }
-        public static Object Instantiate(Object original) { return Clone(original, null); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original); }
 
-        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             return PlayerLoop.Objects.SelectMany(g => g.m_Components).OfType<T>().Where(c => ((Component)(Object)c).gameObject.activeInHierarchy).ToArray();
         }
 
         // Instantiate: a deep copy of a game object's tree, with references inside the tree pointing at the copies.
-        static Object Clone(Object original, Transform parent)
+        static Object Clone(Object original)
         {
             if (original is ScriptableObject so)
             {
@@ -80,7 +61,6 @@ namespace UnityEngine
             foreach (var pair in map.ToList())
                 if (pair.Key is Transform t) ((Transform)pair.Value).CopyPlacement(t);
             clone.transform.m_Parent = null;
-            if (parent != null) clone.transform.SetParent(parent, false);
             PlayerLoop.Register(clone);
             clone.Activated();
             return (Object)map[original];
@@ -115,7 +95,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject, new() { return new T(); }
     }
 
     public sealed class GameObject : Object
@@ -179,7 +158,7 @@ namespace UnityEngine
 
         public bool CompareTag(string t) { return tag == t; }
 
-        public void SendMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, SendMessageOptions options)
         {
             foreach (Component c in m_Components.ToList()) if (c is MonoBehaviour) PlayerLoop.Send(c, methodName);
         }
@@ -195,7 +174,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return m_Components.OfType<T>().FirstOrDefault(); }
-        public Component GetComponent(Type type) { return m_Components.FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponents<T>() { return m_Components.OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -224,10 +202,6 @@ namespace UnityEngine
         {
             return PlayerLoop.Objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return PlayerLoop.Objects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        }
     }
 
     public class Component : Object
@@ -241,8 +215,6 @@ namespace UnityEngine
         public bool CompareTag(string t) { return m_GameObject.CompareTag(t); }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
@@ -271,7 +243,6 @@ namespace UnityEngine
     {
         internal List<Coroutine> m_Coroutines = new List<Coroutine>();
 
-        public Coroutine StartCoroutine(IEnumerator<object> routine) { return StartCoroutine((System.Collections.IEnumerator)routine); }
         public Coroutine StartCoroutine(System.Collections.IEnumerator routine)
         {
             if (!gameObject.activeInHierarchy)
@@ -281,33 +252,13 @@ namespace UnityEngine
             }
             return Coroutine.Start(this, routine);
         }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            MethodInfo m = PlayerLoop.FindMethod(GetType(), methodName);
-            return StartCoroutine((System.Collections.IEnumerator)m.Invoke(this, null));
-        }
         public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
         public void StopCoroutine(System.Collections.IEnumerator routine)
         {
             foreach (Coroutine c in m_Coroutines.ToList()) if (c.m_Routine == routine) c.Stop();
         }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in m_Coroutines.ToList()) if (c.m_Method == methodName) c.Stop();
-        }
+        // Only a coroutine started by its method's name stops by that name, as in Unity; none is.
+        public void StopCoroutine(string methodName) { }
         public void StopAllCoroutines() { foreach (Coroutine c in m_Coroutines.ToList()) c.Stop(); }
-
-        public void Invoke(string methodName, float time)
-        {
-            MethodInfo m = PlayerLoop.FindMethod(GetType(), methodName);
-            Coroutine.Start(this, Delayed(m, time));
-        }
-        System.Collections.IEnumerator Delayed(MethodInfo m, float time)
-        {
-            yield return new WaitForSeconds(time);
-            m.Invoke(this, null);
-        }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

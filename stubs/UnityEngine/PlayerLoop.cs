@@ -15,8 +15,7 @@ namespace UnityEngine
         static readonly List<(Object obj, float time)> s_ToDestroy = new List<(Object, float)>();
         static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
 
-        // The last exception a message or coroutine threw; the start prints it, a test can read it.
-        public static Exception LastException;
+        // What a message or coroutine throws: the start prints it.
         public static event Action<Exception> ExceptionThrown;
 
         internal static void Register(GameObject go)
@@ -53,7 +52,6 @@ namespace UnityEngine
 
         internal static void Report(Exception e)
         {
-            LastException = e;
             if (ExceptionThrown != null) ExceptionThrown(e);
             else Debug.LogError(e.ToString());
         }
@@ -122,10 +120,9 @@ namespace UnityEngine
             }
             Mouse.Dispatch();
             foreach (Behaviour b in Running()) if (b.m_Started && !b.m_Destroyed && b.isActiveAndEnabled) Send(b, "Update");
-            Coroutine.Step(false);
+            Coroutine.Step();
             SceneManagement.SceneManager.Step();
             foreach (Behaviour b in Running()) if (b.m_Started && !b.m_Destroyed && b.isActiveAndEnabled) Send(b, "LateUpdate");
-            Coroutine.Step(true);
             foreach (var d in s_ToDestroy.ToList())
             {
                 if (d.time > Time.time) continue;
@@ -151,7 +148,6 @@ namespace UnityEngine
             Input.Clear();
             Social.Reported.Clear();
             Time.Reset();
-            LastException = null;
             Application.isQuitting = false;
         }
 
@@ -166,16 +162,6 @@ namespace UnityEngine
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_End;
-        public WaitForSecondsRealtime(float time) { m_End = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_End; } }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -192,19 +178,9 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !m_Predicate(); } }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -213,11 +189,9 @@ namespace UnityEngine
 
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
-        internal string m_Method;
         internal bool m_Done;
         internal object m_Wait;
         float m_WaitUntil;
-        bool m_EndOfFrame;
         int m_Frame = -1;
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
@@ -237,9 +211,8 @@ namespace UnityEngine
             s_All.Remove(this);
         }
 
-        bool Waiting(bool endOfFrame)
+        bool Waiting()
         {
-            if (m_EndOfFrame) return !endOfFrame;
             switch (m_Wait)
             {
                 case null: return false;
@@ -256,7 +229,6 @@ namespace UnityEngine
         {
             m_Frame = Time.frameCount;
             m_Wait = null;
-            m_EndOfFrame = false;
             bool more;
             try { more = m_Routine.MoveNext(); }
             catch (Exception e) { Stop(); PlayerLoop.Report(e); return; }
@@ -266,7 +238,6 @@ namespace UnityEngine
             switch (current)
             {
                 case WaitForSeconds w: m_Wait = w; m_WaitUntil = Time.time + w.m_Seconds; break;
-                case WaitForEndOfFrame _: m_EndOfFrame = true; break;
                 case CustomYieldInstruction y: m_Wait = y; break;
                 case IEnumerator nested:
                     // A nested routine runs as a coroutine of its own, which this one waits for.
@@ -287,21 +258,21 @@ namespace UnityEngine
             foreach (Coroutine c in s_All.ToList()) if (!c.m_Done && c.m_Wait == op) c.Advance();
         }
 
-        internal static void Step(bool endOfFrame)
+        internal static void Step()
         {
             foreach (Coroutine c in s_All.ToList())
             {
                 if (c.m_Done || c.m_Owner != null && c.m_Owner.m_Destroyed) { if (!c.m_Done) c.Stop(); continue; }
                 if (c.m_Owner == null) continue; // nested routines run through the coroutine that waits for them
-                c.StepChain(endOfFrame);
+                c.StepChain();
             }
         }
 
-        void StepChain(bool endOfFrame)
+        void StepChain()
         {
-            if (m_Wait is Coroutine inner && inner.m_Owner == null && !inner.m_Done) inner.StepChain(endOfFrame);
-            if (m_Done || m_Frame == Time.frameCount && !m_EndOfFrame) return;
-            if (endOfFrame != m_EndOfFrame || Waiting(endOfFrame)) return;
+            if (m_Wait is Coroutine inner && inner.m_Owner == null && !inner.m_Done) inner.StepChain();
+            if (m_Done || m_Frame == Time.frameCount) return;
+            if (Waiting()) return;
             Advance();
         }
     }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.SceneManagement, UnityEngine.SocialPlatforms, UnityEngine.Audio):
 // scene loading by name through builders that the start registers (scenes are not written),
-// the achievements service, and audio mixer groups.
+// the achievements service, and the audio mixer (a script imports its namespace; nothing in it is called).
 using System;
 using System.Collections.Generic;
 
@@ -9,10 +9,7 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
     }
-
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
@@ -20,8 +17,6 @@ namespace UnityEngine.SceneManagement
         public static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>();
         static readonly Queue<(string name, AsyncOperation op)> s_Pending = new Queue<(string, AsyncOperation)>();
         static Scene s_Active;
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene() { return s_Active; }
 
@@ -32,8 +27,6 @@ namespace UnityEngine.SceneManagement
             s_Pending.Enqueue((name, op));
             return op;
         }
-        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode) { return LoadSceneAsync(name); }
-        public static void LoadScene(string name) { LoadSceneAsync(name); }
 
         internal static void Clear() { s_Pending.Clear(); s_Active = new Scene(); }
 
@@ -47,7 +40,6 @@ namespace UnityEngine.SceneManagement
                 s_Active = new Scene { name = name };
                 Builders[name]();
                 op.isDone = true;
-                sceneLoaded?.Invoke(s_Active, LoadSceneMode.Single);
                 Coroutine.Resume(op);
             }
         }
@@ -56,9 +48,8 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IAchievement { string id { get; set; } double percentCompleted { get; set; } }
-    public interface ILocalUser { bool authenticated { get; } void Authenticate(Action<bool> callback); }
-    public interface ISocialPlatform { ILocalUser localUser { get; } void ReportProgress(string id, double progress, Action<bool> callback); }
+    public interface ILocalUser { bool authenticated { get; } }
+    public interface ISocialPlatform { ILocalUser localUser { get; } }
 }
 
 namespace UnityEngine
@@ -78,7 +69,6 @@ namespace UnityEngine
         }
 
         public static SocialPlatforms.ISocialPlatform Active;
-        public static SocialPlatforms.ILocalUser localUser { get { return Active?.localUser; } }
     }
 }
 
@@ -86,9 +76,5 @@ namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
     {
-        readonly Dictionary<string, float> m_Values = new Dictionary<string, float>();
-        public bool SetFloat(string name, float value) { m_Values[name] = value; return true; }
-        public bool GetFloat(string name, out float value) { return m_Values.TryGetValue(name, out value); }
     }
-    public class AudioMixerGroup : Object { public AudioMixer audioMixer; }
 }

@@ -22,8 +22,8 @@ namespace UnityEngine
             localRotation = t.localRotation;
             if (this is RectTransform r && t is RectTransform s)
             {
-                r.anchoredPosition = s.anchoredPosition; r.sizeDelta = s.sizeDelta; r.anchorMin = s.anchorMin;
-                r.anchorMax = s.anchorMax; r.pivot = s.pivot; r.offsetMin = s.offsetMin; r.offsetMax = s.offsetMax;
+                r.anchoredPosition = s.anchoredPosition; r.sizeDelta = s.sizeDelta;
+                r.pivot = s.pivot; r.offsetMin = s.offsetMin; r.offsetMax = s.offsetMax;
             }
         }
 
@@ -32,17 +32,6 @@ namespace UnityEngine
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { return m_Children[index]; }
         public IEnumerator GetEnumerator() { return m_Children.ToList().GetEnumerator(); }
-
-        public Transform Find(string path)
-        {
-            Transform t = this;
-            foreach (string part in path.Split('/'))
-            {
-                t = t.m_Children.FirstOrDefault(c => c.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -56,11 +45,6 @@ namespace UnityEngine
             if (!wasActive && gameObject.activeInHierarchy) gameObject.Activated();
             else if (wasActive && !gameObject.activeInHierarchy) gameObject.Deactivated();
         }
-
-        public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
-        public void SetSiblingIndex(int index) { if (m_Parent != null) { m_Parent.m_Children.Remove(this); m_Parent.m_Children.Insert(System.Math.Min(index, m_Parent.m_Children.Count), this); } }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         public Vector3 lossyScale { get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); } }
 
@@ -81,29 +65,17 @@ namespace UnityEngine
             get { return m_Parent == null ? localRotation : m_Parent.rotation * localRotation; }
             set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-
-        public void Translate(Vector3 translation) { position += translation; }
-        public void Translate(float x, float y, float z) { position += new Vector3(x, y, z); }
     }
 
     public sealed class RectTransform : Transform
     {
         public Vector2 anchoredPosition;
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 offsetMin;
         public Vector2 offsetMax;
         public Vector3 anchoredPosition3D { get { return new Vector3(anchoredPosition.x, anchoredPosition.y, localPosition.z); } set { anchoredPosition = value; localPosition.z = value.z; } }
 
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size;
-        }
-        public enum Axis { Horizontal, Vertical }
     }
 }
