@@ -1,6 +1,7 @@
 using System.Linq;
 using Host;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static LevelManager.eChoice;
 
@@ -19,18 +20,44 @@ namespace Tests
             return story;
         }
 
+        // The main menu's day panel: days 1 to 31 saved as one story with the panel's events, day 32 played, then the story's end.
         [Fact]
-        public void TheWarehousePicksTheEndingItsEpilogueIsTypedOutAndTheCreditsEndInTheMainMenu()
+        public void TheDayPanelsDay32GoesOnToTheWarehouseTheEndingItsEpilogueAndTheCreditsThatEndInTheMainMenu()
         {
             Game game = Start.Boot();
             LoadManager load = MonoSingleton<LoadManager>.Instance;
+            SaveLoadData story = MonoSingleton<SaveLoadData>.Instance;
             int trophies = Social.Reported.Count;
-            // Warren works for Torres, wore the microphone and has Liz: ending 0.
-            Story((12, "EVENT_44", GOOD), (13, "CINEMATIC_14", GOOD), (29, "MICROPHONE", GOOD));
+            // Warren has Liz, works for Torres and wore the microphone: ending 0.
+            string[] events = { "EVENT_44", "CINEMATIC_14", "MICROPHONE" };
+            game.Type("DayField", "32");
+            game.Type("EventsField", "3");
+            InputField[] rows = Object.FindObjectsOfType<InputField>().Where(f => f.name == "EventName").ToArray();
+            for (int i = 0; i < 3; i++) { rows[i].text = events[i]; rows[i].onEndEdit.Invoke(events[i]); }
+            game.Click("GoToDay");
 
-            // After CINEMATIC_33 (CinematicManager.ExitCinematic).
-            MonoSingleton<LevelManager>.Instance.LevelToLoad = 32;
-            load.GoToScene(LoadManager.eScene.WAREHOUSE);
+            // Day 32 begins with Torres in the park; each saved day follows the one before it.
+            Assert.True(game.RunUntil(() => game.Screen().Contains("PlaceText: Park"), 10));
+            Assert.Equal(31, story.SavedGame.m_SavedDays.SelectMany(branch => branch).Count(d => d.ID != SaveLoadData.ID_NULL));
+            Assert.Equal(Enumerable.Range(0, 31).Select(d => (d, d - 1, d)), story.SavedGame.m_SavedDays[0].Take(31).Select(d => (d.ID, d.PreviousSessionDataID, d.Day.DayID)));
+            Assert.Equal(Enumerable.Range(0, 31), story.CurrentTimeLine.Select(d => d.ID));
+            Assert.Equal(events, story.CurrentTimeLine[0].TimeLineEvents.Select(t => t.EventName));
+            Assert.True(game.RunUntil(() => game.Click("Evidence1"), 30)); // "Nothing else."
+            Assert.True(game.RunUntil(() => load.CurrentScene == LoadManager.eScene.INGAME && MonoSingleton<LevelManager>.Instance.enabled, 30));
+
+            // The day over, with 100 from the people let in: the medicine paid, the polaroid, then the warehouse.
+            MonoSingleton<StatManager>.Instance.SessionStats.SessionPeopleMoney = 100;
+            MonoSingleton<GameManager>.Instance.FinshDayDebug();
+            string screen = null;
+            Assert.True(game.RunUntil(() => (screen = game.Screen()).Contains("[Manage]") && screen.Contains("TotalMoney: 100"), 60));
+            game.Click("Manage");
+            Assert.True(game.RunUntil(() => (screen = game.Screen()).Contains("[Next]") && screen.Contains("MedicineText: 60"), 30));
+            game.Click("Medicine");
+            game.Run(0.3f);
+            game.Click("Next");
+            Assert.True(game.RunUntil(() => game.Scene == "POLAROID" && game.Screen().Contains("[Next]"), 30));
+            game.Click("Next");
+            Assert.True(game.RunUntil(() => game.Screen().Contains("Other1Text: Get in the car. The boss is waiting at the warehouse."), 30));
             Assert.True(game.RunUntil(() => game.Screen().Contains("TextVINNIE: You sold me to the police, Warren."), 30));
             Assert.True(game.RunUntil(() => game.Screen().Contains("TextWARREN: I did it for Liz."), 30));
             Assert.True(game.RunUntil(() => game.Screen().Contains("TextTORRES: Police! Nobody move."), 30));
@@ -39,10 +66,6 @@ namespace Tests
             // The header of ending 0's epilogue cinematic.
             Assert.True(game.RunUntil(() => game.Screen().Contains("PlaceText: Liz's home"), 30));
 
-            // The epilogue cinematic over (CinematicManager.ExitCinematic).
-            load.Final = 0;
-            load.GoToScene(LoadManager.eScene.EPILOGUE);
-            string screen = null;
             Assert.True(game.RunUntil(() => (screen = game.Screen()).Contains("[ContinueButton]") && screen.Contains("Paragraph1: Warren left the door. He lives with Liz now."), 60));
             Assert.Contains("Paragraph0: Vinnie was arrested at his warehouse with the evidence Warren gave the police.", screen);
             Assert.Equal(new[] { ("ACHIEVEMENT_ID_27", 100.0) }, Social.Reported.Skip(trophies));

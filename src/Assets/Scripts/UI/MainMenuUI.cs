@@ -1102,6 +1102,7 @@ public class MainMenuUI : MonoBehaviour
         // Calculate level to laod
         MonoSingleton<LevelManager>.Instance.LevelToLoad = m_Day;
         MonoSingleton<LevelManager>.Instance.LoadValues();
+        m_Day = MonoSingleton<LevelManager>.Instance.LevelToLoad;
 
         yield return null;
 
@@ -1136,14 +1137,19 @@ public class MainMenuUI : MonoBehaviour
             MonoSingleton<LevelManager>.Instance.LevelToLoad = i;
             yield return StartCoroutine(SaveLoadLevel());
         }
+
+        MonoSingleton<LevelManager>.Instance.LoadValues();
+        MonoSingleton<LoadManager>.Instance.StartDay();
     }
 
     IEnumerator SaveLoadLevel()
     {
-        MonoSingleton<LevelManager>.Instance.CurrentLevel.m_DayID--;
+        MonoSingleton<LevelManager>.Instance.LevelToLoad--;
+        MonoSingleton<LevelManager>.Instance.LoadValues();
         yield return MonoSingleton<SaveLoadData>.Instance.SaveGame(true, false, true, false);
-        MonoSingleton<LevelManager>.Instance.CurrentLevel.m_DayID++;
-        MonoSingleton<LoadManager>.Instance.StartDay();
+        MonoSingleton<LevelManager>.Instance.LevelToLoad++;
+        MonoSingleton<StatManager>.Instance.SessionStats.Release(false);
+        MonoSingleton<StatManager>.Instance.SessionStats.PreviousSessionDataID = MonoSingleton<SaveLoadData>.Instance.CurrentSessionDataID;
     }
 
     IEnumerator WaitCooldown(bool blackFade = false)
