@@ -68,15 +68,20 @@ namespace Host
             return true;
         }
 
-        // Typing into an input field, or setting a slider, toggle or dropdown, of that name.
+        // Typing into an input field, or setting a slider, toggle or dropdown, of that name. What its handler
+        // throws (or a value that is not a number) is reported, as a click's is, and the game goes on.
         public bool Type(string name, string value)
         {
             GameObject go = PlayerLoop.AllObjects.LastOrDefault(g => g.activeInHierarchy && g.name == name);
-            if (go?.GetComponent<InputField>() is InputField field) { field.text = value; field.onEndEdit.Invoke(value); }
-            else if (go?.GetComponent<Slider>() is Slider slider) slider.value = float.Parse(value, CultureInfo.InvariantCulture);
-            else if (go?.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = value == "1" || value == "true";
-            else if (go?.GetComponent<Dropdown>() is Dropdown dropdown) dropdown.value = int.Parse(value);
-            else return false;
+            try
+            {
+                if (go?.GetComponent<InputField>() is InputField field) { field.text = value; field.onEndEdit.Invoke(value); }
+                else if (go?.GetComponent<Slider>() is Slider slider) slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+                else if (go?.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = value == "1" || value == "true";
+                else if (go?.GetComponent<Dropdown>() is Dropdown dropdown) dropdown.value = int.Parse(value);
+                else return false;
+            }
+            catch (Exception e) { PlayerLoop.Report(e); }
             Frame();
             return true;
         }
@@ -117,6 +122,8 @@ namespace Host
             return sb.ToString();
         }
 
+        const string Usage = "wait S | press KEY | axis NAME V | click NAME | type NAME VALUE | point NAME | hold NAME S | screen | quit";
+
         // One command; false when it is not known.
         public bool Execute(string line, TextWriter output)
         {
@@ -155,7 +162,14 @@ namespace Host
             Social.ProgressReported += (id, progress) => output.WriteLine("achievement " + id + " " + progress);
             string line;
             while (!Application.isQuitting && (line = input.ReadLine()) != null)
-                if (!Execute(line, output)) output.WriteLine("commands: wait S | press KEY | axis NAME V | click NAME | type NAME VALUE | point NAME | hold NAME S | screen | quit");
+            {
+                try { if (!Execute(line, output)) output.WriteLine("commands: " + Usage); }
+                // A number the command can't read, or a missing one: its usage, and the run goes on.
+                catch (Exception e) when (e is FormatException || e is OverflowException || e is IndexOutOfRangeException)
+                {
+                    output.WriteLine("usage: " + Usage.Split(" | ").First(u => u.StartsWith(line.Trim().Split(' ')[0] + " ")));
+                }
+            }
         }
     }
 }

@@ -187,11 +187,11 @@ namespace Tests
         public void TheDebugPanelJumpsToTheChosenDayWithTheChosenDecisions()
         {
             Game game = Start.Boot();
-            Type("DayField", "2");
-            Type("EventsField", "1");
-            Type("EventName", "EVENT_1");
-            UnityEngine.Object.FindObjectsOfType<Dropdown>().First(d => d.name == "Decision").value = 1;
-            game.Click("GoToDay");
+            var output = new StringWriter();
+            // A typed mistake is reported, as the game's own throw or as the command's usage, and the run goes on.
+            game.Play(new StringReader("type DayField abc\nwait x\ntype DayField 2\ntype EventsField 1\ntype EventName EVENT_1\ntype Decision 1\nclick GoToDay\n"), output);
+            Assert.Contains("! FormatException: ", output.ToString());
+            Assert.Contains("usage: wait S", output.ToString());
 
             Assert.True(game.RunUntil(() => MonoSingleton<LoadManager>.Instance.CurrentScene == LoadManager.eScene.INGAME, 5));
             Assert.Equal(1, Level.CurrentLevel.m_DayID);
@@ -247,13 +247,5 @@ namespace Tests
         }
 
         static Slider Slider(string name) { return UnityEngine.Object.FindObjectsOfType<Slider>().First(s => s.name == name); }
-
-        // Typing into an input field, then leaving it.
-        static void Type(string name, string text)
-        {
-            InputField field = UnityEngine.Object.FindObjectsOfType<InputField>().First(f => f.name == name);
-            field.text = text;
-            field.onEndEdit.Invoke(text);
-        }
     }
 }

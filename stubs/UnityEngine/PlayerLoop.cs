@@ -51,7 +51,7 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Report(e.InnerException); }
         }
 
-        internal static void Report(Exception e)
+        public static void Report(Exception e)
         {
             LastException = e;
             if (ExceptionThrown != null) ExceptionThrown(e);
