@@ -1,6 +1,7 @@
 // The Unity player's part: registers the scene builders, builds SPLASH, runs frames,
 // takes typed input and prints the screen as text.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -46,10 +47,18 @@ namespace Host
             return done();
         }
 
+        // Of the objects of a name, NAME is the last and NAME#k the k-th (from 0), in the screen's order.
+        static T Named<T>(IEnumerable<T> objects, string name) where T : UnityEngine.Object
+        {
+            int hash = name.LastIndexOf('#');
+            if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out int k)) return objects.LastOrDefault(o => o.name == name);
+            return objects.Where(o => o.name == name.Substring(0, hash)).ElementAtOrDefault(k);
+        }
+
         // A click on the active UI button of that name.
         public bool Click(string name)
         {
-            Button button = UnityEngine.Object.FindObjectsOfType<Button>().LastOrDefault(b => b.name == name);
+            Button button = Named(UnityEngine.Object.FindObjectsOfType<Button>(), name);
             bool clicked = button != null && button.Click();
             Frame();
             return clicked;
@@ -72,7 +81,7 @@ namespace Host
         // throws (or a value that is not a number) is reported, as a click's is, and the game goes on.
         public bool Type(string name, string value)
         {
-            GameObject go = PlayerLoop.AllObjects.LastOrDefault(g => g.activeInHierarchy && g.name == name);
+            GameObject go = Named(PlayerLoop.AllObjects.Where(g => g.activeInHierarchy), name);
             try
             {
                 if (go?.GetComponent<InputField>() is InputField field) { field.text = value; field.onEndEdit.Invoke(value); }

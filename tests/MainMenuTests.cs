@@ -188,16 +188,16 @@ namespace Tests
         {
             Game game = Start.Boot();
             var output = new StringWriter();
-            // A typed mistake is reported, as the game's own throw or as the command's usage, and the run goes on.
-            game.Play(new StringReader("type DayField abc\nwait x\ntype DayField 2\ntype EventsField 1\ntype EventName EVENT_1\ntype Decision 1\nclick GoToDay\n"), output);
+            // A typed mistake is reported, as the game's own throw or as the command's usage, and the run goes on;
+            // NAME#k is the k-th event row.
+            game.Play(new StringReader("type DayField abc\nwait x\ntype DayField 2\ntype EventsField 2\ntype EventName#0 EVENT_1\ntype Decision#0 1\ntype EventName#1 EVENT_36\nclick GoToDay\n"), output);
             Assert.Contains("! FormatException: ", output.ToString());
             Assert.Contains("usage: wait S", output.ToString());
 
             Assert.True(game.RunUntil(() => MonoSingleton<LoadManager>.Instance.CurrentScene == LoadManager.eScene.INGAME, 5));
             Assert.Equal(1, Level.CurrentLevel.m_DayID);
             SessionStatData saved = Read(Start.DataPath).m_SavedDays[0][0];
-            Assert.Equal("EVENT_1", saved.TimeLineEvents.Single().EventName);
-            Assert.Equal(LevelManager.eChoice.BAD, saved.TimeLineEvents.Single().Choice);
+            Assert.Equal(new[] { "EVENT_1 BAD", "EVENT_36 GOOD" }, saved.TimeLineEvents.Select(e => e.EventName + " " + e.Choice));
         }
 
         // A save folder holding these saved days (branch, day), each after the day before it, the last one current.
