@@ -115,12 +115,16 @@ namespace Host
             Frame();
         }
 
-        // The scene's name and each visible text, with the buttons that can be clicked and the objects that can be pointed at.
+        // The scene's name, each visible picture (its sprite's name) and text, with the buttons that can be clicked and the objects that can be pointed at.
         public string Screen()
         {
             var sb = new StringBuilder("== " + Scene + " ==\n");
             foreach (GameObject go in PlayerLoop.AllObjects.Where(g => g.activeInHierarchy))
             {
+                foreach (Image image in go.GetComponents<Image>())
+                    if (image.enabled && image.color.a > 0.01f && image.sprite != null) sb.Append('<').Append(go.name).Append(": ").Append(image.sprite.name).Append(">\n");
+                foreach (SpriteRenderer renderer in go.GetComponents<SpriteRenderer>())
+                    if (renderer.enabled && renderer.color.a > 0.01f && renderer.sprite != null) sb.Append('<').Append(go.name).Append(": ").Append(renderer.sprite.name).Append(">\n");
                 foreach (Text text in go.GetComponents<Text>())
                     if (text.enabled && text.color.a > 0.01f && !string.IsNullOrWhiteSpace(text.text)) sb.Append(go.name).Append(": ").Append(text.text.Replace("\n", " / ")).Append('\n');
                 Button button = go.GetComponent<Button>();

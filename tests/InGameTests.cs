@@ -151,7 +151,9 @@ namespace Tests
 
             Customer briber = Waiting(c => c != customer && !c.Drunk);
             briber.HasBribery = true;
+            briber.Bag = true;
             Assert.True(Select(game, briber));
+            Assert.Contains("<Bag: InspectableBag>", game.Screen());
             Assert.True(Click(game, "Documents"));
             Assert.True(Check(game, "Money"));
             Assert.True(Shows(game, "Thought: They're offering me " + briber.Bribery + " dollars to get in."));

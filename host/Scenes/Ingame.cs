@@ -250,7 +250,9 @@ namespace Host
             CustomerUI ui = Go(name, parent).AddComponent<CustomerUI>();
             ui.PositionsCustomerRefPrefabs = new[] { bodies[2], bodies[1], bodies[0], bodies[5], bodies[4], bodies[3] };
             ui.InspectableGun = Go("Gun", ui.transform, false, false);
+            ui.InspectableGun.AddComponent<SpriteRenderer>().sprite = Sprite("InspectableGun");
             ui.InspectableBag = Go("Bag", ui.transform, false, false);
+            ui.InspectableBag.AddComponent<SpriteRenderer>().sprite = Sprite("InspectableBag");
             ui.GhostFemaleNormal = Go("GhostFemaleNormal", ui.transform, false, false);
             ui.GhostMaleFat = Go("GhostMaleFat", ui.transform, false, false);
             ui.GhostMaleSkinny = Go("GhostMaleSkinny", ui.transform, false, false);
