@@ -44,6 +44,14 @@ namespace Host
             return t;
         }
 
+        // A text that shows the words of its key in the language files, as a GetLocalizeText on it does.
+        public static Text Label(string name, Transform parent, string key)
+        {
+            Text text = Text(name, parent);
+            text.gameObject.AddComponent<GetLocalizeText>().Key = key;
+            return text;
+        }
+
         public static Image Image(string name, Transform parent)
         {
             return Add<Image>(name, parent);
@@ -60,6 +68,22 @@ namespace Host
             return b;
         }
 
+        // A button whose label shows the words of its key.
+        public static Button Localize(Button button, string key)
+        {
+            button.GetComponentInChildren<Text>(true).gameObject.AddComponent<GetLocalizeText>().Key = key;
+            return button;
+        }
+
+        // A UI object at (x, y) from its parent's centre (the default anchors): its anchored position, and its local position alike.
+        public static RectTransform Place(GameObject go, float x, float y)
+        {
+            var rect = (RectTransform)go.transform;
+            rect.anchoredPosition = new Vector2(x, y);
+            rect.localPosition = new Vector3(x, y, 0);
+            return rect;
+        }
+
         public static T[] Many<T>(int count, Func<int, T> make) { return Enumerable.Range(0, count).Select(make).ToArray(); }
 
         // Blank clips, one for each value of an enum before COUNT, named after it.
@@ -70,7 +94,8 @@ namespace Host
 
         public static Sprite Sprite(string name) { return new Sprite { name = name, texture = new Texture2D(64, 64) { name = name } }; }
 
-        // An animator whose controller has these states; a state "name:seconds>next" plays for that time, then goes on.
+        // An animator whose controller starts in the entry state and follows these transitions (On: a parameter's
+        // value sends it to a state); State adds a state that plays for a time, then goes to the next.
         public static Animator Animator(GameObject go, string entry, params AnimatorTransition[] transitions)
         {
             Animator animator = go.AddComponent<Animator>();

@@ -16,7 +16,7 @@ namespace Host
         public static void CINEMATIC()
         {
             CinematicManager cinematic = Add<CinematicManager>("CinematicManager");
-            cinematic.m_CinematicContainersPrefabs = Many((int)CinematicManager.Places.DOOR_CAR + 1, i => Place((CinematicManager.Places)i));
+            cinematic.m_CinematicContainersPrefabs = Many((int)CinematicManager.Places.DOOR_CAR + 1, i => CinematicPlace((CinematicManager.Places)i));
             cinematic.m_CharactersPrefabs = Many((int)Who.COUNT, i => Character((Who)i));
 
             Transform ui = Add<Canvas>("CinematicCanvas").transform;
@@ -41,7 +41,7 @@ namespace Host
         }
 
         // A place: where each character stands and a bubble, with its text, for each position.
-        static GameObject Place(CinematicManager.Places place)
+        static GameObject CinematicPlace(CinematicManager.Places place)
         {
             GameObject go = Prefab(place.ToString());
             CinematicContainer container = go.AddComponent<CinematicContainer>();

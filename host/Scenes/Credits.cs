@@ -15,7 +15,7 @@ namespace Host
             MonoSingleton<GameManager>.Instance.Credits = true;
             CanvasManager canvas = MonoSingleton<CanvasManager>.Instance;
             CreditsManager credits = Add<CreditsManager>("Credits", canvas.transform);
-            EndingText("CreditsText", credits.transform, "CREDITS_THANKS");
+            Label("CreditsText", credits.transform, "CREDITS_THANKS");
             credits.enabled = false;
             credits.gameObject.SetActive(false);
             canvas.CreditComponent = credits;

@@ -13,10 +13,10 @@ namespace Host
             EpilogueManager epilogue = Add<EpilogueManager>("EpilogueManager");
             Transform c = Add<Canvas>("EpilogueCanvas").transform;
             // EpilogueManager gives each paragraph the key of its ending.
-            epilogue.m_Paragraph = Many(2, i => EndingText("Paragraph" + i, c, ""));
-            epilogue.m_ClosedCase = EndingText("ClosedCase", c, "EPILOGUE_CLOSED_CASE");
+            epilogue.m_Paragraph = Many(2, i => Label("Paragraph" + i, c, ""));
+            epilogue.m_ClosedCase = Label("ClosedCase", c, "EPILOGUE_CLOSED_CASE");
             epilogue.m_ContinueButton = Button("ContinueButton", c, epilogue.GoToCredits);
-            EndingLabel(epilogue.m_ContinueButton, "CONTINUE");
+            Localize(epilogue.m_ContinueButton, "CONTINUE");
         }
     }
 }

@@ -102,10 +102,10 @@ namespace Host
             canvas.m_AnimatorDonnie = Animator(canvas.m_ImageDialogueAssistantDonie[0].gameObject, "Idle");
 
             // The action buttons (ENTER, DOC, MEDIATE, HIT, BEATIT), in and out of the canvas
-            canvas.m_ButtonsContainer = Street.Place(Go("ActionButtons", c, true), 200, -300);
-            canvas.m_ButtonsContainerPositionOutCanvas = Street.Place(Go("ActionButtonsOut", c, true), -600, -300);
-            canvas.m_ButtonsImageAtRight = Street.Place(Go("CustomerFrame", c, true), 600, 0);
-            canvas.m_ButtonsImageAtRightPositionOutCanvas = Street.Place(Go("CustomerFrameOut", c, true), 1400, 0);
+            canvas.m_ButtonsContainer = Place(Go("ActionButtons", c, true), 200, -300).gameObject;
+            canvas.m_ButtonsContainerPositionOutCanvas = Place(Go("ActionButtonsOut", c, true), -600, -300).gameObject;
+            canvas.m_ButtonsImageAtRight = Place(Go("CustomerFrame", c, true), 600, 0).gameObject;
+            canvas.m_ButtonsImageAtRightPositionOutCanvas = Place(Go("CustomerFrameOut", c, true), 1400, 0).gameObject;
 
             // The clipboard (its pages and documents are built with the managers) and its button
             GameObject clipboardGo = Go("ClipboardPanel", c, true);
@@ -151,9 +151,9 @@ namespace Host
             }
             canvas.m_ClipboardButton.GetComponent<Button>().onClick.AddListener(input.ActiveClipboard);
             canvas.ConfirmDialogue = Go("ConfirmQuit", c, true);
-            Street.Localize(Text("QuitQuestion", canvas.ConfirmDialogue.transform), "CLIPBOARD_EXIT_QUESTION");
-            Street.Localize(Button("QuitYes", canvas.ConfirmDialogue.transform, canvas.ExitConfirmDialogue), "CLIPBOARD_YES");
-            Street.Localize(Button("QuitNo", canvas.ConfirmDialogue.transform, canvas.CancelConfirmDialogue), "CLIPBOARD_NO");
+            Label("QuitQuestion", canvas.ConfirmDialogue.transform, "CLIPBOARD_EXIT_QUESTION");
+            Localize(Button("QuitYes", canvas.ConfirmDialogue.transform, canvas.ExitConfirmDialogue), "CLIPBOARD_YES");
+            Localize(Button("QuitNo", canvas.ConfirmDialogue.transform, canvas.CancelConfirmDialogue), "CLIPBOARD_NO");
             Street.BuildClipboard(clipboard, input, canvas);
 
             GameObject gameGo = Root("GameManager");
@@ -267,9 +267,9 @@ namespace Host
             Transform k = clip.transform;
             clip.imgR1 = Image("ImageR1", k);
             clip.imgR2 = Image("ImageR2", k);
-            clip.m_PositionDocumentCustomer = Place(Go("FromCustomer", canvas.transform, true), 900, 0).GetComponent<RectTransform>();
-            clip.m_PosIniMoney = Place(Go("MoneyFrom", canvas.transform, true), 900, -100).GetComponent<RectTransform>();
-            clip.m_PosFinishMoney = Place(Go("MoneyTo", canvas.transform, true), 300, -100).GetComponent<RectTransform>();
+            clip.m_PositionDocumentCustomer = Place(Go("FromCustomer", canvas.transform, true), 900, 0);
+            clip.m_PosIniMoney = Place(Go("MoneyFrom", canvas.transform, true), 900, -100);
+            clip.m_PosFinishMoney = Place(Go("MoneyTo", canvas.transform, true), 300, -100);
             clip.m_ContainerPositionsInClipboard = Go("DocumentPlaces", k, true);
             for (int i = 0; i < 9; i++) Place(Go("DocumentPlace" + i, clip.m_ContainerPositionsInClipboard.transform, true), -120 + 30 * i, 40 - 10 * i);
 
@@ -282,8 +282,8 @@ namespace Host
             Flyer flyer = Go("Flyer", docs, true).AddComponent<Flyer>();
             flyer.m_Ticket = Button("Ticket", flyer.transform, input.CheckFlyer).image;
             flyer.m_Logo = Image("TicketLogo", flyer.transform);
-            flyer.m_Label = Localize(Text("TicketLabel", flyer.transform), "NONE");
-            flyer.m_Text = Localize(Text("TicketText", flyer.transform), "NONE");
+            flyer.m_Label = Label("TicketLabel", flyer.transform, "NONE");
+            flyer.m_Text = Label("TicketText", flyer.transform, "NONE");
             flyer.m_SpriteTicket = Sprite("Ticket");
             flyer.m_SpriteFakeTicket = Sprite("FakeTicket");
             Bribery bribe = Item("Bribe", docs);
@@ -308,7 +308,7 @@ namespace Host
             // The pages
             clip.m_ContainerPrincipal = Go("Principal", k, true);
             clip.m_ContainerListVIPS = Go("VipList", k, true);
-            Localize(Text("VipTitle", clip.m_ContainerListVIPS.transform), "CLIPBOARD_VIPS");
+            Label("VipTitle", clip.m_ContainerListVIPS.transform, "CLIPBOARD_VIPS");
             clip.m_NamesListVIPs = Many(8, i => Text("Vip" + (i + 1), clip.m_ContainerListVIPS.transform));
             clip.m_ImgPadVip = Image("VipPad", clip.m_ContainerListVIPS.transform);
             clip.m_ContainerBasicRules = Go("Rules", k, true);
@@ -317,14 +317,14 @@ namespace Host
 
             clip.m_ContainerPause = Go("PauseMenu", k, true);
             Transform p = clip.m_ContainerPause.transform;
-            Localize(Text("PauseTitle", p), "CLIPBOARD_PAUSE");
+            Label("PauseTitle", p, "CLIPBOARD_PAUSE");
             Localize(Button("Resume", p, input.ComeBack), "CLIPBOARD_RESUME");
             Localize(Button("Options", p, input.GoToOptions), "CLIPBOARD_OPTIONS");
             Localize(Button("Quit", p, input.Exit), "CLIPBOARD_EXIT");
 
             clip.m_ContainerOptions = Go("Options", k, true);
             Transform o = clip.m_ContainerOptions.transform;
-            clip.OptionsTexts = new[] { Localize(Text("OptionsTitle", o), "CLIPBOARD_OPTIONS"), Row("FxRow", o, "CLIPBOARD_FX"), Row("MusicRow", o, "CLIPBOARD_MUSIC"), Row("LanguageRow", o, "CLIPBOARD_LANGUAGE") };
+            clip.OptionsTexts = new[] { Label("OptionsTitle", o, "CLIPBOARD_OPTIONS"), Row("FxRow", o, "CLIPBOARD_FX"), Row("MusicRow", o, "CLIPBOARD_MUSIC"), Row("LanguageRow", o, "CLIPBOARD_LANGUAGE") };
             input.m_SliderVolumeFX = Add<Slider>("FxVolume", clip.OptionsTexts[1].transform.parent);
             input.m_SliderVolumeFX.onValueChanged.AddListener(v => input.changeVolumeFX());
             input.m_SliderMusicVolume = Add<Slider>("MusicVolume", clip.OptionsTexts[2].transform.parent);
@@ -335,11 +335,11 @@ namespace Host
             Button("LanguagePrevious", clip.Language.transform, () => input.Languages(false));
             Button("LanguageNext", clip.Language.transform, () => input.Languages(true));
             Transform textMode = Go("TextModeRow", o, true).transform;
-            input.TextsModeText = Localize(Text("TextMode", textMode), "CLIPBOARD_TEXTSMODE_AUTOMATIC").GetComponent<GetLocalizeText>();
+            input.TextsModeText = Label("TextMode", textMode, "CLIPBOARD_TEXTSMODE_AUTOMATIC").GetComponent<GetLocalizeText>();
             Button("TextModePrevious", textMode, () => input.changeTextsMode(false));
             Button("TextModeNext", textMode, () => input.changeTextsMode(true));
             clip.Quality = Go("QualityRow", o, true);
-            input.QualityText = Localize(Text("Quality", clip.Quality.transform), "CLIPBOARD_QUALITY_High").GetComponent<GetLocalizeText>();
+            input.QualityText = Label("Quality", clip.Quality.transform, "CLIPBOARD_QUALITY_High").GetComponent<GetLocalizeText>();
             Button("QualityPrevious", clip.Quality.transform, () => input.changeQuality(false));
             Button("QualityNext", clip.Quality.transform, () => input.changeQuality(true));
             clip.Windowed = Go("WindowedRow", o, true);
@@ -372,18 +372,18 @@ namespace Host
             Transform r = container.transform;
             rules.m_Pages = new List<GameObject>(Many(6, i => Go("RulesPage" + (i + 1), r, true)));
             Transform today = rules.m_Pages[0].transform, always = rules.m_Pages[1].transform;
-            rules.m_HeaderRulesDay = Localize(Text("RulesTitle", today), "BASIC_RULES_TITLE");
+            rules.m_HeaderRulesDay = Label("RulesTitle", today, "BASIC_RULES_TITLE");
             rules.m_Date = new[] { Text("RulesDate", today) };
-            rules.m_RulesDay = new List<GetLocalizeText>(Many(3, i => Localize(Text("RuleOfTheDay" + (i + 1), today), "NONE").GetComponent<GetLocalizeText>()));
+            rules.m_RulesDay = new List<GetLocalizeText>(Many(3, i => Label("RuleOfTheDay" + (i + 1), today, "NONE").GetComponent<GetLocalizeText>()));
             rules.m_Ticket = Go("RulesTicket", today, true);
             rules.m_Logo = Image("RulesTicketLogo", rules.m_Ticket.transform);
-            rules.m_Text1 = Localize(Text("RulesTicketLabel", rules.m_Ticket.transform), "NONE");
-            rules.m_Text2 = Localize(Text("RulesTicketText", rules.m_Ticket.transform), "NONE");
+            rules.m_Text1 = Label("RulesTicketLabel", rules.m_Ticket.transform, "NONE");
+            rules.m_Text2 = Label("RulesTicketText", rules.m_Ticket.transform, "NONE");
             rules.m_StudentCard = Go("RulesStudentCard", today, true);
-            Localize(Text("RulesStudentCardText", rules.m_StudentCard.transform), "BASIC_RULES_STUDENT_CARD");
-            Localize(Text("EveryNightTitle", always), "BASIC_RULES_EVERY_NIGHT");
-            rules.m_RulesPersistent = new List<GetLocalizeText>(Many(7, i => Localize(Text("Rule" + (i + 1), always), "BASIC_RULES_PERSISTENT_" + i).GetComponent<GetLocalizeText>()));
-            for (int i = 2; i < 6; i++) Localize(Text("Help" + (i - 1), rules.m_Pages[i].transform), "BASIC_RULES_HELP_" + (i - 1));
+            Label("RulesStudentCardText", rules.m_StudentCard.transform, "BASIC_RULES_STUDENT_CARD");
+            Label("EveryNightTitle", always, "BASIC_RULES_EVERY_NIGHT");
+            rules.m_RulesPersistent = new List<GetLocalizeText>(Many(7, i => Label("Rule" + (i + 1), always, "BASIC_RULES_PERSISTENT_" + i).GetComponent<GetLocalizeText>()));
+            for (int i = 2; i < 6; i++) Label("Help" + (i - 1), rules.m_Pages[i].transform, "BASIC_RULES_HELP_" + (i - 1));
             rules.m_PreviousButton = Button("RulesPrevious", r, rules.Previous).gameObject;
             rules.m_NextButton = Button("RulesNext", r, rules.Next).gameObject;
             rules.m_NumberFoot = Text("RulesPageNumber", r);
@@ -428,25 +428,7 @@ namespace Host
         // An options row: its label, in a row of its own.
         public static Text Row(string name, Transform parent, string key)
         {
-            return Localize(Text(name.Replace("Row", "Label"), Go(name, parent, true).transform), key);
-        }
-
-        public static Text Localize(Text text, string key)
-        {
-            text.gameObject.AddComponent<GetLocalizeText>().m_Key = key;
-            return text;
-        }
-
-        public static Button Localize(Button button, string key)
-        {
-            Localize(button.GetComponentInChildren<Text>(true), key);
-            return button;
-        }
-
-        public static GameObject Place(GameObject go, float x, float y)
-        {
-            go.transform.localPosition = new Vector3(x, y, 0);
-            return go;
+            return Label(name.Replace("Row", "Label"), Go(name, parent, true).transform, key);
         }
 
         public static Transform At(GameObject go, Vector3 position) { go.transform.position = position; return go.transform; }

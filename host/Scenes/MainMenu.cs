@@ -217,20 +217,6 @@ namespace Host
             return b;
         }
 
-        // A button whose label is localised.
-        static Button Localize(Button b, string key)
-        {
-            b.GetComponentInChildren<Text>(true).gameObject.AddComponent<GetLocalizeText>().m_Key = key;
-            return b;
-        }
-
-        static Text Label(string name, Transform parent, string key)
-        {
-            Text t = Text(name, parent);
-            t.gameObject.AddComponent<GetLocalizeText>().m_Key = key;
-            return t;
-        }
-
         static InputField Field(string name, Transform parent)
         {
             InputField f = Add<InputField>(name, parent);
@@ -239,13 +225,6 @@ namespace Host
         }
 
         static Transform Row(string name, Transform parent) { return Go(name, parent, true).transform; }
-
-        static RectTransform Place(GameObject go, float x, float y)
-        {
-            var rect = (RectTransform)go.transform;
-            rect.anchoredPosition = new Vector2(x, y);
-            return rect;
-        }
 
         // Names a saved day's button after the day it shows and its branch ("Day3-1"), so that a typed click can choose it.
         sealed class DayButtonName : MonoBehaviour

@@ -18,8 +18,8 @@ namespace Host
             // The photos in eSpritesPolaroid order
             polaroid.m_SpritesPolaroid = new[] { "GYM", "NICOLE", "DOCTOR", "SON_1", "SON_2", "SON_3", "MEDICINE", "BAR", "ALONE", "EAT" }.Select(Sprite).ToList();
             polaroid.m_TextArticle = new[] { Text("Article", c).gameObject.AddComponent<GetLocalizeText>() };
-            polaroid.Next = SummaryButton("Next", c, polaroid.NextDay, "SUMMARY_NEXT");
-            polaroid.Exit = SummaryButton("Exit", c, polaroid.MainMenu, "SUMMARY_EXIT");
+            polaroid.Next = Localize(Button("Next", c, polaroid.NextDay), "SUMMARY_NEXT");
+            polaroid.Exit = Localize(Button("Exit", c, polaroid.MainMenu), "SUMMARY_EXIT");
         }
     }
 }

@@ -1,6 +1,7 @@
 // POLICE_LINEUP: the police station on day 22. Five suspects walk in from the side to their marks; each body
 // is a collider on the "Customer" layer that the mouse picks. The cop and Warren speak in bubbles; a yes/no
 // selector asks whether Warren points at one of them.
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -10,16 +11,6 @@ namespace Host
 {
     public static partial class Scenes
     {
-        // The suspects' assets, in the scene's order.
-        static readonly string[] Suspects =
-        {
-            "Customers/MALE/SKINNY/GUIDO/MEDIUM/Customer_1",
-            "Customers/SPECIAL/EVENT_18",
-            "Customers/MALE/SKINNY/ROCKER/OLD/Customer_0",
-            "Customers/SPECIAL/EVENT_MEX1",
-            "Customers/MALE/NORMAL/PREPPY/YOUNG/Customer_2",
-        };
-
         public static void POLICE_LINEUP()
         {
             Camera camera = Add<Camera>("Main Camera");
@@ -28,13 +19,15 @@ namespace Host
             Add<EventSystem>("EventSystem");
 
             PoliceLineupManager lineup = Add<PoliceLineupManager>("PoliceLineupManager");
-            lineup.m_Scriptables = Many(Suspects.Length, i => Resources.Load<ScriptableObjectCustomer>(Suspects[i]));
+            // The suspects' assets, in the scene's order: the paths the manager holds (the scene's m_Scriptables are these assets).
+            string[] suspects = (string[])typeof(PoliceLineupManager).GetField("ScriptableObjectPath", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lineup);
+            lineup.m_Scriptables = Many(suspects.Length, i => Resources.Load<ScriptableObjectCustomer>(suspects[i]));
             lineup.m_Default = new Material(Shader.Find("Sprites/Default"));
             lineup.m_Outline = new Material(Shader.Find("Sprites/Outline"));
-            lineup.m_PosIni = Many(Suspects.Length, i => Go("Start" + i));
-            lineup.m_Guiltys = Many(Suspects.Length, i => Go("Guilty" + i));
-            lineup.m_PadButtonGuilty = new SpriteRenderer[Suspects.Length];
-            for (int i = 0; i < Suspects.Length; i++)
+            lineup.m_PosIni = Many(suspects.Length, i => Go("Start" + i));
+            lineup.m_Guiltys = Many(suspects.Length, i => Go("Guilty" + i));
+            lineup.m_PadButtonGuilty = new SpriteRenderer[suspects.Length];
+            for (int i = 0; i < suspects.Length; i++)
             {
                 lineup.m_PosIni[i].transform.position = new Vector3(12 + 2 * i, 0, 0);
                 lineup.m_Guiltys[i].transform.position = new Vector3(-4 + 2 * i, 0, 0);

@@ -13,7 +13,7 @@ namespace Host
         {
             Transform c = Add<Canvas>("SummaryCanvas").transform;
             SummaryManager summary = c.gameObject.AddComponent<SummaryManager>();
-            summary.m_TitleWorkDay = SummaryLabel("TitleWorkDay", c, "SUMMARY_WORK_DAY");
+            summary.m_TitleWorkDay = Label("TitleWorkDay", c, "SUMMARY_WORK_DAY");
 
             // The day's pay, in the order it is counted
             Transform s = Go("SummarySubCanvas", c, true).transform;
@@ -33,7 +33,7 @@ namespace Host
             summary.m_Money = new List<Text>();
             for (int i = 0; i < 4; i++)
             {
-                summary.m_WorkDayTexts.Add(SummaryLabel("DayLabel" + i, m, "SUMMARY_DAY"));
+                summary.m_WorkDayTexts.Add(Label("DayLabel" + i, m, "SUMMARY_DAY"));
                 summary.m_Money.Add(Text("DayMoney" + i, m));
             }
             summary.m_Money.Add(SummaryRow(m, "Savings", "SUMMARY_SAVINGS"));
@@ -45,10 +45,10 @@ namespace Host
                 string name = string.Concat(p.ToString().Split('_').Select(w => w[0] + w.Substring(1).ToLower()));
                 Button button;
                 if (p == SummaryManager.Payment.PAY_ALL) // its button says what it does
-                    button = SummaryButton(name, m, pay[(int)p], "SUMMARY_PAY_ALL");
+                    button = Localize(Button(name, m, pay[(int)p]), "SUMMARY_PAY_ALL");
                 else
                 {
-                    Text label = SummaryLabel(name + "Label", m, "SUMMARY_" + p);
+                    Text label = Label(name + "Label", m, "SUMMARY_" + p);
                     if (p == SummaryManager.Payment.MEDICINE) summary.LabelMedicine = label.gameObject;
                     button = Button(name, m, pay[(int)p]);
                 }
@@ -59,9 +59,9 @@ namespace Host
             summary.SupportUnderline = Image("SupportUnderline", m).gameObject;
             summary.MedicineUnderline = Image("MedicineUnderline", m).gameObject;
 
-            summary.m_NextPageButton = SummaryButton("Next", c, summary.NextPage, "SUMMARY_NEXT");
-            summary.m_ManageButton = SummaryButton("Manage", c, summary.ActiveManage, "SUMMARY_MANAGE");
-            summary.m_ExitButton = SummaryButton("Exit", c, summary.MainMenu, "SUMMARY_EXIT");
+            summary.m_NextPageButton = Localize(Button("Next", c, summary.NextPage), "SUMMARY_NEXT");
+            summary.m_ManageButton = Localize(Button("Manage", c, summary.ActiveManage), "SUMMARY_MANAGE");
+            summary.m_ExitButton = Localize(Button("Exit", c, summary.MainMenu), "SUMMARY_EXIT");
 
             // Donnie and his bubble, and the arrow that points at what he speaks of (8 pay lines, then 11 bills)
             Image donnie = Image("Donnie", c);
@@ -74,26 +74,11 @@ namespace Host
             summary.ArrowPositions = Many(19, i => (RectTransform)Go("ArrowPosition" + i, c, true).transform).ToList();
         }
 
-        // A text whose words come from the language files, as a GetLocalizeText on it does.
-        static Text SummaryLabel(string name, Transform parent, string key)
-        {
-            Text text = Text(name, parent);
-            text.gameObject.AddComponent<GetLocalizeText>().Key = key;
-            return text;
-        }
-
         // A line of the summary: its label and its amount.
         static Text SummaryRow(Transform parent, string name, string key)
         {
-            SummaryLabel(name + "Label", parent, key);
+            Label(name + "Label", parent, key);
             return Text(name, parent, "0");
-        }
-
-        static Button SummaryButton(string name, Transform parent, UnityEngine.Events.UnityAction onClick, string key)
-        {
-            Button button = Button(name, parent, onClick);
-            button.GetComponentInChildren<Text>().gameObject.AddComponent<GetLocalizeText>().Key = key;
-            return button;
         }
     }
 }

@@ -26,22 +26,9 @@ namespace Host
             warehouse.m_SkipButton = Button("SkipButton", c, warehouse.SkipDialogues).gameObject;
 
             warehouse.m_CanvasPause = Add<Canvas>("PauseCanvas");
-            EndingLabel(Button("ContinueButton", warehouse.m_CanvasPause.transform, warehouse.ChangePauseState), "CONTINUE");
-            EndingLabel(Button("MainMenuButton", warehouse.m_CanvasPause.transform, warehouse.ReturnToMainMenu), "MAIN_MENU");
+            Localize(Button("ContinueButton", warehouse.m_CanvasPause.transform, warehouse.ChangePauseState), "CONTINUE");
+            Localize(Button("MainMenuButton", warehouse.m_CanvasPause.transform, warehouse.ReturnToMainMenu), "MAIN_MENU");
             warehouse.m_CanvasPause.gameObject.SetActive(false);
-        }
-
-        // A text of the ending's scenes that shows the text of its key, as the scenes' GetLocalizeText do.
-        static Text EndingText(string name, Transform parent, string key)
-        {
-            Text text = Text(name, parent);
-            text.gameObject.AddComponent<GetLocalizeText>().Key = key;
-            return text;
-        }
-
-        static void EndingLabel(Button button, string key)
-        {
-            button.GetComponentInChildren<Text>().gameObject.AddComponent<GetLocalizeText>().Key = key;
         }
     }
 }
