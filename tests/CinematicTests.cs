@@ -73,6 +73,7 @@ namespace Tests
 
             game.Press("Escape");
             Assert.True(game.Click("MainMenuButton"));
+            Assert.Contains("QuitQuestion: Quit to the main menu? Tonight will be lost.", game.Screen());
             Assert.True(game.Click("YesButton"));
             Assert.True(Goes(game, Scene.MAIN_MENU));
             Assert.Equal(1f, Time.timeScale);

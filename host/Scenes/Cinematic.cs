@@ -34,6 +34,7 @@ namespace Host
             Transform pause = cinematic.canvasPause.transform;
             cinematic.ButtonsPause = new[] { (RectTransform)Button("ResumeButton", pause, cinematic.ChangePauseState).transform, (RectTransform)Button("MainMenuButton", pause, cinematic.ReturnToMainMenu).transform };
             cinematic.ConfirmDialogue = Go("ConfirmDialogue", pause, true);
+            Label("QuitQuestion", cinematic.ConfirmDialogue.transform, "CLIPBOARD_EXIT_QUESTION");
             Button("YesButton", cinematic.ConfirmDialogue.transform, cinematic.ConfirmYes);
             Button("NoButton", cinematic.ConfirmDialogue.transform, cinematic.ConfirmNo);
             cinematic.ConfirmDialogue.SetActive(false);
