@@ -55,10 +55,16 @@ namespace Host
             return objects.Where(o => o.name == name.Substring(0, hash)).ElementAtOrDefault(k);
         }
 
+        // A button the pointer can click: active, interactable, its graphic on.
+        static bool Clickable(Button button)
+        {
+            return button.isActiveAndEnabled && button.interactable && (button.targetGraphic == null || button.targetGraphic.isActiveAndEnabled);
+        }
+
         // A click on the active UI button of that name.
         public bool Click(string name)
         {
-            Button button = Named(UnityEngine.Object.FindObjectsOfType<Button>(), name);
+            Button button = Named(UnityEngine.Object.FindObjectsOfType<Button>().Where(Clickable), name);
             bool clicked = button != null && button.Click();
             Frame();
             return clicked;
@@ -128,7 +134,7 @@ namespace Host
                 foreach (Text text in go.GetComponents<Text>())
                     if (text.enabled && text.color.a > 0.01f && !string.IsNullOrWhiteSpace(text.text)) sb.Append(go.name).Append(": ").Append(text.text.Replace("\n", " / ")).Append('\n');
                 Button button = go.GetComponent<Button>();
-                if (button != null && button.enabled && button.interactable) sb.Append("[").Append(go.name).Append("]\n");
+                if (button != null && Clickable(button)) sb.Append("[").Append(go.name).Append("]\n");
             }
             var pointable = PlayerLoop.AllObjects.Where(g => g.activeInHierarchy && g.GetComponents<Collider2D>().Any(c => c.enabled)).Select(g => g.name).ToList();
             if (pointable.Count > 0) sb.Append("point: ").Append(string.Join(", ", pointable)).Append('\n');

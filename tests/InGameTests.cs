@@ -135,12 +135,14 @@ namespace Tests
         {
             Game game = Day(29);
             Assert.True(Opened(game));
+            Assert.False(game.Click("Ticket")); // nobody at the door: the documents' pictures are off
             Customer customer = Waiting(c => !c.HasBribery && !c.BadTicket && !c.BadStudentCard && !c.Angry);
             ScriptableObjectCustomer data = customer.Controller.ScriptableCustomer, id = customer.FakePhoto ? customer.m_CustomerBadPhoto : data;
 
             Assert.True(Select(game, customer));
             Assert.True(Click(game, "Documents"));
             Assert.True(Shows(game, "IdName: " + id.m_NameId));
+            Assert.DoesNotContain("[Money]", game.Screen()); // no bribe offered
             Assert.Contains("TicketLabel: Night 9", game.Screen());
             Assert.Contains("StudentSurname: " + data.m_SecondNameId, game.Screen());
             Assert.True(Check(game, "IdPhoto"));

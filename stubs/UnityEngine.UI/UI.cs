@@ -186,11 +186,11 @@ namespace UnityEngine.UI
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
-        // A click, as the pointer's: only on an active, interactable button; what a handler throws is
-        // reported, as the event system does, and the game goes on.
+        // A click, as the pointer's: only on an active, interactable button whose graphic is on (the pointer hits the
+        // graphic); what a handler throws is reported, as the event system does, and the game goes on.
         public bool Click()
         {
-            if (!isActiveAndEnabled || !interactable) return false;
+            if (!isActiveAndEnabled || !interactable || targetGraphic != null && !targetGraphic.isActiveAndEnabled) return false;
             EventSystem.PointerOver = gameObject;
             try { onClick.Invoke(); } catch (Exception e) { PlayerLoop.Report(e); } finally { EventSystem.PointerOver = null; }
             return true;
