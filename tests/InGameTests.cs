@@ -238,7 +238,7 @@ namespace Tests
             float time = MonoSingleton<LevelManager>.Instance.CurrentTime;
             game.Run(2);
             Assert.Equal(time, MonoSingleton<LevelManager>.Instance.CurrentTime);
-            game.Press("P");
+            Assert.True(game.Click("PauseButton"));
             game.Run(1);
             Assert.True(MonoSingleton<LevelManager>.Instance.CurrentTime > time);
 

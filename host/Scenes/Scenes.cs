@@ -57,7 +57,7 @@ namespace Host
             fade.m_Header.HourText = Text("HourText", fade.m_Header.transform);
             fade.m_Header.DateText = Text("DateText", fade.m_Header.transform);
             fade.m_Header.PlaceText = Text("PlaceText", fade.m_Header.transform);
-            fade.m_PauseButton = Button("PauseButton", c).gameObject;
+            fade.m_PauseButton = Button("PauseButton", c, fade.ExitPause).gameObject;
             fade.m_PauseButton.SetActive(false);
             fade.SavingImage = Animator(Go("SavingImage", c, true), "None");
 
