@@ -54,8 +54,9 @@ namespace Tests
             // The day's people pass, each with a word for Warren; after ten of them the credits roll (CanvasManager.InitCredit).
             Assert.True(game.RunUntil(() => game.Screen().Contains("Customer: Good night, Warren."), 60));
             // Warren lets each in, as they come to him (GameManager.GetFightQueue).
-            Assert.True(game.RunUntil(() => (!MonoSingleton<DialogueManager>.Instance.IsActiveDialogueUI && game.Click("Enter") && false)
-                || game.Screen().Contains("CreditsText: Thanks for playing"), 600));
+            for (float t = 0; t < 600 && !game.Screen().Contains("CreditsText: Thanks for playing"); t += Game.FRAME)
+                if (MonoSingleton<DialogueManager>.Instance.IsActiveDialogueUI || !game.Click("Enter")) game.Frame();
+            Assert.Contains("CreditsText: Thanks for playing", game.Screen());
             Assert.Equal(10, MonoSingleton<GameManager>.Instance.m_NotActiveCustomers.Count);
             Assert.True(game.RunUntil(() => load.CurrentScene == LoadManager.eScene.MAIN_MENU, 60));
         }

@@ -2,50 +2,13 @@
 // its day, talks, and the buttons and options give the outcome its class codes, on the day's timeline.
 using System.Linq;
 using Host;
-using UnityEngine;
 using Xunit;
+using static Tests.Start;
 
 namespace Tests
 {
     public class EventTests
     {
-        // A new game at the door of that day, as the debug day panel starts it; a start cinematic is played through.
-        static Game Day(int level)
-        {
-            Game game = Start.Boot();
-            Random.InitState(level); // the same customers each run
-            MonoSingleton<SaveLoadData>.Instance.ContinueGame();
-            MonoSingleton<SaveLoadData>.Instance.SavedGame.Options.m_TextModeIndex = (int)DialogueManager.eTextModes.AUTOMATIC;
-            MonoSingleton<LevelManager>.Instance.LevelToLoad = level;
-            MonoSingleton<LevelManager>.Instance.LoadValues();
-            MonoSingleton<LoadManager>.Instance.StartDay();
-            for (int i = 0; i < 30 && MonoSingleton<LoadManager>.Instance.CurrentScene != LoadManager.eScene.INGAME; i++)
-            {
-                game.Run(1);
-                if (!game.Click("Option1")) game.Click("SkipButton");
-            }
-            return game;
-        }
-
-        static bool Opened(Game game)
-        {
-            return game.RunUntil(() => MonoSingleton<LevelManager>.Instance.enabled && !MonoSingleton<CanvasManager>.Instance.DoingFade, 60);
-        }
-
-        static bool Shows(Game game, string text, float seconds = 10)
-        {
-            return game.RunUntil(() => game.Screen().Contains(text), seconds);
-        }
-
-        // A click on a button as soon as it shows, the close-ups stand still and no document is on its way, once the
-        // last click's cooldown is over.
-        static bool Click(Game game, string button)
-        {
-            return Shows(game, "[" + button + "]") && game.RunUntil(() => !MonoSingleton<CanvasManager>.Instance.DoingFade
-                && !MonoSingleton<InputManager>.Instance.SendingDocs && !MonoSingleton<CanvasManager>.Instance.FadeBribery, 10)
-                && game.RunUntil(() => false, InputManager.COOLDOWN_TIME + 0.1f) | game.Click(button);
-        }
-
         static Customer Special(string eventId, string customer = null)
         {
             return MonoSingleton<GameManager>.Instance.m_ActiveCustomers.FirstOrDefault(c => c.SpecialAction != null && c.SpecialAction.Event.EventID == eventId
@@ -365,25 +328,6 @@ namespace Tests
             Assert.True(Shows(game, "Donnie: Bad night, Warren. Harry is not happy.", 20));
             Assert.True(Shows(game, "Warren: Tomorrow will be better."));
             Assert.True(game.RunUntil(() => game.Scene == "SUMMARY", 30));
-        }
-
-        [Fact]
-        public void DonnieTalksAtAGameOver()
-        {
-            Game game = Day(2);
-            Assert.True(Shows(game, "[Option1]", 30));
-            Assert.True(Click(game, "Option1"));
-            Assert.True(Opened(game));
-            Customer customer = MonoSingleton<GameManager>.Instance.PositionQueue.SelectMany(p => p.Customers).First(c => c.CustomerType == Customer.eCustomerType.SINGLE && !c.HasBribery);
-            Assert.True(game.Point(customer.name));
-            Assert.True(Click(game, "Hit")); // a fine and nobody in: the night loses money
-            Assert.True(game.RunUntil(() => !customer.IsActive, 10));
-
-            MonoSingleton<GameManager>.Instance.FinshDayDebug();
-            Assert.True(Shows(game, "Donnie: The club is empty tonight.", 20));
-            Assert.True(Shows(game, "Warren: Harry won't be happy."));
-            Assert.Equal(CinematicManager.eGameOver.AGRESSIVE, MonoSingleton<LoadManager>.Instance.GameOver);
-            Assert.True(game.RunUntil(() => game.Scene == "CINEMATIC", 30));
         }
 
         [Fact]

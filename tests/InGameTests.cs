@@ -3,37 +3,12 @@ using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
+using static Tests.Start;
 
 namespace Tests
 {
     public class InGameTests
     {
-        // A new game, as the main menu's new game and its mode selector do, on that day (of that length).
-        static Game Day(int level = 0, int seconds = 0)
-        {
-            Game game = Start.Boot();
-            MonoSingleton<SaveLoadData>.Instance.ContinueGame();
-            MonoSingleton<SaveLoadData>.Instance.SavedGame.Options.m_TextModeIndex = (int)DialogueManager.eTextModes.AUTOMATIC;
-            MonoSingleton<LevelManager>.Instance.LevelToLoad = level;
-            MonoSingleton<LevelManager>.Instance.LoadValues();
-            if (seconds > 0) MonoSingleton<LevelManager>.Instance.CurrentLevel.m_DayTime = seconds;
-            Plain(MonoSingleton<LevelManager>.Instance.CurrentLevel);
-            MonoSingleton<LoadManager>.Instance.StartDay();
-            return game;
-        }
-
-        // A day of plain customers: no story customers or tutorials
-        internal static void Plain(LevelManager.Level level)
-        {
-            level.m_Events.Clear();
-            level.m_Tutorials.Clear();
-        }
-
-        static bool Opened(Game game)
-        {
-            return game.RunUntil(() => MonoSingleton<LevelManager>.Instance.enabled && !MonoSingleton<CanvasManager>.Instance.DoingFade, 60);
-        }
-
         static SessionStatData Stats { get { return MonoSingleton<StatManager>.Instance.SessionStats; } }
 
         static IState State(Customer customer) { return customer.Controller.GetStateMachine().CurrentState; }
@@ -43,21 +18,6 @@ namespace Tests
         {
             return MonoSingleton<GameManager>.Instance.PositionQueue.SelectMany(p => p.Customers)
                 .FirstOrDefault(c => c.CustomerType == Customer.eCustomerType.SINGLE && State(c) is CustomerIdleState && (which == null || which(c)));
-        }
-
-        static bool Shows(Game game, string text, float seconds = 10)
-        {
-            return game.RunUntil(() => game.Screen().Contains(text), seconds);
-        }
-
-        // A click on a button once it shows and the screen has settled: the last click's cooldown over,
-        // nothing sliding in or out, no document on its way.
-        static bool Click(Game game, string button)
-        {
-            if (!Shows(game, "[" + button + "]")) return false;
-            game.Run(InputManager.COOLDOWN_TIME + 0.1f);
-            return game.RunUntil(() => !MonoSingleton<CanvasManager>.Instance.DoingFade && !MonoSingleton<CanvasManager>.Instance.FadeBribery && !MonoSingleton<InputManager>.Instance.SendingDocs, 10)
-                && game.Click(button);
         }
 
         // A look at a document, once the last thought is over.
@@ -81,7 +41,7 @@ namespace Tests
         [Fact]
         public void TheDayStartsAndACustomerGoesIn()
         {
-            Game game = Day();
+            Game game = Day(0, true);
 
             Assert.True(Shows(game, "PlaceText: Club door", 30));
             Assert.True(Shows(game, "Donnie: Warren, first night at the door. No minors.", 30));
@@ -103,8 +63,7 @@ namespace Tests
         [Fact]
         public void TheQueueLivesWhileWarrenBreaksUpTheFights()
         {
-            Random.InitState(1);
-            Game game = Day(1);
+            Game game = Day(1, true);
             MonoSingleton<LevelManager>.Instance.CurrentLevel.m_CouplesPercentage = 40;
             MonoSingleton<LevelManager>.Instance.CurrentLevel.m_GroupPercentage = 30;
             Assert.True(Opened(game));
@@ -133,7 +92,7 @@ namespace Tests
         [Fact]
         public void TheDocumentsComeToTheClipboard()
         {
-            Game game = Day(29);
+            Game game = Day(29, true);
             Assert.True(Opened(game));
             Assert.False(game.Click("Ticket")); // nobody at the door: the documents' pictures are off
             Customer customer = Waiting(c => !c.HasBribery && !c.BadTicket && !c.BadStudentCard && !c.Angry);
@@ -166,7 +125,7 @@ namespace Tests
         [Fact]
         public void WarrenLetsInTurnsAwayMediatesAndHits()
         {
-            Game game = Day(1);
+            Game game = Day(1, true);
             Assert.True(Opened(game));
 
             Customer minor = Waiting(c => c.CorrectConditions());
@@ -199,7 +158,7 @@ namespace Tests
         [Fact]
         public void ACustomerOutOfPatienceFightsWarren()
         {
-            Game game = Day(1);
+            Game game = Day(1, true);
             Assert.True(Opened(game));
             Assert.True(game.RunUntil(() => Waiting(c => c.Constitution != Customer.eConstitution.FAT && !c.Armed) != null, 60));
             Customer customer = Waiting(c => c.Constitution != Customer.eConstitution.FAT && !c.Armed);
@@ -216,7 +175,7 @@ namespace Tests
         [Fact]
         public void TheClipboardShowsTheRulesAndTheVips()
         {
-            Game game = Day(4);
+            Game game = Day(4, true);
             Assert.True(Opened(game));
 
             Assert.True(Click(game, "Clipboard"));
@@ -231,7 +190,7 @@ namespace Tests
         [Fact]
         public void TheDayPausesAndQuitsToTheMainMenu()
         {
-            Game game = Day();
+            Game game = Day(0, true);
             Assert.True(Opened(game));
 
             game.Press("P");
@@ -261,7 +220,7 @@ namespace Tests
         [InlineData(true, LoadManager.eScene.CINEMATIC)]
         public void TheClockEndsTheDay(bool endCinematic, LoadManager.eScene next)
         {
-            Game game = Day(0, 40);
+            Game game = Day(0, true, 40);
             MonoSingleton<LevelManager>.Instance.CurrentLevel.m_EndCinematic = endCinematic;
             Assert.True(Opened(game));
             Customer customer = Waiting(c => c.CorrectConditions());
@@ -279,7 +238,7 @@ namespace Tests
         [Fact]
         public void ANightOfFinesIsGameOver()
         {
-            Game game = Day(1, 40);
+            Game game = Day(1, true, 40);
             Assert.True(Opened(game));
             Customer customer = Waiting();
             Assert.True(Select(game, customer));

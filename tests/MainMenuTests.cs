@@ -170,7 +170,7 @@ namespace Tests
         [Fact]
         public void ACorruptSaveFileShowsThePopupAndAFreshSave()
         {
-            string dir = Folder();
+            string dir = Start.Folder();
             File.WriteAllText(Path.Combine(dir, "SavedGameFile.dat"), "not a saved game");
             Game game = Start.Boot(dir);
             Assert.Contains("CorruptDataText: The saved game was damaged.", game.Screen());
@@ -229,7 +229,7 @@ namespace Tests
                 day.PreviousSessionDataID = d == 0 ? -1 : saved.m_SavedDays.Select(r => r[d - 1].ID).First(i => i != SaveLoadData.ID_NULL);
                 day.CurrentSaveData = id == days.Length - 1;
             }
-            string dir = Folder();
+            string dir = Start.Folder();
             using (FileStream file = File.Create(Path.Combine(dir, "SavedGameFile.dat"))) new BinaryFormatter().Serialize(file, saved);
             return dir;
         }
@@ -237,13 +237,6 @@ namespace Tests
         static SavedGame Read(string dir)
         {
             using (FileStream file = File.OpenRead(Path.Combine(dir, "SavedGameFile.dat"))) return (SavedGame)new BinaryFormatter().Deserialize(file);
-        }
-
-        static string Folder()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "warren-tests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
         }
 
         static Slider Slider(string name) { return UnityEngine.Object.FindObjectsOfType<Slider>().First(s => s.name == name); }

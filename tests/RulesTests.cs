@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Host;
 using UnityEngine;
 using Xunit;
 using GameOver = CinematicManager.eGameOver;
@@ -15,12 +16,7 @@ namespace Tests
         // A day at the door, open, and one of its customers with no fault
         static Customer OpenDay()
         {
-            var game = Start.Boot();
-            MonoSingleton<SaveLoadData>.Instance.ContinueGame();
-            MonoSingleton<LevelManager>.Instance.LevelToLoad = 1;
-            MonoSingleton<LevelManager>.Instance.LoadValues();
-            InGameTests.Plain(Level);
-            MonoSingleton<LoadManager>.Instance.StartDay();
+            Game game = Start.Day(1, true);
             Assert.True(game.RunUntil(() => MonoSingleton<LevelManager>.Instance.enabled && MonoSingleton<GameManager>.Instance.PositionQueue.Any(p => p.Customers.Count > 0), 90));
             Customer customer = MonoSingleton<GameManager>.Instance.PositionQueue.SelectMany(p => p.Customers).First();
             Level.m_GoodDrunk = false;
