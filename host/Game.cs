@@ -1,6 +1,7 @@
 // The Unity player's part: registers the scene builders, builds SPLASH, runs frames,
 // takes typed input and prints the screen as text.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -46,10 +47,24 @@ namespace Host
             return done();
         }
 
+        // Of the objects of a name, NAME is the last and NAME#k the k-th (from 0), in the screen's order.
+        static T Named<T>(IEnumerable<T> objects, string name) where T : UnityEngine.Object
+        {
+            int hash = name.LastIndexOf('#');
+            if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out int k)) return objects.LastOrDefault(o => o.name == name);
+            return objects.Where(o => o.name == name.Substring(0, hash)).ElementAtOrDefault(k);
+        }
+
+        // A button the pointer can click: active, interactable, its graphic on.
+        static bool Clickable(Button button)
+        {
+            return button.isActiveAndEnabled && button.interactable && (button.targetGraphic == null || button.targetGraphic.isActiveAndEnabled);
+        }
+
         // A click on the active UI button of that name.
         public bool Click(string name)
         {
-            Button button = UnityEngine.Object.FindObjectsOfType<Button>().LastOrDefault(b => b.name == name);
+            Button button = Named(UnityEngine.Object.FindObjectsOfType<Button>().Where(Clickable), name);
             bool clicked = button != null && button.Click();
             Frame();
             return clicked;
@@ -68,15 +83,20 @@ namespace Host
             return true;
         }
 
-        // Typing into an input field, or setting a slider, toggle or dropdown, of that name.
+        // Typing into an input field, or setting a slider, toggle or dropdown, of that name. What its handler
+        // throws (or a value that is not a number) is reported, as a click's is, and the game goes on.
         public bool Type(string name, string value)
         {
-            GameObject go = PlayerLoop.AllObjects.LastOrDefault(g => g.activeInHierarchy && g.name == name);
-            if (go?.GetComponent<InputField>() is InputField field) { field.text = value; field.onEndEdit.Invoke(value); }
-            else if (go?.GetComponent<Slider>() is Slider slider) slider.value = float.Parse(value, CultureInfo.InvariantCulture);
-            else if (go?.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = value == "1" || value == "true";
-            else if (go?.GetComponent<Dropdown>() is Dropdown dropdown) dropdown.value = int.Parse(value);
-            else return false;
+            GameObject go = Named(PlayerLoop.AllObjects.Where(g => g.activeInHierarchy), name);
+            try
+            {
+                if (go?.GetComponent<InputField>() is InputField field) { field.text = value; field.onEndEdit.Invoke(value); }
+                else if (go?.GetComponent<Slider>() is Slider slider) slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+                else if (go?.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = value == "1" || value == "true";
+                else if (go?.GetComponent<Dropdown>() is Dropdown dropdown) dropdown.value = int.Parse(value);
+                else return false;
+            }
+            catch (Exception e) { PlayerLoop.Report(e); }
             Frame();
             return true;
         }
@@ -101,21 +121,27 @@ namespace Host
             Frame();
         }
 
-        // The scene's name and each visible text, with the buttons that can be clicked and the objects that can be pointed at.
+        // The scene's name, each visible picture (its sprite's name) and text, with the buttons that can be clicked and the objects that can be pointed at.
         public string Screen()
         {
             var sb = new StringBuilder("== " + Scene + " ==\n");
             foreach (GameObject go in PlayerLoop.AllObjects.Where(g => g.activeInHierarchy))
             {
+                foreach (Image image in go.GetComponents<Image>())
+                    if (image.enabled && image.color.a > 0.01f && image.sprite != null) sb.Append('<').Append(go.name).Append(": ").Append(image.sprite.name).Append(">\n");
+                foreach (SpriteRenderer renderer in go.GetComponents<SpriteRenderer>())
+                    if (renderer.enabled && renderer.color.a > 0.01f && renderer.sprite != null) sb.Append('<').Append(go.name).Append(": ").Append(renderer.sprite.name).Append(">\n");
                 foreach (Text text in go.GetComponents<Text>())
                     if (text.enabled && text.color.a > 0.01f && !string.IsNullOrWhiteSpace(text.text)) sb.Append(go.name).Append(": ").Append(text.text.Replace("\n", " / ")).Append('\n');
                 Button button = go.GetComponent<Button>();
-                if (button != null && button.enabled && button.interactable) sb.Append("[").Append(go.name).Append("]\n");
+                if (button != null && Clickable(button)) sb.Append("[").Append(go.name).Append("]\n");
             }
             var pointable = PlayerLoop.AllObjects.Where(g => g.activeInHierarchy && g.GetComponents<Collider2D>().Any(c => c.enabled)).Select(g => g.name).ToList();
             if (pointable.Count > 0) sb.Append("point: ").Append(string.Join(", ", pointable)).Append('\n');
             return sb.ToString();
         }
+
+        const string Usage = "wait S | press KEY | axis NAME V | click NAME | type NAME VALUE | point NAME | hold NAME S | screen | quit";
 
         // One command; false when it is not known.
         public bool Execute(string line, TextWriter output)
@@ -155,7 +181,14 @@ namespace Host
             Social.ProgressReported += (id, progress) => output.WriteLine("achievement " + id + " " + progress);
             string line;
             while (!Application.isQuitting && (line = input.ReadLine()) != null)
-                if (!Execute(line, output)) output.WriteLine("commands: wait S | press KEY | axis NAME V | click NAME | type NAME VALUE | point NAME | hold NAME S | screen | quit");
+            {
+                try { if (!Execute(line, output)) output.WriteLine("commands: " + Usage); }
+                // A number the command can't read, or a missing one: its usage, and the run goes on.
+                catch (Exception e) when (e is FormatException || e is OverflowException || e is IndexOutOfRangeException)
+                {
+                    output.WriteLine("usage: " + Usage.Split(" | ").First(u => u.StartsWith(line.Trim().Split(' ')[0] + " ")));
+                }
+            }
         }
     }
 }

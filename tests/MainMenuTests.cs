@@ -170,7 +170,7 @@ namespace Tests
         [Fact]
         public void ACorruptSaveFileShowsThePopupAndAFreshSave()
         {
-            string dir = Folder();
+            string dir = Start.Folder();
             File.WriteAllText(Path.Combine(dir, "SavedGameFile.dat"), "not a saved game");
             Game game = Start.Boot(dir);
             Assert.Contains("CorruptDataText: The saved game was damaged.", game.Screen());
@@ -187,17 +187,17 @@ namespace Tests
         public void TheDebugPanelJumpsToTheChosenDayWithTheChosenDecisions()
         {
             Game game = Start.Boot();
-            Type("DayField", "2");
-            Type("EventsField", "1");
-            Type("EventName", "EVENT_1");
-            UnityEngine.Object.FindObjectsOfType<Dropdown>().First(d => d.name == "Decision").value = 1;
-            game.Click("GoToDay");
+            var output = new StringWriter();
+            // A typed mistake is reported, as the game's own throw or as the command's usage, and the run goes on;
+            // NAME#k is the k-th event row.
+            game.Play(new StringReader("type DayField abc\nwait x\ntype DayField 2\ntype EventsField 2\ntype EventName#0 EVENT_1\ntype Decision#0 1\ntype EventName#1 EVENT_36\nclick GoToDay\n"), output);
+            Assert.Contains("! FormatException: ", output.ToString());
+            Assert.Contains("usage: wait S", output.ToString());
 
             Assert.True(game.RunUntil(() => MonoSingleton<LoadManager>.Instance.CurrentScene == LoadManager.eScene.INGAME, 5));
             Assert.Equal(1, Level.CurrentLevel.m_DayID);
             SessionStatData saved = Read(Start.DataPath).m_SavedDays[0][0];
-            Assert.Equal("EVENT_1", saved.TimeLineEvents.Single().EventName);
-            Assert.Equal(LevelManager.eChoice.BAD, saved.TimeLineEvents.Single().Choice);
+            Assert.Equal(new[] { "EVENT_1 BAD", "EVENT_36 GOOD" }, saved.TimeLineEvents.Select(e => e.EventName + " " + e.Choice));
         }
 
         // A save folder holding these saved days (branch, day), each after the day before it, the last one current.
@@ -229,7 +229,7 @@ namespace Tests
                 day.PreviousSessionDataID = d == 0 ? -1 : saved.m_SavedDays.Select(r => r[d - 1].ID).First(i => i != SaveLoadData.ID_NULL);
                 day.CurrentSaveData = id == days.Length - 1;
             }
-            string dir = Folder();
+            string dir = Start.Folder();
             using (FileStream file = File.Create(Path.Combine(dir, "SavedGameFile.dat"))) new BinaryFormatter().Serialize(file, saved);
             return dir;
         }
@@ -239,21 +239,6 @@ namespace Tests
             using (FileStream file = File.OpenRead(Path.Combine(dir, "SavedGameFile.dat"))) return (SavedGame)new BinaryFormatter().Deserialize(file);
         }
 
-        static string Folder()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "warren-tests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
-        }
-
         static Slider Slider(string name) { return UnityEngine.Object.FindObjectsOfType<Slider>().First(s => s.name == name); }
-
-        // Typing into an input field, then leaving it.
-        static void Type(string name, string text)
-        {
-            InputField field = UnityEngine.Object.FindObjectsOfType<InputField>().First(f => f.name == name);
-            field.text = text;
-            field.onEndEdit.Invoke(text);
-        }
     }
 }

@@ -50,7 +50,7 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Report(e.InnerException); }
         }
 
-        internal static void Report(Exception e)
+        public static void Report(Exception e)
         {
             if (ExceptionThrown != null) ExceptionThrown(e);
             else Debug.LogError(e.ToString());
