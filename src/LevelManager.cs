@@ -601,6 +601,7 @@ public class LevelManager : MonoSingleton<LevelManager>
                     MonoSingleton<LoadManager>.Instance.GameOver == CinematicManager.eGameOver.BAD_AGE ||
                     MonoSingleton<LoadManager>.Instance.GameOver == CinematicManager.eGameOver.WASTED)
                 {
+                    MonoSingleton<GameManager>.Instance.SelectedCustomer = null; // the close-up is gone: a queue fight stops its insults for Donnie
                     yield return StartCoroutine(MonoSingleton<DialogueManager>.Instance.GameOverAssistantDialogue());
                 }
                 MonoSingleton<LoadManager>.Instance.GoToScene(LoadManager.eScene.CINEMATIC, fadeBlack);

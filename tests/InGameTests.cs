@@ -286,6 +286,30 @@ namespace Tests
             Assert.True(game.RunUntil(() => MonoSingleton<LoadManager>.Instance.CurrentScene == LoadManager.eScene.CINEMATIC, 20));
         }
 
+        // A lost night that ends on a queue fight, selected: the two stop their insults for Donnie's talk, and the cinematic follows.
+        [Fact]
+        public void ALostNightEndsOnAQueueFight()
+        {
+            Game game = Day(1, 40);
+            Assert.True(Opened(game));
+            MonoSingleton<LoadManager>.Instance.GameOver = CinematicManager.eGameOver.AGRESSIVE;
+            Assert.True(game.RunUntil(() => Waiting(c => c != Waiting()) != null, 20));
+            Customer one = Waiting(), other = Waiting(c => c != one);
+            one.SubSocialClass = Customer.eSubSocialClass.ROCKER; // a rocker and a guido: each has an insult for the other
+            other.SubSocialClass = Customer.eSubSocialClass.GUIDO;
+            one.Group.Add(other);
+            other.Group.Add(one);
+            one.CustomerType = other.CustomerType = Customer.eCustomerType.FIGHT;
+            one.Bidireccional = other.Bidireccional = true;
+            other.Controller.GetStateMachine().ChangeState(other.Controller, new CustomerFightVSEnemy());
+            one.Controller.GetStateMachine().ChangeState(one.Controller, new CustomerFightVSEnemy());
+            Assert.True(game.RunUntil(() => !one.IsMoving && !other.IsMoving, 10));
+            Assert.True(Select(game, one));
+
+            Assert.True(Shows(game, "Donnie: " + MonoSingleton<LanguageManager>.Instance.GetText("DONNIE_GAME_OVER_6_0_0_DONNIE"), 60));
+            Assert.True(game.RunUntil(() => MonoSingleton<LoadManager>.Instance.CurrentScene == LoadManager.eScene.CINEMATIC, 30));
+        }
+
         // Every customer a day can draw can be looked at: the close-up's parts and the ID card's photo.
         [Fact]
         public void EveryCustomerOfTheQueueCanBeLookedAt()
