@@ -10,10 +10,10 @@ namespace Tests
     public class EventTests
     {
         // A new game at the door of that day, as the debug day panel starts it; a start cinematic is played through.
-        static Game Day(int level)
+        static Game Day(int level, int? seed = null)
         {
             Game game = Start.Boot();
-            Random.InitState(level); // the same customers each run
+            Random.InitState(seed ?? level); // the same customers each run
             MonoSingleton<SaveLoadData>.Instance.ContinueGame();
             MonoSingleton<SaveLoadData>.Instance.SavedGame.Options.m_TextModeIndex = (int)DialogueManager.eTextModes.AUTOMATIC;
             MonoSingleton<LevelManager>.Instance.LevelToLoad = level;
@@ -410,6 +410,16 @@ namespace Tests
             Assert.False(MonoSingleton<LevelManager>.Instance.enabled);
             Assert.True(game.Point(MonoSingleton<GameManager>.Instance.PositionQueue[0].Customers[0].name));
             Assert.True(Opened(game));
+        }
+
+        // Day 2 starts cleanly: the customer after the first is the tutorial's minor, with no group waiting on him (seed 3 drew one there)
+        [Fact]
+        public void TheSecondNightStartsWithTheMinorNext()
+        {
+            Game game = Day(1, 3);
+            Assert.True(Shows(game, "Donnie: Click the first customer in the queue.", 30));
+            Assert.Null(PlayerLoop.LastException);
+            Assert.Equal("EVENT_MINOR", MonoSingleton<GameManager>.Instance.m_ActiveCustomers[1].Controller.ScriptableCustomer.name);
         }
 
         [Fact]
