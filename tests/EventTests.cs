@@ -386,10 +386,11 @@ namespace Tests
             Assert.True(game.RunUntil(() => game.Scene == "CINEMATIC", 30));
         }
 
+        // A click on another customer than Donnie's is ignored (seed 7 drew the minor in a couple, his partner clickable too)
         [Fact]
         public void DonnieTeachesTheDoorOnTheSecondNight()
         {
-            Game game = Day(1);
+            Game game = Day(1, 7);
             Assert.True(Shows(game, "Donnie: Click the first customer in the queue.", 30));
             Customer first = MonoSingleton<GameManager>.Instance.m_ActiveCustomers[0], minor = MonoSingleton<GameManager>.Instance.m_ActiveCustomers[1];
             Assert.Equal("EVENT_MINOR", minor.Controller.ScriptableCustomer.name);
@@ -398,6 +399,8 @@ namespace Tests
             Assert.True(Click(game, "Enter"));
             Assert.True(Is<CustomerEnterDiscoState>(game, first));
             Assert.True(Shows(game, "Donnie: Now click the next one."));
+            Assert.True(game.Point(MonoSingleton<GameManager>.Instance.m_ActiveCustomers[2].name));
+            Assert.False(game.RunUntil(() => MonoSingleton<GameManager>.Instance.SelectedCustomer != null, 2));
             Assert.True(game.Point(minor.name));
             Assert.True(Shows(game, "Donnie: Press Beat it to send him away."));
             Assert.True(Click(game, "BeatIt"));
