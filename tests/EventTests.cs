@@ -1,5 +1,6 @@
 // The special customers of the days (Events/ and Customers/SPECIAL/), through the INGAME scene: each comes in
 // its day, talks, and the buttons and options give the outcome its class codes, on the day's timeline.
+using System.Collections.Generic;
 using System.Linq;
 using Host;
 using Xunit;
@@ -330,10 +331,11 @@ namespace Tests
             Assert.True(game.RunUntil(() => game.Scene == "SUMMARY", 30));
         }
 
+        // A click on another customer than Donnie's is ignored (seed 7 drew the minor in a couple, his partner clickable too)
         [Fact]
         public void DonnieTeachesTheDoorOnTheSecondNight()
         {
-            Game game = Day(1);
+            Game game = Day(1, seed: 7);
             Assert.True(Shows(game, "Donnie: Click the first customer in the queue.", 30));
             Customer first = MonoSingleton<GameManager>.Instance.m_ActiveCustomers[0], minor = MonoSingleton<GameManager>.Instance.m_ActiveCustomers[1];
             Assert.Equal("EVENT_MINOR", minor.Controller.ScriptableCustomer.name);
@@ -342,6 +344,8 @@ namespace Tests
             Assert.True(Click(game, "Enter"));
             Assert.True(Is<CustomerEnterDiscoState>(game, first));
             Assert.True(Shows(game, "Donnie: Now click the next one."));
+            Assert.True(game.Point(MonoSingleton<GameManager>.Instance.m_ActiveCustomers[2].name));
+            Assert.False(game.RunUntil(() => MonoSingleton<GameManager>.Instance.SelectedCustomer != null, 2));
             Assert.True(game.Point(minor.name));
             Assert.True(Shows(game, "Donnie: Press Beat it to send him away."));
             Assert.True(Click(game, "BeatIt"));
@@ -354,6 +358,19 @@ namespace Tests
             Assert.False(MonoSingleton<LevelManager>.Instance.enabled);
             Assert.True(game.Point(MonoSingleton<GameManager>.Instance.PositionQueue[0].Customers[0].name));
             Assert.True(Opened(game));
+        }
+
+        // Day 2 starts cleanly: the customer after the first is the tutorial's minor, with no group waiting on him (seed 3 drew one there)
+        [Fact]
+        public void TheSecondNightStartsWithTheMinorNext()
+        {
+            var thrown = new List<System.Exception>();
+            UnityEngine.PlayerLoop.ExceptionThrown += thrown.Add;
+            Game game = Day(1, seed: 3);
+            Assert.True(Shows(game, "Donnie: Click the first customer in the queue.", 30));
+            UnityEngine.PlayerLoop.ExceptionThrown -= thrown.Add;
+            Assert.Empty(thrown);
+            Assert.Equal("EVENT_MINOR", MonoSingleton<GameManager>.Instance.m_ActiveCustomers[1].Controller.ScriptableCustomer.name);
         }
 
         [Fact]

@@ -32,12 +32,13 @@ namespace Tests
             return dir;
         }
 
-        // A new game at the door of that day, as the debug day panel starts it, the same customers each run; a plain
-        // day (no story customers or tutorials) if asked, of that length if given. A start cinematic is played through.
-        public static Game Day(int level = 0, bool plain = false, int seconds = 0)
+        // A new game at the door of that day, as the debug day panel starts it, the same customers each run (those of
+        // the seed, if given); a plain day (no story customers or tutorials) if asked, of that length if given. A start
+        // cinematic is played through.
+        public static Game Day(int level = 0, bool plain = false, int seconds = 0, int? seed = null)
         {
             Game game = Boot();
-            UnityEngine.Random.InitState(level);
+            UnityEngine.Random.InitState(seed ?? level);
             MonoSingleton<SaveLoadData>.Instance.ContinueGame();
             MonoSingleton<SaveLoadData>.Instance.SavedGame.Options.m_TextModeIndex = (int)DialogueManager.eTextModes.AUTOMATIC;
             MonoSingleton<LevelManager>.Instance.LevelToLoad = level;
