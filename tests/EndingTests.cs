@@ -1,7 +1,6 @@
 using System.Linq;
 using Host;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using static LevelManager.eChoice;
 
@@ -32,8 +31,7 @@ namespace Tests
             string[] events = { "EVENT_44", "CINEMATIC_14", "MICROPHONE" };
             game.Type("DayField", "32");
             game.Type("EventsField", "3");
-            InputField[] rows = Object.FindObjectsOfType<InputField>().Where(f => f.name == "EventName").ToArray();
-            for (int i = 0; i < 3; i++) { rows[i].text = events[i]; rows[i].onEndEdit.Invoke(events[i]); }
+            for (int i = 0; i < 3; i++) game.Type("EventName#" + i, events[i]);
             game.Click("GoToDay");
 
             // Day 32 begins with Torres in the park; each saved day follows the one before it.
