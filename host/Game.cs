@@ -177,8 +177,10 @@ namespace Host
 
         public void Play(TextReader input, TextWriter output)
         {
-            PlayerLoop.ExceptionThrown += e => output.WriteLine("! " + e.GetType().Name + ": " + e.Message);
-            Social.ProgressReported += (id, progress) => output.WriteLine("achievement " + id + " " + progress);
+            Action<Exception> thrown = e => output.WriteLine("! " + e.GetType().Name + ": " + e.Message);
+            Action<string, double> reported = (id, progress) => output.WriteLine("achievement " + id + " " + progress);
+            PlayerLoop.ExceptionThrown += thrown;
+            Social.ProgressReported += reported;
             string line;
             while (!Application.isQuitting && (line = input.ReadLine()) != null)
             {
@@ -189,6 +191,9 @@ namespace Host
                     output.WriteLine("usage: " + Usage.Split(" | ").First(u => u.StartsWith(line.Trim().Split(' ')[0] + " ")));
                 }
             }
+            // The run is over: its output no longer hears what the game throws or reports.
+            PlayerLoop.ExceptionThrown -= thrown;
+            Social.ProgressReported -= reported;
         }
     }
 }
