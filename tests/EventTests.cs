@@ -88,6 +88,7 @@ namespace Tests
             Customer nerd = Select(game, "EVENT_8");
             Assert.True(Shows(game, "Customer: Excuse me. Is there a chess club in there?"));
             Assert.Equal(MonoSingleton<GameManager>.Instance.NerdsPos.position, nerd.transform.position);
+            Assert.True(Click(game, "Mediate")); // no choice on Mediate: the buttons come back
             Assert.True(Click(game, "Enter"));
             Assert.True(Shows(game, "Customer: Fun? I'll try."));
             Assert.True(Is<CustomerEnterDiscoState>(game, nerd));
@@ -278,6 +279,7 @@ namespace Tests
             Select(game, "EVENT_124");
             Assert.True(Shows(game, "Customer: Nice watch, big man. Is it real?"));
             Assert.False(manager.CanAppear(comeback)); // GameManager.MugAppear: no choice on EVENT_124 yet
+            Assert.True(Click(game, "Mediate"));
             Assert.True(Click(game, "Enter"));
             Assert.True(Shows(game, "Warren: Go in and keep your hands to yourself."));
             Assert.Equal("IN GOOD", Choice("EVENT_124"));
@@ -291,6 +293,7 @@ namespace Tests
             Assert.True(Opened(game));
             Customer nicole = Select(game, "EVENT_16");
             Assert.True(Shows(game, "Warren: Nicole. It's been a long time."));
+            Assert.True(Click(game, "Mediate"));
             Assert.True(Click(game, "BeatIt"));
             Assert.True(Shows(game, "Warren: I can't let you in, Nicole."));
             Assert.True(Shows(game, "Customer: You haven't changed, Warren."));

@@ -25,4 +25,11 @@ public class SpecialVIP : SpecialFavor
         }
         CanvasManager.Instance.SetActiveButtons(true);
     }
+
+    // No choice on Mediate: the event's lines, then the buttons again
+    public override IEnumerator OnMediate()
+    {
+        yield return m_Customer.StartCoroutine(base.OnMediate());
+        CanvasManager.Instance.SetActiveButtons(true);
+    }
 }
