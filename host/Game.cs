@@ -136,9 +136,34 @@ namespace Host
                 Button button = go.GetComponent<Button>();
                 if (button != null && Clickable(button)) sb.Append("[").Append(go.name).Append("]\n");
             }
+            sb.Append(Arrow());
             var pointable = PlayerLoop.AllObjects.Where(g => g.activeInHierarchy && g.GetComponents<Collider2D>().Any(c => c.enabled)).Select(g => g.name).ToList();
             if (pointable.Count > 0) sb.Append("point: ").Append(string.Join(", ", pointable)).Append('\n');
             return sb.ToString();
+        }
+
+        // The tutorial's arrow while it shows (CanvasManager.ActiveArrow), with what it points at: the place it took (by its
+        // CanvasManager.Arrows name), the bribe's or the ID's, else the customer in the street it was put over.
+        static string Arrow()
+        {
+            CanvasManager canvas = UnityEngine.Object.FindObjectsOfType<CanvasManager>().FirstOrDefault();
+            if (canvas == null || !canvas.m_Arrow.gameObject.activeInHierarchy || canvas.ArrowIsDeactivate) return "";
+            var arrow = (RectTransform)canvas.m_Arrow.transform;
+            int place = canvas.m_PositionArrows.FindIndex(p => (Vector3)p.anchoredPosition == arrow.anchoredPosition);
+            string target;
+            if (arrow.parent == ((Bribery)canvas.m_Clipboard.m_Documents[(int)Clipboard.Document.BRIBERY]).m_ArrowPosition.parent) target = CanvasManager.Arrows.BRIBERY.ToString();
+            else if (place >= 0) target = ((CanvasManager.Arrows)place).ToString();
+            else if ((Vector3)arrow.anchoredPosition == Vector3.zero) target = CanvasManager.Arrows.ID.ToString();
+            else
+            {
+                // Over a customer (or his emoticon, in a fight): the nearest across, 69 to the right of him on the canvas
+                Camera camera = MonoSingleton<CameraManager>.Instance.m_CurrentCamera;
+                float width = canvas.GetComponent<RectTransform>().sizeDelta.x;
+                target = UnityEngine.Object.FindObjectsOfType<Customer>().Where(c => c.gameObject.activeInHierarchy)
+                    .OrderBy(c => Math.Abs(camera.WorldToViewportPoint(c.transform.position).x * width - width * 0.5f + 69f - arrow.anchoredPosition.x))
+                    .Select(c => c.name).FirstOrDefault();
+            }
+            return "<Arrow: " + target + ">\n";
         }
 
         const string Usage = "wait S | press KEY | axis NAME V | click NAME | type NAME VALUE | point NAME | hold NAME S | screen | quit";

@@ -342,8 +342,10 @@ namespace Tests
             Assert.True(Shows(game, "Donnie: Click the first customer in the queue.", 30));
             Customer first = MonoSingleton<GameManager>.Instance.m_ActiveCustomers[0], minor = MonoSingleton<GameManager>.Instance.m_ActiveCustomers[1];
             Assert.Equal("EVENT_MINOR", minor.Controller.ScriptableCustomer.name);
+            Assert.True(Shows(game, "<Arrow: " + first.name + ">")); // the tutorial's arrow, with what it points at
             Assert.True(game.Point(first.name));
             Assert.True(Shows(game, "Donnie: Press Enter to let him in."));
+            Assert.True(Shows(game, "<Arrow: ENTER_BUTTON>"));
             Assert.True(Click(game, "Enter"));
             Assert.True(Is<CustomerEnterDiscoState>(game, first));
             Assert.True(Shows(game, "Donnie: Now click the next one."));

@@ -119,11 +119,11 @@ namespace Host
             for (int i = 1; i <= 3; i++) { int option = i; Button("Option" + i, canvas.m_ContainerSelectorWindow3.transform, () => MonoSingleton<InputManager>.Instance.OptionSelected(option)); }
             for (int i = 1; i <= 2; i++) { int option = i; Button("Option" + i, canvas.m_ContainerSelectorWindow2.transform, () => MonoSingleton<InputManager>.Instance.OptionSelected(option)); }
 
-            // The tutorial arrow and its places, the options arrows
+            // The tutorial arrow and its places (apart, as each stands beside what it points at), the options arrows
             canvas.m_ContainerArrow = Go("ArrowContainer", canvas.m_ContainerNotPause.transform, true).transform;
             canvas.m_ContainerPauseArrow = Go("PauseArrowContainer", canvas.m_ContainerPause.transform, true).transform;
             canvas.m_Arrow = Animator(Go("Arrow", canvas.m_ContainerArrow, true), "ArrowDeactivate", On("active", "ArrowActive", 1), On("active", "ArrowDeactivate", 0, "ArrowActive"));
-            canvas.m_PositionArrows = new List<RectTransform>(Many(System.Enum.GetNames(typeof(CanvasManager.Arrows)).Length, i => (RectTransform)Go("ArrowPlace" + i, c, true).transform));
+            canvas.m_PositionArrows = new List<RectTransform>(Many(System.Enum.GetNames(typeof(CanvasManager.Arrows)).Length, i => Place(Go("ArrowPlace" + i, c, true), -500 + 50 * i, 300)));
             canvas.ArrowSelector = (RectTransform)Go("ArrowSelector", c, true).transform;
             canvas.ArrowLeft = Animator(Go("ArrowLeft", Go("ArrowLeftPlace", canvas.ArrowSelector, true).transform, true), "Idle");
             canvas.ArrowRight = Animator(Go("ArrowRight", Go("ArrowRightPlace", canvas.ArrowSelector, true).transform, true), "Idle");
