@@ -334,7 +334,8 @@ namespace Tests
             Assert.True(game.RunUntil(() => game.Scene == "SUMMARY", 30));
         }
 
-        // A click on another customer than Donnie's is ignored (seed 7 drew the minor in a couple, his partner clickable too)
+        // A click on another customer than Donnie's is ignored (seed 7 drew the minor in a couple, his partner clickable too,
+        // on the minor's own spot: a point at the minor alone could select the partner, and Beat it then threw at DialogueManager.cs:1924)
         [Fact]
         public void DonnieTeachesTheDoorOnTheSecondNight()
         {
