@@ -70,11 +70,31 @@ namespace Host
             return clicked;
         }
 
+        // The enabled cameras, the main one first: a world object is shown by the first whose culling mask holds its layer.
+        static List<Camera> Cameras()
+        {
+            Camera main = Camera.main;
+            return UnityEngine.Object.FindObjectsOfType<Camera>().Where(c => c.enabled).OrderBy(c => c != main).ToList();
+        }
+
+        static Camera Seeing(GameObject target, List<Camera> cameras)
+        {
+            return target == null ? null : cameras.FirstOrDefault(c => (c.cullingMask & 1 << target.layer) != 0);
+        }
+
+        // Whether a world object is on the screen: the main camera's always, another camera's (the close-up's) while in its view.
+        static bool Shown(GameObject target, List<Camera> cameras)
+        {
+            Camera camera = Seeing(target, cameras);
+            Vector3 v = camera == null ? Vector3.zero : camera.WorldToViewportPoint(target.transform.position);
+            return camera == null || camera.CompareTag("MainCamera") || v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1;
+        }
+
         // A click at a world object: the mouse goes to it and the left button goes down.
         public bool Point(string name)
         {
             GameObject target = PlayerLoop.AllObjects.LastOrDefault(g => g.activeInHierarchy && g.name == name && g.GetComponent<Collider2D>() != null);
-            Camera camera = Camera.main;
+            Camera camera = Seeing(target, Cameras());
             if (target == null || camera == null) return false;
             Input.mousePosition = camera.WorldToScreenPoint(target.transform.position);
             Frame();
@@ -105,7 +125,7 @@ namespace Host
         public bool Hold(string name, float seconds)
         {
             GameObject target = PlayerLoop.AllObjects.LastOrDefault(g => g.activeInHierarchy && g.name == name && g.GetComponent<Collider2D>() != null);
-            Camera camera = Camera.main;
+            Camera camera = Seeing(target, Cameras());
             if (target == null || camera == null) return false;
             Input.mousePosition = camera.WorldToScreenPoint(target.transform.position);
             Input.Hold("Mouse0", true);
@@ -137,7 +157,8 @@ namespace Host
                 if (button != null && Clickable(button)) sb.Append("[").Append(go.name).Append("]\n");
             }
             sb.Append(Arrow());
-            var pointable = PlayerLoop.AllObjects.Where(g => g.activeInHierarchy && g.GetComponents<Collider2D>().Any(c => c.enabled)).Select(g => g.name).ToList();
+            List<Camera> cameras = Cameras();
+            var pointable = PlayerLoop.AllObjects.Where(g => g.activeInHierarchy && g.GetComponents<Collider2D>().Any(c => c.enabled) && Shown(g, cameras)).Select(g => g.name).ToList();
             if (pointable.Count > 0) sb.Append("point: ").Append(string.Join(", ", pointable)).Append('\n');
             return sb.ToString();
         }

@@ -159,6 +159,23 @@ namespace Tests
             Assert.Equal("COUNT GOOD", Choice("EVENT_36"));
         }
 
+        // A point at the pair in the street selects the dealer; the psycho is picked in the close-up (issue 27).
+        [Fact]
+        public void HittingThePsychoPickedInTheCloseUpIsTheBadChoiceOfTheDay11Fight()
+        {
+            Game game = Day(10);
+            Assert.True(Opened(game));
+            Select(game, "EVENT_36");
+            GameManager manager = MonoSingleton<GameManager>.Instance;
+            Assert.Equal("EVENT_DEALER", manager.SelectedCustomer.Controller.ScriptableCustomer.name);
+            Assert.True(Shows(game, "Where's my money, Eddie?"));
+            Assert.True(game.Point("PartnerCloseUp"));
+            Assert.True(game.RunUntil(() => manager.SelectedCustomer.Controller.ScriptableCustomer.name == "EVENT_PSYCH", 3));
+            Assert.True(Click(game, "Hit"));
+            Assert.True(Shows(game, "Leave him alone!"));
+            Assert.Equal("COUNT BAD", Choice("EVENT_36"));
+        }
+
         [Fact]
         public void TheGroomGoesInWithTheBachelorParty()
         {

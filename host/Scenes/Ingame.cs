@@ -49,13 +49,16 @@ namespace Host
             cameras.m_CurrentCamera.tag = "MainCamera";
             cameras.m_CurrentCamera.gameObject.AddComponent<NoiseAndScratches>().enabled = false;
             cameras.m_CanvasCameraCustomer = Go("CustomerCamera", w).AddComponent<Camera>();
+            cameras.m_CanvasCameraCustomer.cullingMask = 1 << LayerMask.NameToLayer(CanvasManager.CUSTOMER_UI_LAYER);
+            cameras.m_CanvasCameraCustomer.orthographicSize = 8;
+            cameras.m_CurrentCamera.cullingMask = ~cameras.m_CanvasCameraCustomer.cullingMask;
             cameras.m_canvasCameraPlayer = Go("WarrenCamera", w).AddComponent<Camera>();
             cameras.m_PlayerContainer = Go("WarrenCloseUp", w);
             cameras.m_PlayerAnimator = Animator(Go("WarrenFace", cameras.m_PlayerContainer.transform), "Idle");
             cameras.m_PlayerAnimator.gameObject.AddComponent<PlayerAnimationController>();
             cameras.m_PlayerLipsAnimator = Animator(Go("WarrenLips", cameras.m_PlayerAnimator.transform), "Idle");
-            cameras.customerAloneLeftUI = Street.CloseUp("CustomerCloseUp", w, bodies);
-            cameras.customerRightUI = Street.CloseUp("PartnerCloseUp", w, bodies);
+            cameras.customerAloneLeftUI = Street.CloseUp("CustomerCloseUp", w, bodies, -85.6f);
+            cameras.customerRightUI = Street.CloseUp("PartnerCloseUp", w, bodies, -82.3f);
             cameras.BackgroundAnimator = Animator(Go("Street", w), "Intro_prueba");
             State(cameras.BackgroundAnimator, "Intro_prueba", 5f, "Idle");
             cameras.BackgroundAnimator.enabled = false;
@@ -244,10 +247,15 @@ namespace Host
             return body;
         }
 
-        // A customer in the close-up: the bodies in CustomerUI's order (male fat, skinny, normal, female fat, skinny, normal).
-        public static CustomerUI CloseUp(string name, Transform parent, GameObject[] bodies)
+        // A customer in the close-up: the bodies in CustomerUI's order (male fat, skinny, normal, female fat, skinny, normal),
+        // on the CustomerUI layer that the customer camera shows, with the collider that InputManager's click on a couple's partner hits.
+        public static CustomerUI CloseUp(string name, Transform parent, GameObject[] bodies, float x)
         {
-            CustomerUI ui = Go(name, parent).AddComponent<CustomerUI>();
+            CustomerUI ui = At(Go(name, parent), new Vector3(x, 0, 0)).gameObject.AddComponent<CustomerUI>();
+            ui.gameObject.layer = LayerMask.NameToLayer(CanvasManager.CUSTOMER_UI_LAYER);
+            BoxCollider2D click = ui.gameObject.AddComponent<BoxCollider2D>();
+            click.size = new Vector2(3, 6);
+            click.offset = new Vector2(0, 2);
             ui.PositionsCustomerRefPrefabs = new[] { bodies[2], bodies[1], bodies[0], bodies[5], bodies[4], bodies[3] };
             ui.InspectableGun = Go("Gun", ui.transform, false, false);
             ui.InspectableGun.AddComponent<SpriteRenderer>().sprite = Sprite("InspectableGun");

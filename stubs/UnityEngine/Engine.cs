@@ -81,7 +81,7 @@ namespace UnityEngine
         internal static void Dispatch()
         {
             Camera cam = Camera.main;
-            Collider2D hit = cam == null ? null : Physics2D.Under(cam.ScreenToWorldPoint(Input.mousePosition), ~0).FirstOrDefault();
+            Collider2D hit = cam == null ? null : Physics2D.Under(cam.ScreenToWorldPoint(Input.mousePosition), cam.cullingMask).FirstOrDefault();
             if (hit != s_Over)
             {
                 if (s_Over != null) SendAll(s_Over, "OnMouseExit");
@@ -210,6 +210,7 @@ namespace UnityEngine
     {
         public float orthographicSize = 5f;
         public float depth;
+        public int cullingMask = -1;
 
         // The enabled camera tagged MainCamera.
         public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); } }
