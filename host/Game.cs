@@ -90,13 +90,20 @@ namespace Host
             return camera == null || camera.CompareTag("MainCamera") || v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1;
         }
 
-        // A click at a world object: the mouse goes to it and the left button goes down.
-        public bool Point(string name)
+        // The mouse over the world object of that name, through the camera that shows it.
+        static bool Aim(string name)
         {
             GameObject target = PlayerLoop.AllObjects.LastOrDefault(g => g.activeInHierarchy && g.name == name && g.GetComponent<Collider2D>() != null);
             Camera camera = Seeing(target, Cameras());
             if (target == null || camera == null) return false;
             Input.mousePosition = camera.WorldToScreenPoint(target.transform.position);
+            return true;
+        }
+
+        // A click at a world object: the mouse goes to it and the left button goes down.
+        public bool Point(string name)
+        {
+            if (!Aim(name)) return false;
             Frame();
             Input.Press("Mouse0");
             Frame();
@@ -124,10 +131,7 @@ namespace Host
         // The left button held over a world object for that time, then released.
         public bool Hold(string name, float seconds)
         {
-            GameObject target = PlayerLoop.AllObjects.LastOrDefault(g => g.activeInHierarchy && g.name == name && g.GetComponent<Collider2D>() != null);
-            Camera camera = Seeing(target, Cameras());
-            if (target == null || camera == null) return false;
-            Input.mousePosition = camera.WorldToScreenPoint(target.transform.position);
+            if (!Aim(name)) return false;
             Input.Hold("Mouse0", true);
             Run(seconds);
             Input.Hold("Mouse0", false);
