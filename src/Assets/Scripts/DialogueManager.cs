@@ -1347,6 +1347,7 @@ public class DialogueManager : MonoSingleton<DialogueManager>
                 s[lasti] = '\n';
                 text.text = string.Empty;
                 i = lasti;
+                lasti = 0;
             }
             else if (s[i] == ' ')
             {
