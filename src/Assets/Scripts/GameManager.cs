@@ -1433,7 +1433,7 @@ public class GameManager : MonoSingleton<GameManager>
             }
 
         }
-        return freePositions < groupSize;
+        return freePositions >= groupSize;
     }
 
     public void SetNormalSpeed()
