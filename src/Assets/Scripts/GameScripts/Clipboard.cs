@@ -79,6 +79,8 @@ public class Clipboard : MonoBehaviour
     private List<GetLocalizeText>                   m_TextClipboard             = new List<GetLocalizeText>();
 
     private bool                                    m_FadeClipboard;
+    private Coroutine                               m_FadeClipboardCoroutine;
+    private Coroutine                               m_FadeDocumentationCoroutine;
 
     private bool                                    m_TutorialId;
     private bool                                    m_HaveSecondDocumentation;
@@ -368,7 +370,7 @@ public class Clipboard : MonoBehaviour
         }
         else if (m_State == State.DEACTIVATE)
         {
-            yield return StartCoroutine(FadeClipboard(true, new int[] { (int)Document.ID, (int)Document.FLYER, (int)Document.ITEM, (int)Document.UNIVERSITY, (int)Document.BRIBERY }));
+            yield return m_FadeClipboardCoroutine = StartCoroutine(FadeClipboard(true, new int[] { (int)Document.ID, (int)Document.FLYER, (int)Document.ITEM, (int)Document.UNIVERSITY, (int)Document.BRIBERY }));
         }
     }
 
@@ -382,17 +384,20 @@ public class Clipboard : MonoBehaviour
         LoadDocuments(customer, documents);
 
         if (m_State == State.DEACTIVATE)
-            yield return StartCoroutine(FadeClipboard(true, documents));
+            yield return m_FadeClipboardCoroutine = StartCoroutine(FadeClipboard(true, documents));
         else
-            yield return StartCoroutine(FadeDocumentation(documents, true));
+            yield return m_FadeDocumentationCoroutine = StartCoroutine(FadeDocumentation(documents, true));
     }
 
     public IEnumerator DeactiveClipboard(bool customerOut = false)
     {
         if (m_State == State.TRANSITION)
         {
-            StopCoroutine("FadeClipboard");
-            StopCoroutine("FadeDocumentation");
+            if (m_FadeClipboardCoroutine != null)
+                StopCoroutine(m_FadeClipboardCoroutine);
+            if (m_FadeDocumentationCoroutine != null)
+                StopCoroutine(m_FadeDocumentationCoroutine);
+            m_FadeClipboard = false;
             m_FinishFade = true;
             m_State = State.ACTIVATE;
             yield return null;
@@ -408,11 +413,11 @@ public class Clipboard : MonoBehaviour
             {
                 yield return StartCoroutine(ReturnDocumentation());
 
-                yield return StartCoroutine(FadeClipboard(false, new int[6], customerOut));
+                yield return m_FadeClipboardCoroutine = StartCoroutine(FadeClipboard(false, new int[6], customerOut));
             }
             else
             {
-                yield return StartCoroutine(FadeClipboard(false, new int[6], customerOut));
+                yield return m_FadeClipboardCoroutine = StartCoroutine(FadeClipboard(false, new int[6], customerOut));
 
                 yield return StartCoroutine(ActiveMenuPrincipal());
             }
@@ -439,13 +444,13 @@ public class Clipboard : MonoBehaviour
                     MonoSingleton<RulesManager>.Instance.GetBribery(MonoSingleton<GameManager>.Instance.SelectedCustomer.Bribery, false);
                 }
 
-                yield return StartCoroutine(FadeDocumentation(new int[] { docAux, (int)Document.FLYER, (int)Document.ITEM, (int)Document.UNIVERSITY }, false));
+                yield return m_FadeDocumentationCoroutine = StartCoroutine(FadeDocumentation(new int[] { docAux, (int)Document.FLYER, (int)Document.ITEM, (int)Document.UNIVERSITY }, false));
                 if (((Bribery)m_Documents[(int)Document.BRIBERY]).m_Collider != null)
                     ((Bribery)m_Documents[(int)Document.BRIBERY]).m_Collider.enabled = false;
             }
             else
             {
-                yield return StartCoroutine(FadeDocumentation(new int[] { docAux, (int)Document.FLYER, (int)Document.ITEM, (int)Document.UNIVERSITY, (int)Document.BRIBERY }, false));
+                yield return m_FadeDocumentationCoroutine = StartCoroutine(FadeDocumentation(new int[] { docAux, (int)Document.FLYER, (int)Document.ITEM, (int)Document.UNIVERSITY, (int)Document.BRIBERY }, false));
             }
         }
     }
@@ -743,7 +748,7 @@ public class Clipboard : MonoBehaviour
         if (FadeIn)
         {
             if (m_HaveDocumentation)
-                yield return StartCoroutine(FadeDocumentation(documents, true));
+                yield return m_FadeDocumentationCoroutine = StartCoroutine(FadeDocumentation(documents, true));
             
             m_State = State.ACTIVATE;
         }
