@@ -98,7 +98,10 @@ public class CustomerFightVSEnemy : CustomerState
         if (!m_Mediate)
         {
             m_Mediate = true;
-            m_Customer.StopCoroutine(BullShitCorotuine);
+            if (BullShitCorotuine != null)
+            {
+                m_Customer.StopCoroutine(BullShitCorotuine);
+            }
             MonoSingleton<DialogueManager>.Instance.RequestDialogueUI(DialogueManager.DialogueActive.PLAYER, MonoSingleton<LanguageManager>.Instance.GetDialogueKey(LanguageManager.DialoguesKeys.MED_FIGHT), "-1");
             float random = UnityEngine.Random.Range(0, 100);
             if (random < MEDIATE_SUCCESS)
