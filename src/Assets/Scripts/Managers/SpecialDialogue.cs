@@ -632,7 +632,7 @@ public class SpecialDialogue : Special
                     yield return CanvasManager.Instance.StartCoroutine(CanvasManager.Instance.Deactivate());
                     InputManager.Instance.hitflag = false;
                 }
-                else if (Event.EventID == "EVENT_39" || Event.EventID == "EVENT_63" || Event.EventID == "EVENT_102")
+                if (Event.EventID == "EVENT_39" || Event.EventID == "EVENT_63" || Event.EventID == "EVENT_102")
                 {
                     StatManager.Instance.SessionStats.SessionPenaltyMoney += 100u;
                     InputManager.Instance.hitflag = false;
