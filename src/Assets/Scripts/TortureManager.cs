@@ -360,7 +360,11 @@ public class TortureManager: MonoSingleton<TortureManager>
 
 						//Cuando se satisface el daño requerido.
 						//Tenemos diálogos con toda la versión, intensidad alta, baja, etc.
-						if (m_CountTorture == 1)    //Solo un intento.
+						if (m_TimePressed < TIME_NONE)
+						{
+							//El diálogo de disculpas de Warren ya se ha lanzado.
+						}
+						else if (m_CountTorture == 1)    //Solo un intento.
 						{
 							m_Intensity = m_CountDamage - 1;
 							NextDialogue(false);
