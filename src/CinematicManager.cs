@@ -1197,6 +1197,7 @@ public class CinematicManager : MonoSingleton<CinematicManager>
       m_ImageSelector3[m_ImageSelector3.Length >= 5 ? 4 : 2].rectTransform.sizeDelta = rectAux;
     }
     else {
+      m_IsSelector3 = false;
       m_Selector2.SetActive(true);
 
       m_TextSelector2[0].text = GetText(1);
@@ -1412,6 +1413,7 @@ public class CinematicManager : MonoSingleton<CinematicManager>
 
     m_NumEvent += 2;
     m_NumText = 0;
+    m_Interaction = 0;
 
     m_Characters.Clear();
     Destroy(m_CinematicContainer.gameObject);
