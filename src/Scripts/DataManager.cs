@@ -572,7 +572,7 @@ public class SaveLoadData : MonoSingleton<SaveLoadData>
                         (m_SavedGame.m_SavedDays[oldRamification][oldDay - 1].ID != ID_NULL &&
                           m_SavedGame.m_SavedDays[oldRamification][oldDay - 1].ID == m_SavedGame.m_SavedDays[oldRamification + ramificationEmpty.Count][oldDay].PreviousSessionDataID))
                         &&
-                        (oldDay + 1 > MAX_DAYS || m_SavedGame.m_SavedDays[oldRamification][oldDay + 1].ID == ID_NULL)))
+                        (oldDay + 1 >= MAX_DAYS || m_SavedGame.m_SavedDays[oldRamification][oldDay + 1].ID == ID_NULL)))
                   {
                     m_SavedGame.m_SavedDays[oldRamification][oldDay] = m_SavedGame.CopySessionData(m_SavedGame.m_SavedDays[oldRamification + ramificationEmpty.Count][oldDay]);
                     m_SavedGame.m_SavedDays[oldRamification + ramificationEmpty.Count][oldDay].ID = ID_NULL;
