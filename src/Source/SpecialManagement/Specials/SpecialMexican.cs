@@ -81,7 +81,8 @@ public class SpecialMexican : Special
 		if (this.Event.CanEnter)
 		{
 			this.m_Customer.Controller.GetStateMachine().ChangeState(this.m_Customer.Controller, new CustomerEnterDiscoState());
-			partner.Controller.GetStateMachine().ChangeState(this.partner.Controller, new CustomerEnterDiscoState());
+			if (this.partner != null)
+				partner.Controller.GetStateMachine().ChangeState(this.partner.Controller, new CustomerEnterDiscoState());
 			MonoSingleton<GameManager>.Instance.SetSelectedCustomer(null);
 		}
 		MonoSingleton<CanvasManager>.Instance.SetActiveButtons(true);
@@ -114,7 +115,8 @@ public class SpecialMexican : Special
 			}
 			else
 			{
-				this.partner.Controller.GetStateMachine().ChangeState(this.partner.Controller, new CustomerLeaveState());
+				if (this.partner != null)
+					this.partner.Controller.GetStateMachine().ChangeState(this.partner.Controller, new CustomerLeaveState());
 				this.m_Customer.Controller.GetStateMachine().ChangeState(this.m_Customer.Controller, new CustomerLeaveState());
 
 				yield return MonoSingleton<GameManager>.Instance.StartCoroutine(ExtraMessageDonnie(CustomerState.Action.OUT));
