@@ -23,5 +23,20 @@ namespace Tests
             string toughGuy = MonoSingleton<TrophyManager>.Instance.androidID[(int)TrophyManager.eTrophy.TOUGH_GUY];
             Assert.Equal(new[] { toughGuy }, Social.Reported.Select(r => r.id).ToArray());
         }
+
+        // A lost day that leaves the total money below zero reports no money trophy
+        [Fact]
+        public void ATotalMoneyBelowZeroReportsNoTrophy()
+        {
+            Start.Boot();
+            StatManager stats = MonoSingleton<StatManager>.Instance;
+            stats.TotalStats.TotalMoney = 0;
+            Social.Reported.Clear();
+            stats.SessionStats.SessionMoney = -50;
+
+            stats.CalculateTotalStats();
+
+            Assert.Empty(Social.Reported);
+        }
     }
 }

@@ -160,7 +160,7 @@ public class TotalStatData
         set
         {
             m_TotalMoney = value;
-            MonoSingleton<TrophyManager>.Instance.CheckTrophy(TrophyManager.eTrophy.GABE_NEWELL, (uint)m_TotalMoney);
+            MonoSingleton<TrophyManager>.Instance.CheckTrophy(TrophyManager.eTrophy.GABE_NEWELL, (uint)System.Math.Max(0, m_TotalMoney));
         }
     }
 
