@@ -1094,7 +1094,7 @@ public class LoadManager : MonoSingleton<LoadManager>
         int length = keys.Count;
         int idx = 0;
 
-        if (length == m_CustomersUsed.Count)
+        if (keys.All(k => m_CustomersUsed.Contains(k)))
         {
             Debug.LogError("NO QUEDAN MAS CUSTOMERS");            
             return null;
