@@ -56,7 +56,8 @@ public class CustomerTroubledState : CustomerState
         Customer enemy = m_Customer.Group[ 0 ];
 
         // stop a possible coroutine
-        enemy.StopCoroutine( ( enemy.Controller.GetStateMachine( ).CurrentState as CustomerFightVSEnemy).BullShitCorotuine );
+        if( ( enemy.Controller.GetStateMachine( ).CurrentState as CustomerFightVSEnemy ).BullShitCorotuine != null )
+            enemy.StopCoroutine( ( enemy.Controller.GetStateMachine( ).CurrentState as CustomerFightVSEnemy).BullShitCorotuine );
 
         DialogueManager.Instance.RequestDialogueUI( DialogueManager.DialogueActive.PLAYER, LanguageManager.Instance.GetDialogueKey( LanguageManager.DialoguesKeys.IN ) );
 
@@ -99,7 +100,8 @@ public class CustomerTroubledState : CustomerState
 
         CoupleDialogue( LanguageManager.DialoguesKeys.OUT_BULLIED );
 
-        enemy.StopCoroutine( ( enemy.Controller.GetStateMachine( ).CurrentState as CustomerFightVSEnemy ).BullShitCorotuine );
+        if( ( enemy.Controller.GetStateMachine( ).CurrentState as CustomerFightVSEnemy ).BullShitCorotuine != null )
+            enemy.StopCoroutine( ( enemy.Controller.GetStateMachine( ).CurrentState as CustomerFightVSEnemy ).BullShitCorotuine );
 
         while ( DialogueManager.Instance.IsActiveDialogueUINotDonnie ) yield return null;
 
