@@ -159,7 +159,7 @@ namespace Tests
             Assert.Equal("COUNT GOOD", Choice("EVENT_36"));
         }
 
-        // A point at the pair in the street selects the dealer; the psycho is picked in the close-up (issue 27).
+        // A point at the pair in the street selects the dealer; the psycho is picked in the close-up.
         [Fact]
         public void HittingThePsychoPickedInTheCloseUpIsTheBadChoiceOfTheDay11Fight()
         {
