@@ -538,7 +538,7 @@ public class CanvasManager : MonoSingleton<CanvasManager>
                 yield return StartCoroutine(m_Clipboard.DeliverItem(document, document == Clipboard.Document.BRIBERY));
             }
 
-            if((int)document == 0)
+            if(document == Clipboard.Document.LETTER)
             {
                 m_Clipboard.m_Documents[(int)document].m_IsPersistent = true;
             }
@@ -1043,7 +1043,7 @@ public class CanvasManager : MonoSingleton<CanvasManager>
     {
         for (int i = 0; i < Buttons.Count; i++)
         {
-            if ((i == 2 && !MonoSingleton<LevelManager>.Instance.CurrentLevel.m_CanMediate) || (i == 3 && !MonoSingleton<LevelManager>.Instance.CurrentLevel.m_CanHit) || (i == 1 && MonoSingleton<LevelManager>.Instance.CurrentLevel.m_BadAgeMultiplier < 0 && MonoSingleton<LevelManager>.Instance.CurrentLevel.m_DayID != 100))
+            if ((i == (int)ButtonName.MEDIATE && !MonoSingleton<LevelManager>.Instance.CurrentLevel.m_CanMediate) || (i == (int)ButtonName.HIT && !MonoSingleton<LevelManager>.Instance.CurrentLevel.m_CanHit) || (i == (int)ButtonName.DOC && MonoSingleton<LevelManager>.Instance.CurrentLevel.m_BadAgeMultiplier < 0 && MonoSingleton<LevelManager>.Instance.CurrentLevel.m_DayID != 100))
             {
                 Buttons[i].interactable = false;
             }

@@ -1491,7 +1491,7 @@ public class GameManager : MonoSingleton<GameManager>
 
         for (int i = 0; i < m_PositionQueue.Count; i++)
         {
-            if (m_PositionQueue[i].Customers.Count > 0 && (i <= index + 3 && i >= index - 3))
+            if (m_PositionQueue[i].Customers.Count > 0 && (i <= index + SURROUNDED && i >= index - SURROUNDED))
             {
                 for (int j = 0; j < m_PositionQueue[i].Customers.Count; j++)
                 {

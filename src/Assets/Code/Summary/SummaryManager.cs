@@ -900,8 +900,8 @@ public class SummaryManager : MonoSingleton<SummaryManager>
         RectTransform arrowRT = Arrow.GetComponent<RectTransform>();
         for (int i = 0; i < NUM_TUTORIALS_PAYMENT; i++)
         {
-            arrowRT.anchoredPosition = ArrowPositions[8+i].anchoredPosition;
-            arrowRT.rotation = ArrowPositions[8+i].rotation;
+            arrowRT.anchoredPosition = ArrowPositions[NUM_TUTORIALS_SALARY + i].anchoredPosition;
+            arrowRT.rotation = ArrowPositions[NUM_TUTORIALS_SALARY + i].rotation;
 
             Arrow.SetBool("active", true);
 

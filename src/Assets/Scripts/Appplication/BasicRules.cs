@@ -124,7 +124,7 @@ public class BasicRules : MonoBehaviour {
 		m_PreviousButton.SetActive(false);
 		m_Pages[numPage].SetActive(true);
 
-		m_NumberFoot.text = "1 /" + (secondPage && firstPage ? 6 : 5);
+		m_NumberFoot.text = "1 /" + (secondPage && firstPage ? numPagesMax : numPagesMax - 1);
 	}
 
 	public void Next()

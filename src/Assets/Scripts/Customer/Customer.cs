@@ -1623,7 +1623,7 @@ public class Customer : MonoBehaviour
 
         float distance2D = Vector2.Distance(transform.position, destinyPos);
         float distance3D = Vector3.Distance(transform.position, destinyPos);
-        float time = distance2D / 2f;
+        float time = distance2D / MOVE_SPEED;
         float speed = distance3D / time;
 
         while (transform.position != destinyPos)
@@ -1667,7 +1667,7 @@ public class Customer : MonoBehaviour
         scaleIni = transform.localScale;
         float distance2D = Vector2.Distance(transform.position, MonoSingleton<GameManager>.Instance.EnterFinishPos.position);
 
-        float time = distance2D / 2f;
+        float time = distance2D / MOVE_SPEED;
 
         float timeCount = 0f;
 

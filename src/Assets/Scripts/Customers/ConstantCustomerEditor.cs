@@ -117,7 +117,7 @@ public class ConstantCustomerEditor : MonoBehaviour
             if( socialClass == Customer.eSubSocialClass.NORMAL )
             {
                 sprites.Add( new Sprite[ 0 ] );
-            } else if( socialClass == Customer.eSubSocialClass.VIP || socialClass == Customer.eSubSocialClass.PREPPY || (int)socialClass == 0 )
+            } else if( socialClass == Customer.eSubSocialClass.VIP || socialClass == Customer.eSubSocialClass.PREPPY || socialClass == Customer.eSubSocialClass.YUPPIE )
             {
                 path = "CustomersSprites/FAT/" + gender.ToString() + "/HIGH/" + partName;
 
@@ -141,7 +141,7 @@ public class ConstantCustomerEditor : MonoBehaviour
             if( socialClass == Customer.eSubSocialClass.NORMAL )
             {
                 sprites.Add( new Sprite[ 0 ] );
-            } else if( socialClass == Customer.eSubSocialClass.VIP || socialClass == Customer.eSubSocialClass.PREPPY || (int)socialClass == 0 )
+            } else if( socialClass == Customer.eSubSocialClass.VIP || socialClass == Customer.eSubSocialClass.PREPPY || socialClass == Customer.eSubSocialClass.YUPPIE )
             {
                 path = PATH_CUSTOMERS_SPRITES + gender.ToString() + "/" + constitution.ToString() + "/HIGH/" + partName;
 

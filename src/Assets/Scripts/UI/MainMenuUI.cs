@@ -551,7 +551,7 @@ public class MainMenuUI : MonoBehaviour
         }
 
 
-        ArrowLeft.anchoredPosition3D = new Vector3(-300, ArrowLeft.anchoredPosition3D.y, ArrowLeft.anchoredPosition3D.z);
+        ArrowLeft.anchoredPosition3D = new Vector3(-X_OFFSET_ARROW_OPTIONS, ArrowLeft.anchoredPosition3D.y, ArrowLeft.anchoredPosition3D.z);
         ArrowRight.anchoredPosition3D = new Vector3(X_OFFSET_ARROW_OPTIONS, ArrowRight.anchoredPosition3D.y, ArrowRight.anchoredPosition3D.z);
     }
 

@@ -548,7 +548,7 @@ public class PoliceLineupManager : MonoSingleton<PoliceLineupManager>
         m_PadButtonGuilty[2].sprite = null;
         m_PadButtonGuilty[3].sprite = null;
         m_PadButtonGuilty[4].sprite = null;
-        if (selection == 3)
+        if (selection == NUM_MEXICAN)
         {
             MonoSingleton<TrophyManager>.Instance.GainTrophy(TrophyManager.eTrophy.BASTARD);
 
