@@ -671,10 +671,10 @@ public class AudioManager : MonoSingleton<AudioManager>
         yield return new WaitForSeconds(TIME_FADE_MUSIC);
         float timeCount = TIME_FADE_MUSIC;
         m_TortureAS = PlayFX(FXSounds.TORTURE_VOICE_2);
-        yield return new WaitForSeconds(2.5f - (float)timeCount);
+        yield return new WaitForSeconds(2.5f - timeCount);
         timeCount = 2.5f;
         m_TortureAS = PlayFX(FXSounds.TORTURE_VOICE_3);
-        yield return new WaitForSeconds(4.0f - (float)timeCount);
+        yield return new WaitForSeconds(4.0f - timeCount);
         timeCount += 4.0f;
         m_TortureAS = PlayFX(FXSounds.TORTURE_VOICE_5);
     }

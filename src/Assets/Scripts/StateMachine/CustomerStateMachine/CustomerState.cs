@@ -80,16 +80,15 @@ public abstract class CustomerState : IState
 
 	public void CheckDocumentation(InputManager.DocumentCheck kindCheck, bool? isCorrect)
 	{
-		bool flag = true;
 		if (m_Customer.SpecialAction == null || !(m_Customer.SpecialAction is SpecialTutorial))
 		{
 			switch (kindCheck)
 			{
 			case InputManager.DocumentCheck.ID_DATA:
-				MonoSingleton<DialogueManager>.Instance.RequestDialogueUI(DialogueManager.DialogueActive.THOUGHT, MonoSingleton<LanguageManager>.Instance.GetDialogueKey((isCorrect == flag) ? LanguageManager.DialoguesKeys.CHECK_GOOD_AGE : LanguageManager.DialoguesKeys.CHECK_BAD_AGE));
+				MonoSingleton<DialogueManager>.Instance.RequestDialogueUI(DialogueManager.DialogueActive.THOUGHT, MonoSingleton<LanguageManager>.Instance.GetDialogueKey((isCorrect == true) ? LanguageManager.DialoguesKeys.CHECK_GOOD_AGE : LanguageManager.DialoguesKeys.CHECK_BAD_AGE));
 				break;
 			case InputManager.DocumentCheck.ID_PICTURE:
-				MonoSingleton<DialogueManager>.Instance.RequestDialogueUI(DialogueManager.DialogueActive.THOUGHT, MonoSingleton<LanguageManager>.Instance.GetDialogueKey((isCorrect == flag) ? LanguageManager.DialoguesKeys.CHECK_GOOD_PHOTO : LanguageManager.DialoguesKeys.CHECK_BAD_PHOTO));
+				MonoSingleton<DialogueManager>.Instance.RequestDialogueUI(DialogueManager.DialogueActive.THOUGHT, MonoSingleton<LanguageManager>.Instance.GetDialogueKey((isCorrect == true) ? LanguageManager.DialoguesKeys.CHECK_GOOD_PHOTO : LanguageManager.DialoguesKeys.CHECK_BAD_PHOTO));
 				break;
 			case InputManager.DocumentCheck.ID_FAKE:
 				MonoSingleton<DialogueManager>.Instance.RequestDialogueUI(DialogueManager.DialogueActive.THOUGHT, MonoSingleton<LanguageManager>.Instance.GetDialogueKey(LanguageManager.DialoguesKeys.CHECK_BAD_ID));
@@ -417,11 +416,7 @@ public abstract class CustomerState : IState
 		{
 			FinalMovementPos = new Vector3(FinalMovementPos.x - distance, FinalMovementPos.y, FinalMovementPos.z);
 		}
-		IEnumerator tmpDoorMovement = m_Customer.MovePosition(FinalMovementPos, InitialMovementPos.x < FinalMovementPos.x);
-		Customer customer = m_Customer;
-		IEnumerator currentMovement;
-		m_Customer.CurrentMovement = (currentMovement = tmpDoorMovement);
-		yield return customer.StartCoroutine(currentMovement);
+		yield return m_Customer.StartCoroutine(m_Customer.CurrentMovement = m_Customer.MovePosition(FinalMovementPos, InitialMovementPos.x < FinalMovementPos.x));
 		if (m_Customer.NotNullGroup)
 		{
 			if (m_Customer.Group[0].Controller.GetStateMachine().CurrentState is CustomerFightVSEnemy)
