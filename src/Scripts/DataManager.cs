@@ -233,10 +233,10 @@ public class SaveLoadData : MonoSingleton<SaveLoadData>
     {
       for (int dayIndex = 0; dayIndex < CurrentTimeLine.Count; dayIndex++)
       {
-        for (int storyline = 0; storyline < CurrentTimeLine[dayIndex].TimeLineEvents.Count; storyline++)
+        for (int timelineevent = 0; timelineevent < CurrentTimeLine[dayIndex].TimeLineEvents.Count; timelineevent++)
         {
-          if (CurrentTimeLine[dayIndex].TimeLineEvents[storyline].EventName == "CINEMATIC_14")
-            return CurrentTimeLine[dayIndex].TimeLineEvents[storyline].Choice == LevelManager.eChoice.GOOD;
+          if (CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].EventName == "CINEMATIC_14")
+            return CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].Choice == LevelManager.eChoice.GOOD;
         }
       }
       for (int i = 0; i < StatManager.Instance.SessionStats.TimeLineEvents.Count; i++)
@@ -254,10 +254,10 @@ public class SaveLoadData : MonoSingleton<SaveLoadData>
     {
       for (int dayIndex = 0; dayIndex < CurrentTimeLine.Count; dayIndex++)
       {
-        for (int storyline = 0; storyline < CurrentTimeLine[dayIndex].TimeLineEvents.Count; storyline++)
+        for (int timelineevent = 0; timelineevent < CurrentTimeLine[dayIndex].TimeLineEvents.Count; timelineevent++)
         {
-          if (CurrentTimeLine[dayIndex].TimeLineEvents[storyline].EventName == "CINEMATIC_15")
-            return CurrentTimeLine[dayIndex].TimeLineEvents[storyline].Choice == LevelManager.eChoice.GOOD;
+          if (CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].EventName == "CINEMATIC_15")
+            return CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].Choice == LevelManager.eChoice.GOOD;
         }
       }
       return false;
@@ -285,12 +285,12 @@ public class SaveLoadData : MonoSingleton<SaveLoadData>
 
       for (int dayIndex = 0; dayIndex < CurrentTimeLine.Count; dayIndex++)
       {
-        for (int storyline = 0; storyline < CurrentTimeLine[dayIndex].TimeLineEvents.Count; storyline++)
+        for (int timelineevent = 0; timelineevent < CurrentTimeLine[dayIndex].TimeLineEvents.Count; timelineevent++)
         {
-          if (CurrentTimeLine[dayIndex].TimeLineEvents[storyline].EventName == "EVENT_44")
-            event44 = CurrentTimeLine[dayIndex].TimeLineEvents[storyline].Choice;
-          else if (CurrentTimeLine[dayIndex].TimeLineEvents[storyline].EventName == "EVENT_106")
-            event106 = CurrentTimeLine[dayIndex].TimeLineEvents[storyline].Choice;
+          if (CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].EventName == "EVENT_44")
+            event44 = CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].Choice;
+          else if (CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].EventName == "EVENT_106")
+            event106 = CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].Choice;
         }
       }
       for (int i = 0; i < StatManager.Instance.SessionStats.TimeLineEvents.Count; i++)
@@ -315,10 +315,10 @@ public class SaveLoadData : MonoSingleton<SaveLoadData>
     {
       for (int dayIndex = 0; dayIndex < CurrentTimeLine.Count; dayIndex++)
       {
-        for (int storyline = 0; storyline < CurrentTimeLine[dayIndex].TimeLineEvents.Count; storyline++)
+        for (int timelineevent = 0; timelineevent < CurrentTimeLine[dayIndex].TimeLineEvents.Count; timelineevent++)
         {
-          if (CurrentTimeLine[dayIndex].TimeLineEvents[storyline].EventName == "EVENT_101")
-            return CurrentTimeLine[dayIndex].TimeLineEvents[storyline].Choice == LevelManager.eChoice.GOOD;
+          if (CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].EventName == "EVENT_101")
+            return CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].Choice == LevelManager.eChoice.GOOD;
         }
       }
       for (int i = 0; i < StatManager.Instance.SessionStats.TimeLineEvents.Count; i++)
@@ -338,13 +338,13 @@ public class SaveLoadData : MonoSingleton<SaveLoadData>
       int counter = 0;
       for (int dayIndex = 0; dayIndex < CurrentTimeLine.Count; dayIndex++)
       {
-        for (int storyline = 0; storyline < CurrentTimeLine[dayIndex].TimeLineEvents.Count; storyline++)
+        for (int timelineevent = 0; timelineevent < CurrentTimeLine[dayIndex].TimeLineEvents.Count; timelineevent++)
         {
-          if (CurrentTimeLine[dayIndex].TimeLineEvents[storyline].EventName == "EVENT_57")
+          if (CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].EventName == "EVENT_57")
             counter++;
-          else if (CurrentTimeLine[dayIndex].TimeLineEvents[storyline].EventName == "EVENT_76")
+          else if (CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].EventName == "EVENT_76")
             counter++;
-          else if (CurrentTimeLine[dayIndex].TimeLineEvents[storyline].EventName == "EVENT_93")
+          else if (CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].EventName == "EVENT_93")
             counter++;
         }
       }
@@ -382,10 +382,10 @@ public class SaveLoadData : MonoSingleton<SaveLoadData>
   {
     for (int dayIndex = 0; dayIndex < m_CurrentTimeLine.Count; dayIndex++)
     {
-      for (int storyline = 0; storyline < m_CurrentTimeLine[dayIndex].TimeLineEvents.Count; storyline++)
+      for (int timelineevent = 0; timelineevent < m_CurrentTimeLine[dayIndex].TimeLineEvents.Count; timelineevent++)
       {
-        if (m_CurrentTimeLine[dayIndex].TimeLineEvents[storyline].EventName == eventName)
-          return m_CurrentTimeLine[dayIndex].TimeLineEvents[storyline];
+        if (m_CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].EventName == eventName)
+          return m_CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent];
       }
     }
     for (int i = 0; i < StatManager.Instance.SessionStats.TimeLineEvents.Count; i++)
@@ -431,10 +431,10 @@ public class SaveLoadData : MonoSingleton<SaveLoadData>
     {
       for (int dayIndex = 0; dayIndex < m_CurrentTimeLine.Count; dayIndex++)
       {
-        for (int storyline = 0; storyline < m_CurrentTimeLine[dayIndex].TimeLineEvents.Count; storyline++)
+        for (int timelineevent = 0; timelineevent < m_CurrentTimeLine[dayIndex].TimeLineEvents.Count; timelineevent++)
         {
-          if (m_CurrentTimeLine[dayIndex].TimeLineEvents[storyline].Action == CustomerState.Action.MEDIATE && m_CurrentTimeLine[dayIndex].TimeLineEvents[storyline].Choice == LevelManager.eChoice.BAD)
-            return m_CurrentTimeLine[dayIndex].TimeLineEvents[storyline].EventName;
+          if (m_CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].Action == CustomerState.Action.MEDIATE && m_CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].Choice == LevelManager.eChoice.BAD)
+            return m_CurrentTimeLine[dayIndex].TimeLineEvents[timelineevent].EventName;
         }
       }
 

@@ -8,7 +8,7 @@ public class CustomerController : BaseController {
     private const int PERCENTAGE_MEDIUM_BEFORE_NY = 50;
     private const int PERCENTAGE_MEDIUM_AFTER_NY = 50;
     private const float OFFSET_CUSTOMER = 0.2f;
-    private const int NUM_MAX_CUSTOMERS = 20;
+    private const int AGE_LEGAL_ON_NEW_YEAR = 20;
 
     public Customer m_Customer;
     public Sprite m_Brightness;
@@ -152,7 +152,7 @@ public class CustomerController : BaseController {
                 GameManager.Instance.WaitingForGroup.Clear();
             }
 
-            if (m_ScriptableCustomer.m_Age < NUM_MAX_CUSTOMERS || (m_ScriptableCustomer.m_Age == NUM_MAX_CUSTOMERS && !LevelManager.Instance.CurrentLevel.m_NewYear))
+            if (m_ScriptableCustomer.m_Age < AGE_LEGAL_ON_NEW_YEAR || (m_ScriptableCustomer.m_Age == AGE_LEGAL_ON_NEW_YEAR && !LevelManager.Instance.CurrentLevel.m_NewYear))
             {
                 m_Customer.BadAge = true;
             }
@@ -178,7 +178,7 @@ public class CustomerController : BaseController {
                 m_ScriptableCustomer = LoadManager.Instance.LoadCustomer("Customers/SPECIAL/" + m_Customer.Group[0].SpecialAction.Event.ExtraCustomer, true);
             }
             m_Customer.SpecialAction = m_Customer.Group[0].SpecialAction;
-            if (m_ScriptableCustomer.m_Age < NUM_MAX_CUSTOMERS || (m_ScriptableCustomer.m_Age == NUM_MAX_CUSTOMERS && !LevelManager.Instance.CurrentLevel.m_NewYear))
+            if (m_ScriptableCustomer.m_Age < AGE_LEGAL_ON_NEW_YEAR || (m_ScriptableCustomer.m_Age == AGE_LEGAL_ON_NEW_YEAR && !LevelManager.Instance.CurrentLevel.m_NewYear))
             {
                 m_Customer.BadAge = true;
             }
@@ -230,7 +230,7 @@ public class CustomerController : BaseController {
                     return;
                 }
 
-                if (m_ScriptableCustomer.m_Age < NUM_MAX_CUSTOMERS || (m_ScriptableCustomer.m_Age == NUM_MAX_CUSTOMERS && !LevelManager.Instance.CurrentLevel.m_NewYear))
+                if (m_ScriptableCustomer.m_Age < AGE_LEGAL_ON_NEW_YEAR || (m_ScriptableCustomer.m_Age == AGE_LEGAL_ON_NEW_YEAR && !LevelManager.Instance.CurrentLevel.m_NewYear))
                 {
                     m_Customer.BadAge = true;
                 }
@@ -266,7 +266,7 @@ public class CustomerController : BaseController {
             {
                 m_ScriptableCustomer = LoadManager.Instance.LoadCustomer("Customers/SPECIAL/" + GameManager.Instance.NextCustomer[0], true);
 
-                if (m_ScriptableCustomer.m_Age < NUM_MAX_CUSTOMERS || (m_ScriptableCustomer.m_Age == NUM_MAX_CUSTOMERS && !LevelManager.Instance.CurrentLevel.m_NewYear))
+                if (m_ScriptableCustomer.m_Age < AGE_LEGAL_ON_NEW_YEAR || (m_ScriptableCustomer.m_Age == AGE_LEGAL_ON_NEW_YEAR && !LevelManager.Instance.CurrentLevel.m_NewYear))
                 {
                     m_Customer.BadAge = true;
                 }
@@ -295,7 +295,7 @@ public class CustomerController : BaseController {
                 m_ScriptableCustomer = LoadManager.Instance.LoadCustomer("Customers/SPECIAL/" + m_Customer.SpecialAction.Event.Customer, true);
             }
 
-            if (m_ScriptableCustomer.m_Age < NUM_MAX_CUSTOMERS || (m_ScriptableCustomer.m_Age == NUM_MAX_CUSTOMERS && !LevelManager.Instance.CurrentLevel.m_NewYear))
+            if (m_ScriptableCustomer.m_Age < AGE_LEGAL_ON_NEW_YEAR || (m_ScriptableCustomer.m_Age == AGE_LEGAL_ON_NEW_YEAR && !LevelManager.Instance.CurrentLevel.m_NewYear))
             {
                 m_Customer.BadAge = true;
             }

@@ -993,7 +993,7 @@ public class SummaryManager : MonoSingleton<SummaryManager>
                 m_DonnieAnimator.SetBool("speak", false);
                 m_SecondClick = false;
                 time = 0;
-                float totalTimeWait = TIME_WAIT_FADE_MONEY * text.Length + 1.0f;
+                float totalTimeWait = DialogueManager.TIME_EXIST_DIALOGUE_FOR_CHAR * text.Length + DialogueManager.EXTRA_TIME_DIALOGUE;
                 while (true)
                 {
                     if (m_SecondClick)

@@ -199,8 +199,8 @@ public class PoliceLineupManager : MonoSingleton<PoliceLineupManager>
                             RaycastHit2D hit = Physics2D.Raycast(position, position, 0f, mask);
                             if (hit.collider != null)
                             {
-                                PositionsCustomerRef currentState = hit.transform.gameObject.GetComponent<PositionsCustomerRef>();
-                                SelectGuilty(currentState.m_NumGuilty);
+                                PositionsCustomerRef posRef = hit.transform.gameObject.GetComponent<PositionsCustomerRef>();
+                                SelectGuilty(posRef.m_NumGuilty);
                             }
                         }
                     }
