@@ -167,11 +167,17 @@ namespace Tests
             Assert.True(Application.isQuitting);
         }
 
-        [Fact]
-        public void ACorruptSaveFileShowsThePopupAndAFreshSave()
+        // A file of no saved game, or one that holds another object than a saved game
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ACorruptSaveFileShowsThePopupAndAFreshSave(bool otherObject)
         {
             string dir = Start.Folder();
-            File.WriteAllText(Path.Combine(dir, "SavedGameFile.dat"), "not a saved game");
+            if (otherObject)
+                using (FileStream file = File.Create(Path.Combine(dir, "SavedGameFile.dat"))) new BinaryFormatter().Serialize(file, new System.Collections.Generic.List<string> { "not a saved game" });
+            else
+                File.WriteAllText(Path.Combine(dir, "SavedGameFile.dat"), "not a saved game");
             Game game = Start.Boot(dir);
             Assert.Contains("CorruptDataText: The saved game was damaged.", game.Screen());
             Assert.DoesNotContain("[Play]", game.Screen());

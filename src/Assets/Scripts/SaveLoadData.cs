@@ -126,6 +126,7 @@ public class SaveLoadData : MonoSingleton<SaveLoadData>
     if (File.Exists(Application.persistentDataPath + "/SavedGameFile.dat"))
     {
       BinaryFormatter binaryFormatter = new BinaryFormatter();
+      binaryFormatter.Binder = new SavedGameBinder();
       FileStream fileStream = File.Open(Application.persistentDataPath + "/SavedGameFile.dat", FileMode.Open);
       try
       {
@@ -726,5 +727,20 @@ public class SaveLoadData : MonoSingleton<SaveLoadData>
     m_SavedGame.Options.m_MusicVolume = SavedGame.Options.m_MusicVolume;
     m_SavedGame.Options.m_Language = SavedGame.Options.m_Language;
     SaveBinaryData();
+  }
+
+  //The save file is read back only as the types a saved game holds: any other type is a corrupt file
+  private class SavedGameBinder : System.Runtime.Serialization.SerializationBinder
+  {
+    private static readonly Type[] SAVED_TYPES = { typeof(SavedGame), typeof(OptionsGameData), typeof(LanguageManager.Language), typeof(SessionStatData[]), typeof(SessionStatData),
+                                                   typeof(Day), typeof(ePaymentsType), typeof(List<TimeLine>), typeof(TimeLine), typeof(LevelManager.eChoice), typeof(CustomerState.Action) };
+
+    public override Type BindToType(string assemblyName, string typeName)
+    {
+      Type type = Array.Find(SAVED_TYPES, savedType => savedType.FullName == typeName);
+      if (type == null)
+        throw new System.Runtime.Serialization.SerializationException("The save file holds a type that no saved game holds: " + typeName);
+      return type;
+    }
   }
 }
