@@ -360,6 +360,7 @@ namespace Tests
             Assert.True(Shows(game, "Donnie: Click the first customer in the queue.", 30));
             Customer first = MonoSingleton<GameManager>.Instance.m_ActiveCustomers[0], minor = MonoSingleton<GameManager>.Instance.m_ActiveCustomers[1];
             Assert.Equal("EVENT_MINOR", minor.Controller.ScriptableCustomer.name);
+            Assert.True(minor.BadAge && !minor.Armed && !minor.Bag); // his own age and the tutorial's gun and bag, not those drawn for a random customer
             Assert.True(Shows(game, "<Arrow: " + first.name + ">")); // the tutorial's arrow, with what it points at
             Assert.True(game.Point(first.name));
             Assert.True(Shows(game, "Donnie: Press Enter to let him in."));

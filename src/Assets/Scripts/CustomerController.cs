@@ -265,21 +265,21 @@ public class CustomerController : BaseController {
             else
             {
                 m_ScriptableCustomer = LoadManager.Instance.LoadCustomer("Customers/SPECIAL/" + GameManager.Instance.NextCustomer[0], true);
-
-                if (m_ScriptableCustomer.m_Age < AGE_LEGAL_ON_NEW_YEAR || (m_ScriptableCustomer.m_Age == AGE_LEGAL_ON_NEW_YEAR && !LevelManager.Instance.CurrentLevel.m_NewYear))
-                {
-                    m_Customer.BadAge = true;
-                }
-                else
-                {
-                    m_Customer.BadAge = false;
-                }
-                m_Customer.Armed = m_Customer.SpecialAction.Event.Armed[m_Customer.SpecialAction.Event.Armed.Count - 1] > 3 ? true : false;
-                m_Customer.IdArmed = m_Customer.SpecialAction.Event.Armed[m_Customer.SpecialAction.Event.Armed.Count - 1];
-                m_Customer.Bag = m_Customer.SpecialAction.Event.Bag[m_Customer.SpecialAction.Event.Bag.Count - 1] > 7 ? true : false;
-                m_Customer.IdBag = m_Customer.SpecialAction.Event.Bag[m_Customer.SpecialAction.Event.Bag.Count - 1];
             }
             m_Customer.SpecialAction = GameManager.Instance.m_ActiveCustomers[0].SpecialAction;
+
+            if (m_ScriptableCustomer.m_Age < AGE_LEGAL_ON_NEW_YEAR || (m_ScriptableCustomer.m_Age == AGE_LEGAL_ON_NEW_YEAR && !LevelManager.Instance.CurrentLevel.m_NewYear))
+            {
+                m_Customer.BadAge = true;
+            }
+            else
+            {
+                m_Customer.BadAge = false;
+            }
+            m_Customer.Armed = m_Customer.SpecialAction.Event.Armed[m_Customer.SpecialAction.Event.Armed.Count - 1] > 3 ? true : false;
+            m_Customer.IdArmed = m_Customer.SpecialAction.Event.Armed[m_Customer.SpecialAction.Event.Armed.Count - 1];
+            m_Customer.Bag = m_Customer.SpecialAction.Event.Bag[m_Customer.SpecialAction.Event.Bag.Count - 1] > 7 ? true : false;
+            m_Customer.IdBag = m_Customer.SpecialAction.Event.Bag[m_Customer.SpecialAction.Event.Bag.Count - 1];
 
             GameManager.Instance.NextCustomer.RemoveAt(0);
         }
@@ -474,7 +474,7 @@ public class CustomerController : BaseController {
             {
                 m_Customer.BadStudentCard = true;
                 m_Customer.FakeStudentCard = true;
-                if (m_Customer.SpecialAction == null && LevelManager.Instance.CurrentLevel.m_StudentCard)
+                if (m_Customer.SpecialAction == null && LevelManager.Instance.CurrentLevel.m_OtherStudentCard <= 0)
                 {
                     m_Customer.BadStudentCard = false;
                     m_Customer.FakeStudentCard = false;
