@@ -206,8 +206,18 @@ namespace Tests
             time = MonoSingleton<LevelManager>.Instance.CurrentTime;
             Assert.True(Click(game, "Options"));
             Assert.True(Shows(game, "TextMode: Automatic"));
+            Assert.True(game.Type("FxVolume", "0.2"));
             game.Run(2);
             Assert.Equal(time, MonoSingleton<LevelManager>.Instance.CurrentTime);
+            Assert.True(Click(game, "Apply"));
+            game.Press("Escape");
+            AudioSource people = MonoSingleton<AudioManager>.Instance.gameObject.GetComponents<AudioSource>()[3];
+            Assert.True(Select(game, Waiting()));
+            Assert.True(Click(game, "BeatIt"));
+            Assert.True(game.RunUntil(() => people.volume > 0, 10)); // the queue's murmur, as one leaves, at the effects volume the options set
+            Assert.Equal(0.2f * 0.5f * MonoSingleton<GameManager>.Instance.PeopleInQueue() / 26, people.volume, 4);
+            game.Press("Escape");
+            Assert.True(Click(game, "Options"));
             Assert.True(Click(game, "OptionsBack"));
             Assert.True(Click(game, "Quit"));
             Assert.True(Shows(game, "QuitQuestion: Quit to the main menu? Tonight will be lost."));

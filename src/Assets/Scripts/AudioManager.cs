@@ -262,6 +262,7 @@ public class AudioManager : MonoSingleton<AudioManager>
     //apply the amount of volumen to the FX
     public void SetFXVolume(float newVolume)
     {
+        m_FXVolume = newVolume;
         for (int i = 0; i < m_FXAudioSources.Count; ++i)
         {
             m_FXAudioSources[i].volume = newVolume;
@@ -278,7 +279,6 @@ public class AudioManager : MonoSingleton<AudioManager>
 
         if (m_DoorIsOpen)
         {
-            m_FXVolume = newVolume;
             m_EnvironmentAudioSources[0].volume = 0;
         }
 
